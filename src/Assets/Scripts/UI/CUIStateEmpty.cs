@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class CUIStageEmpty : CUIStage
+{
+
+    public CUIStageEmpty()
+    {
+
+    }
+
+    override protected void _Escape()
+    {
+    }
+
+    override protected void _Enter()
+    {
+    }
+
+    override protected void _Leave()
+    {
+    }
+
+    override protected void _Update()
+    {
+    }
+
+    override protected void _HudCreated(GameObject hui)
+    {
+    }
+
+    protected override string _GetPrefabName()
+    {
+        return string.Empty;
+    }
+
+    public override void RestoreStatus()
+    {
+    }
+};

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PCSkillTable : ScriptableObject
+{
+	public PCSkillUnit[] m_Data;
+}
