@@ -1,0 +1,41 @@
+// Stand-in for UnityEngine.Time: simulated time, advanced by the host in fixed 0.02 s frames (so a run is the same
+// every time); timeScale scales deltaTime, time and the fixed steps, as in Unity.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        internal const float FrameStep = 0.02f;
+
+        internal static double s_Time;
+        internal static float s_DeltaTime;
+        internal static int s_FrameCount;
+        internal static bool s_InFixedStep;
+        static float s_TimeScale = 1f;
+        static float s_FixedDeltaTime = FrameStep;
+
+        internal static void Reset()
+        {
+            s_Time = 0;
+            s_DeltaTime = 0f;
+            s_FrameCount = 0;
+            s_InFixedStep = false;
+            s_TimeScale = 1f;
+            s_FixedDeltaTime = FrameStep;
+        }
+
+        public static float time { get { return (float)s_Time; } }
+
+        // inside FixedUpdate this is fixedDeltaTime, as in Unity
+        public static float deltaTime { get { return s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime; } }
+
+        public static float timeScale
+        {
+            get { return s_TimeScale; }
+            set { s_TimeScale = value < 0f ? 0f : value; }
+        }
+
+        internal static float fixedDeltaTime { get { return s_FixedDeltaTime; } }
+
+        internal static int frameCount { get { return s_FrameCount; } }
+    }
+}
