@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Package;
-using Orgwar;
 
-using P31RestKit;
 
 
 using UnityEngine;

@@ -207,7 +207,7 @@ public class Ranking : MonoBehaviour {
 		
 		eRankType ranktype = (In24H)?eRankType.H24:eRankType.History;
 		CRankPage rankpage = _GetRankPage(ranktype, leveltype);
-		if( rankpage.IsNeedUpdate() )
+		if( rankpage.IsNeedUpdate() || rankpage.CurrentPage != page )
 		{
 			WWWForm		form = new WWWForm();
 			form.AddField("querykey", "QUERY_KEY;");

@@ -1,10 +1,6 @@
 using UnityEngine;
 using System;
-using Pure.IGWorks.Data;
-using Pure.IGWorks.Dlg;
-using Pure.IGWorks.DB;
 
-using Obderel;
 
 public class CHelpUpgrade
 {

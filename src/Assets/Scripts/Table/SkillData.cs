@@ -11,6 +11,9 @@ public class SkillUnitBase
 		DESTROY		= 2,
 	};
 
+	// m_SkillType: 0 近戰 (DELAY, 怪物 NORMAL), 1 飛行道具 (CHASE, 怪物 FLY), 2 光波
+	public enum eSkillType { DELAY = 0, NORMAL = 0, CHASE = 1, FLY = 1, LASER = 2 };
+
 	public int		m_SkillType;
 	public float	m_DamageIncreaseRate;
 	public float	m_Range;
