@@ -734,7 +734,7 @@ public class CUIStageSelectLevel : CUIStage
                 // 下一個等級預期的等級資料
                 next = 0;
                 // 如果有金幣可以花就用金幣
-                Price = CGlobal.GameInfoTable.UpgradeShop_BuySPPrice;
+                Price = CGlobal.GameInfoTable.UpgradeShop_BuyExpPrice;
             }
             desc = string.Format(desc, CGlobal.GameInfoTable.UpgradeShop_BuyExpAmount);
             ShowUpgradeDoc(title, desc, false, 0, 0, current, bCanUpgrade, next, false, Price, iconName, stageLevel, icon.StageNum, currentStage);
@@ -829,7 +829,7 @@ public class CUIStageSelectLevel : CUIStage
 
                     info.CurrentJobInfo.m_SkillLevel[iTemp]++;
                     _UpdateUpgradeDoc(SelectUpgrade, type);
-                    m_UIAttrComponent.UpdateValue(cost.IsExpValue() ? UIAttrComponent.eValue.Diamond : UIAttrComponent.eValue.Money);
+                    m_UIAttrComponent.UpdateValue(cost.IsExpValue() ? UIAttrComponent.eValue.Money : UIAttrComponent.eValue.Diamond);
 
                     m_UpgradeCardComp[SelectUpgrade].m_IconValue.text = (currentLevel + 1).ToString();
                     m_UpgradeCardComp[SelectUpgrade].Stage = icon.GetCurrentStage(currentLevel + 1);
@@ -861,7 +861,7 @@ public class CUIStageSelectLevel : CUIStage
 
                     info.CurrentJobInfo.DefenseLevel++;
                     _UpdateUpgradeDoc(SelectUpgrade, type);
-                    m_UIAttrComponent.UpdateValue(cost.IsExpValue() ? UIAttrComponent.eValue.Diamond : UIAttrComponent.eValue.Money);
+                    m_UIAttrComponent.UpdateValue(cost.IsExpValue() ? UIAttrComponent.eValue.Money : UIAttrComponent.eValue.Diamond);
                     m_UpgradeCardComp[SelectUpgrade].m_IconValue.text = (currentLevel + 1).ToString();
                     m_UpgradeCardComp[SelectUpgrade].Stage = icon.GetCurrentStage(currentLevel + 1);
                 }
@@ -892,7 +892,7 @@ public class CUIStageSelectLevel : CUIStage
 
                     info.CurrentJobInfo.HPLevel++;
                     _UpdateUpgradeDoc(SelectUpgrade, type);
-                    m_UIAttrComponent.UpdateValue(cost.IsExpValue() ? UIAttrComponent.eValue.Diamond : UIAttrComponent.eValue.Money);
+                    m_UIAttrComponent.UpdateValue(cost.IsExpValue() ? UIAttrComponent.eValue.Money : UIAttrComponent.eValue.Diamond);
                     m_UpgradeCardComp[SelectUpgrade].m_IconValue.text = (currentLevel + 1).ToString();
                     m_UpgradeCardComp[SelectUpgrade].Stage = icon.GetCurrentStage(currentLevel + 1);
                 }
@@ -925,7 +925,7 @@ public class CUIStageSelectLevel : CUIStage
 
                     _UpdateUpgradeDoc(SelectUpgrade, type);
                     m_UIAttrComponent.UpdateValue(UIAttrComponent.eValue.Ammo);
-                    m_UIAttrComponent.UpdateValue(cost.IsExpValue() ? UIAttrComponent.eValue.Diamond : UIAttrComponent.eValue.Money);
+                    m_UIAttrComponent.UpdateValue(cost.IsExpValue() ? UIAttrComponent.eValue.Money : UIAttrComponent.eValue.Diamond);
                     m_UpgradeCardComp[SelectUpgrade].m_IconValue.text = (currentLevel + 1).ToString();
                     m_UpgradeCardComp[SelectUpgrade].Stage = icon.GetCurrentStage(currentLevel + 1);
                 }
@@ -947,7 +947,7 @@ public class CUIStageSelectLevel : CUIStage
                     info.CurrentJobInfo.Ammo = info.CurrentJobInfo.MaxAmmo;
 
                     _UpdateUpgradeDoc(SelectUpgrade, type);
-                    m_UIAttrComponent.UpdateValue(cost.IsExpValue() ? UIAttrComponent.eValue.Diamond : UIAttrComponent.eValue.Money);
+                    m_UIAttrComponent.UpdateValue(cost.IsExpValue() ? UIAttrComponent.eValue.Money : UIAttrComponent.eValue.Diamond);
                     m_UIAttrComponent.UpdateValue(UIAttrComponent.eValue.Ammo);
                 }
                 else
@@ -1043,7 +1043,7 @@ public class CUIStageSelectLevel : CUIStage
                     cost.PayIt();
                     jobInfo.SetNewSkillLevel(CFight.eSkillLvType.IncSPMax, currentLevel + 1);
                     _UpdateUpgradeDoc(SelectUpgrade, type);
-                    m_UIAttrComponent.UpdateValue((cost.IsExpValue()) ? (UIAttrComponent.eValue.Diamond) : (UIAttrComponent.eValue.Money));
+                    m_UIAttrComponent.UpdateValue((cost.IsExpValue()) ? (UIAttrComponent.eValue.Money) : (UIAttrComponent.eValue.Diamond));
                     m_UIAttrComponent.UpdateValue(UIAttrComponent.eValue.SP);
 
                     m_UpgradeCardComp[SelectUpgrade].m_IconValue.text = (currentLevel + 1).ToString();
@@ -1075,7 +1075,7 @@ public class CUIStageSelectLevel : CUIStage
                     cost.PayIt();
                     jobInfo.SetNewSkillLevel(lv, currentLevel + 1);
                     _UpdateUpgradeDoc(SelectUpgrade, type);
-                    m_UIAttrComponent.UpdateValue(cost.IsExpValue() ? UIAttrComponent.eValue.Diamond : UIAttrComponent.eValue.Money);
+                    m_UIAttrComponent.UpdateValue(cost.IsExpValue() ? UIAttrComponent.eValue.Money : UIAttrComponent.eValue.Diamond);
 
                     m_UpgradeCardComp[SelectUpgrade].m_IconValue.text = (currentLevel + 1).ToString();
                     m_UpgradeCardComp[SelectUpgrade].Stage = icon.GetCurrentStage(currentLevel + 1);

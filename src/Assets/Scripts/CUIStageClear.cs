@@ -79,6 +79,8 @@ public class CUIStageClear : CUIStage
 	}
 
 	public eDisplayState DisplayState { get { return m_DisplayState; } }
+	// 成績動畫已結束 (失敗畫面沒有動畫, 一直是 NOCHANGE)
+	public bool IsDisplayFinished { get { return m_DisplayState == eDisplayState.NONE || m_DisplayState == eDisplayState.NOCHANGE; } }
 
 	protected override void _Escape()
 	{

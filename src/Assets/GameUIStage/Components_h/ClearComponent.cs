@@ -121,7 +121,7 @@ public class ClearComponent : MonoBehaviour
 	//-------------------------------------
 	public void DoExitGame()
 	{
-		if( m_Stage.DisplayState != CUIStageClear.eState.Normal ){
+		if( !m_Stage.IsDisplayFinished ){
 			m_Stage.EnterFastMode();
 		}
 		else{
@@ -138,7 +138,7 @@ public class ClearComponent : MonoBehaviour
 	//-------------------------------------
 	private void DoRestart()
 	{
-		if( m_Stage.DisplayState != CUIStageClear.eState.Normal ){
+		if( !m_Stage.IsDisplayFinished ){
 			m_Stage.EnterFastMode();
 		}
 		else{
@@ -185,7 +185,7 @@ public class ClearComponent : MonoBehaviour
 	//-------------------------------------
 	private void DoNextLevel()
 	{
-		if( m_Stage.DisplayState != CUIStageClear.eState.Normal ){
+		if( !m_Stage.IsDisplayFinished ){
 			m_Stage.EnterFastMode();
 		}
 		else{

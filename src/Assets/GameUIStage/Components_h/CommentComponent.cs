@@ -69,6 +69,7 @@ public class CommentComponent : MonoBehaviour
 	public void OnOK()
 	{
 		if( m_DialogSet.Type == CDialogSet.eType.OKCancel || 
+		    m_DialogSet.Type == CDialogSet.eType.YesNo ||
 		    m_DialogSet.Type == CDialogSet.eType.None ||
 		    m_DialogSet.Type == CDialogSet.eType.OK ){
 			if( m_DialogSet.OnOK != null ){

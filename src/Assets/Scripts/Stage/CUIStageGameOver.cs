@@ -6,6 +6,7 @@ public class CUIStageGameOver : CUIStage
     {
         GameOver,
         Credits,
+        NOACITON,
     }
 
     GameOverComponent m_Comp;

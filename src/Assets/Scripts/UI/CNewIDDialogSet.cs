@@ -7,6 +7,7 @@ public class CNewIDDialogSet
     {
         OK = 0,
         None,
+        NEW_ID_FROM_COMMAND,
     };
     private eType m_Type;
     private string m_Text                                           = string.Empty;

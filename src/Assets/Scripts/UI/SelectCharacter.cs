@@ -104,6 +104,37 @@ public class SelectCharacter : MonoBehaviour {
         }
     }
 
+    // 卡片的按鈕: 已開放的職業 "play", 未開放的 "trial" (購買後訊息不會重設, 所以一樣重新檢查)
+    void ToStartGame_Fighter()
+    {
+        OnClickChar0();
+    }
+
+    void ToStartGame_Archer()
+    {
+        OnClickChar1();
+    }
+
+    void ToStartGame_Mage()
+    {
+        OnClickChar2();
+    }
+
+    void ToUnlock_Fighter()
+    {
+        OnClickChar0();
+    }
+
+    void ToUnlock_Archer()
+    {
+        OnClickChar1();
+    }
+
+    void ToUnlock_Mage()
+    {
+        OnClickChar2();
+    }
+
     void _OnLockChar()
     {
         m_Stage.OnUnlockChar(m_unlockjob);

@@ -43,7 +43,7 @@ public class CUIStageNewID : CUIStage
         SetButtonMessage(comp.OK, hud, "OnOK");
         comp.SetText(m_NewIDDialogSet.Text);
         comp.NewIDDialogSet = NewIDDialogSet;
-        if (NewIDDialogSet.Type == CNewIDDialog.eNewIDDialogType.YESNO)
+        if (NewIDDialogSet.Type == CNewIDDialogSet.eType.OK)
         {
             comp.OKText.text = CGlobal.GetStringValue("okbt");
             comp.OKText.gameObject.transform.Translate(-comp.OKText.gameObject.transform.position.x, 0, 0);

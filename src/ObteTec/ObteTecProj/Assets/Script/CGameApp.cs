@@ -807,7 +807,7 @@ public class CGameApp : MonoBehaviour
 
         string info = CGlobal.GetStringValue("thank_purchase");
 
-        if (unit.Type == CIAPSellUnit.EIAPTYPE.DIAMOND)
+        if (unit.Type == CIAPSellUnit.eType.Diamond)
         {
             gd.Diamond += unit.Amount;
 
