@@ -243,7 +243,7 @@ public class CStoryObj
 
         return -1;
     }
-    public int PlaySfx(eType type, int storyID, string sfx, float x, float y, float sec, bool autoDelete)
+    public int PlaySfx(eType type, int storyID, string sfx, float x, float y, float sec, bool autoDelete = true)
     {
         if (type == eType.MONSTER)
             return m_MonsterList[storyID].PlaySfx(-1, sfx, x, y, sec, autoDelete);
@@ -472,7 +472,7 @@ public class CStoryObj
             m_PointArrowObj = null;
         }
     }
-    public void StoryMessage(string str, bool enable)
+    public void StoryMessage(string str, bool enable = false)
     {
         if (CGameStage.Inst == null)
             return;
@@ -528,7 +528,7 @@ public class CStoryObj
         if (sp2)
             sp2.color = new Color(sp2.color.r, sp2.color.g, sp2.color.b, alpha);
     }
-    public void InputButton(bool enable)
+    public void InputButton(bool enable = true)
     {
         if (CGameStage.Inst == null)
             return;

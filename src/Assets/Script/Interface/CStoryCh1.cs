@@ -59,7 +59,7 @@ public class CStoryCh1 : CStoryInterface
     private void ActorsInit()
     {
         m_StoryObj.Spawn( CStoryObj.eType.MONSTER, "51", -100, true, true, 150, true );
-        m_StoryObj.Spawn( CStoryObj.eType.MONSTER, "2", 520, true, true, 150 );
+        m_StoryObj.Spawn( CStoryObj.eType.MONSTER, "2", 520, true, true, 150, false );
         GetChar( CStoryObj.eType.MONSTER, eActorList.Stone ).Collidable = false;
 
         if (m_Arg == (int)eArg.BOX)
@@ -91,7 +91,7 @@ public class CStoryCh1 : CStoryInterface
             m_Hero1 = "pc" + ((int)CGameApp.App.gameinfo.CurrentJob + 1).ToString();
             m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior;
         }
-        m_StoryObj.Spawn( CStoryObj.eType.PLAYER, m_Hero1, 300, true, true, 180 );
+        m_StoryObj.Spawn( CStoryObj.eType.PLAYER, m_Hero1, 300, true, true, 180, false );
     }
 
     public void Start()
