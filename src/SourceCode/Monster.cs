@@ -660,6 +660,7 @@ public class CMonster : CCharacter {
                         unit.Direction = 1;
                     }
                 }
+                else unit.Direction = Direction;
                 player.OnHit(unit);
                 float PlayerHitSfxPosY = bFirstLine ? CGlobal.m_HitSfxHeight.x + player.transform.position.y : CGlobal.m_HitSfxHeight.y + player.transform.position.y;
                 CGameStage.Inst.PlaySfx(HitSfxName, player.transform.position.x, PlayerHitSfxPosY, player.AtFirstLine, true);
@@ -706,6 +707,7 @@ public class CMonster : CCharacter {
                         unit.Direction = 1;
                     }
                 }
+                else unit.Direction = Direction;
                 bool HurtSfxHandled = false;
                 pair.Value.OnHit(unit, ref HurtSfxHandled);
                 if (!HurtSfxHandled)

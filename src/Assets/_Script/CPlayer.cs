@@ -61,7 +61,7 @@ public class CPlayer : CCharacter {
 		if(skillunit == null)
 			return 0;
 
-		if(skillunit.SkillType == SkillUnitBase.eSkillType.DELAY)
+		if(skillunit.SkillType == (int)SkillUnitBase.eSkillType.DELAY)
 			{
 			return skillunit.Range;
 		}
@@ -172,7 +172,7 @@ public class CPlayer : CCharacter {
                     {
                         addvalue = 1;
                     }
-                    m_Attr.HP += addvalue;
+                    m_Attr.HP = Mathf.Min(m_Attr.HP + addvalue, m_Attr.MaxHP);
                     CGameStage.Inst.TextLabel.Create(transform.position, string.Format("+{0}", addvalue), new Color(0.604f, 0.988f, 0.529f));
                 }
             }

@@ -403,7 +403,7 @@ public class CBossSystem {
 		float x2 = m_Fist1[0].transform.position.x;
 		if((CGameStage.Inst.MainPlayer.AtFirstLine==m_Fist1[0].AtFirstLine))
 		{
-			if((x1-x2<width+width))
+			if((Mathf.Abs(x1-x2)<width+width))
 			{
 				if((x1<x2))
 				{

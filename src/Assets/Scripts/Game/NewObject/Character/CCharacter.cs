@@ -398,7 +398,7 @@ public class CCharacter
 	}
 	
 	// 播放某個sprite動畫(不更改狀態)
-	public void PlaySprite(string name, float clipStartTime){
+	public void PlaySprite(string name, float clipStartTime = 0f){
 		if(m_Sprite != null){
 			int id = m_Sprite.GetClipIdByName(name);
 			if(id >= 0){
@@ -409,7 +409,7 @@ public class CCharacter
 	
 
 	// 更改狀態
-	public virtual void ChangeState(ePoseState state, bool bForce)
+	public virtual void ChangeState(ePoseState state, bool bForce = false)
 	{
 		if(m_PoseState == state) return;
 		
@@ -869,7 +869,7 @@ public class CCharacter
 	}
 	
 	// StopMove
-	public void StopMove(bool bEffectPose){
+	public void StopMove(bool bEffectPose = false){
 		if(m_bStartMove){
 			m_bStartMove = false;
 			if(bEffectPose){
@@ -942,7 +942,7 @@ public class CCharacter
 	}
 	
 	#region Sfx
-	public int PlaySfx(int ID, string name, float x, float y, float sec, bool bAutoDel){
+	public int PlaySfx(int ID, string name, float x, float y, float sec, bool bAutoDel = true){
 		int retID = -1;
 		CSfx sfx = null;
 		
@@ -1118,7 +1118,9 @@ public class CFight
 		JOB_ARCHER,
 		JOB_MAGE,
 		
-		JOB_NUM	
+		JOB_NUM,
+		JOB_WARRIOR = JOB_FIGHTER,	// 其他檔案用的舊名稱
+		JOB_SWORDMAN = JOB_FIGHTER,
 	}
 	
 	// Game Manager 的角色技能欄位
@@ -1153,6 +1155,9 @@ public class CFight
 		SPATTACKTYPE_INVINCIBLE,
 		SPATTACKTYPE_DEAD
 	}	
+
+	// Mob.m_HitType: Good 打得到但沒有傷害, Unhurtable 打不到
+	public enum eWeakType{ Normal, Good, Unhurtable }
 	
 	private static int GetLevelCount(int level, int sublevel){
 		return ((level - 1) * CGlobal.m_MaxStageSubLevel + sublevel);		// 目前的關卡
@@ -1160,7 +1165,7 @@ public class CFight
 	
 	public static int NormalDamageCount(int attack, int defense, int maxhp, int level, int sublevel, // 主體攻防
 	CFight.eFightObjType attacker, CFight.eFightObjType target, // 角色類
-	CFight.eAttackType atktype, int HitNum, float attack_damage_increase_rate, float target_damage_reduce_rate // 技能
+	CFight.eAttackType atktype, int HitNum, float attack_damage_increase_rate, float target_damage_reduce_rate = 0f // 技能
 	)
 	{
 		
