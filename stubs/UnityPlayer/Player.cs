@@ -153,10 +153,11 @@ namespace UnityPlayer
         }
 
         // a finger on the object at that path (an active object, found as GameObject.Find does) for that long
-        // (at least one frame), then lifted; returns the path of the object NGUI's events went to, or null
+        // (at least one frame), then lifted; returns the path of the object NGUI's events went to, or null.
+        // "path#n" is the n-th (from 0, in `screen` order) active object at that path, for copies that share a name.
         public string Touch(string path, float seconds = 0f)
         {
-            GameObject go = GameObject.Find(path);
+            GameObject go = FindObject(path);
             if (go == null)
             {
                 m_Out.WriteLine("touch " + path + ": no such active object");
@@ -184,6 +185,25 @@ namespace UnityPlayer
             });
             Input.s_Touches = new Touch[0];
             return target;
+        }
+
+        static GameObject FindObject(string path)
+        {
+            int hash = path.LastIndexOf('#');
+            if (hash < 0)
+            {
+                return GameObject.Find(path);
+            }
+            int n = int.Parse(path.Substring(hash + 1), CultureInfo.InvariantCulture);
+            string tail = "/" + path.Substring(0, hash).TrimStart('/');
+            foreach (GameObject go in Engine.AllObjects())
+            {
+                if (go.active && ("/" + PathOf(go)).EndsWith(tail) && n-- == 0)
+                {
+                    return go;
+                }
+            }
+            return null;
         }
 
         void SetFinger(Vector2 point, TouchPhase phase)
