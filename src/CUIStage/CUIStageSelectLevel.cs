@@ -229,7 +229,7 @@ public class CUIStageSelectLevel : CUIStage
                 item.Score.gameObject.active = false;
                 item.Star.gameObject.active = false;
                 NGUITools.SetActive(m_LevelCardComp[i].Clear.gameObject, false);
-                item.GrayBox.gameObject.active = false;
+                item.GrayBox.gameObject.active = true;
             }
 
             if (i == 0)
