@@ -1,5 +1,5 @@
 // Stand-in for NGUI's tweens (UITweener, TweenColor, TweenScale): run from -> to over duration seconds of
-// Time.deltaTime while enabled; Play(forward) sets the direction, Reset goes back to the start of that direction.
+// real time (Time.realtimeSinceStartup, as NGUI's ignoreTimeScale) while enabled; Play(forward) sets the direction, Reset goes back to the start of that direction.
 // A Once tween that reaches its end disables itself and sends callWhenFinished to eventReceiver.
 using UnityEngine;
 
@@ -16,13 +16,28 @@ public abstract class UITweener : MonoBehaviour
 	public float duration = 1f;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
+	// as NGUI: tweens run in real time, also while the game is paused (Time.timeScale 0)
+	public bool ignoreTimeScale = true;
 
 	private float m_Factor = 0f;
 	private float m_Direction = 1f;
+	private float m_RealTime = -1f;
+
+	void OnEnable()
+	{
+		m_RealTime = -1f;
+	}
 
 	void Update()
 	{
-		float step = duration > 0f ? Time.deltaTime / duration : 1f;
+		float delta = Time.deltaTime;
+		if (ignoreTimeScale)
+		{
+			float now = Time.realtimeSinceStartup;
+			delta = m_RealTime < 0f ? Time.deltaTime : now - m_RealTime;
+			m_RealTime = now;
+		}
+		float step = duration > 0f ? delta / duration : 1f;
 		m_Factor += m_Direction * step;
 
 		if (style == Style.Loop)

@@ -25,6 +25,9 @@ namespace UnityEngine
 
         public static float time { get { return (float)s_Time; } }
 
+        // real time: one frame step per frame, whatever timeScale is (NGUI's tweens run on it)
+        public static float realtimeSinceStartup { get { return s_FrameCount * FrameStep; } }
+
         // inside FixedUpdate this is fixedDeltaTime, as in Unity
         public static float deltaTime { get { return s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime; } }
 

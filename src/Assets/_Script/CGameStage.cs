@@ -515,6 +515,12 @@ public class CGameStage
 		m_MonsterSystem.AutoSpawnDisabled = true;
 		_StopPlayerAction();
 
+		// 失敗(死亡或時間到)次數: 到 HelpUpgradeTriggerTimes 次, 結算畫面與升級介面會提示去升級
+		if (m_GameStageInfo.Time <= 0.0f || m_MainPlayer.IsDead())
+		{
+			CGameApp.App.HelpUpgradeCount++;
+		}
+
 		CGameApp.App.SetStage(CGameApp.Stage.CLEAR);
 	}
 

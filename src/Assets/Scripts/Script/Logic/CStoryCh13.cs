@@ -167,6 +167,11 @@ public class CStoryCh13 : CStoryInterface
         m_StoryObj.DestroyRewardAll();
         m_StoryObj.DestroyHurtText();
         m_StorySound.BGMEnable(true); 
+        if (m_Black != null)
+        {
+            Object.Destroy(m_Black);
+            m_Black = null;
+        }
     }
     void RestoreCameraPos()
     {
