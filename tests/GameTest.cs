@@ -24,6 +24,9 @@ public abstract class GameTest : IDisposable
     // starts (or starts again, on the same save) and runs until the title screen is up
     protected void StartGame()
     {
+        // each start is the game's process starting anew: the billing callbacks earlier starts subscribed go
+        CAndroidIAP.m_OnBuySucceed = null;
+        CAndroidIAP.m_OnBuyCanceled = null;
         m_Player.Start();
         Assert.True(WaitFor(() => CGameApp.App.gameui != null && CurrentStage is CUIStageComment, 10f), "no title screen");
     }

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class StartTests : GameTest
@@ -5,9 +6,13 @@ public class StartTests : GameTest
     [Fact]
     public void Start_ShowsTitleBehindTrialEnd_BackKeyQuits()
     {
-        StartGame();
+        m_Player.Start();
+        m_Player.Wait(1f);
+        Assert.Contains("HUDLogo/IxnerenLogo", m_Player.Screen());
+        Assert.True(WaitFor(() => CGameApp.App.gameui != null && CurrentStage is CUIStageComment, 10f), "no title screen");
 
         Assert.Contains("HUDStart/StartGame", m_Player.Screen());
+        Assert.Matches(new Regex(@"^\S+ 1\.0\.0\n.+\(t\)$"), UnityEngine.GameObject.Find("HUDStart/BuildNoBt/BuildNo").GetComponent<UILabel>().text);
         Assert.IsType<CUIStageComment>(CurrentStage);
         Assert.Contains(CGlobal.GetStringValue("trial_end").Split('\n')[0], m_Player.Screen());
 
