@@ -76,7 +76,14 @@ public class ResultTests : GameTest
         Assert.True(WaitFor(() => CurrentStage is CUIStageClear, 2f), "no result");
         Assert.Equal(CGlobal.GetStringValue("clear_pass"), Text("HUDClear/Message"));
         Assert.False(Shows("HUDClear/YourScoreValue"));
-        Assert.True(WaitFor(() => Shows("HUDClear/YourScoreValue") && ((CUIStageClear)CurrentStage).IsDisplayFinished, 10f), "the scores did not roll");
+        // the score rolls and ends on its total by itself, before the display's end would set every number
+        CUIStageClear clear = (CUIStageClear)CurrentStage;
+        Assert.True(WaitFor(() => clear.DisplayState == CUIStageClear.eDisplayState.YOURSCORE, 5f), "the scores did not roll");
+        m_Player.Wait(0.5f);
+        Assert.InRange(int.Parse(Text("HUDClear/YourScoreValue")), 1, 9999);
+        Assert.True(WaitFor(() => Text("HUDClear/YourScoreValue") == "10000", 0.6f), "the score rolled to " + Text("HUDClear/YourScoreValue"));
+        Assert.False(clear.IsDisplayFinished);
+        Assert.True(WaitFor(() => Shows("HUDClear/YourScoreValue") && clear.IsDisplayFinished, 10f), "the display did not finish");
         Assert.Equal("10000", Text("HUDClear/TimeBonusValue"));
         Assert.Equal("10000", Text("HUDClear/YourScoreValue"));
         Assert.Equal("150", Text("HUDClear/GoldValue"));

@@ -150,26 +150,6 @@ public class RuleTests : GameTest
         Assert.Empty(m_Player.Exceptions);
     }
 
-    [Fact]
-    public void RollingNumber_ResultScoreEndsOnItsTarget()
-    {
-        StartFight(1, 2);
-        CPlayer player = CGameStage.Inst.MainPlayer;
-        player.Teleport(CGameStage.Inst.gamelevel.m_Distance + 10f, player.transform.position.y);
-        Assert.True(WaitFor(() => CurrentStage is CUIStageClear, 5f), "no result screen");
-        CUIStageClear clear = (CUIStageClear)CurrentStage;
-        Assert.True(WaitFor(() => clear.DisplayState == CUIStageClear.eDisplayState.YOURSCORE, 5f));
-        m_Player.Wait(0.1f);
-        UILabel score = GameObject.Find("HUDClear/YourScoreValue").GetComponent<UILabel>();
-        int target = clear.TimeScore + clear.LevelScore;
-        m_Player.Wait(0.4f);
-        Assert.InRange(int.Parse(score.text), 1, target - 1);
-        // the rolling itself ends on the target (before the display's end would set every number)
-        Assert.True(WaitFor(() => score.text == target.ToString(), 0.6f), "ends on " + score.text + ", not " + target);
-        Assert.NotEqual(CUIStageClear.eDisplayState.NONE, clear.DisplayState);
-        Assert.Empty(m_Player.Exceptions);
-    }
-
     void StartFight(int level, int sublevel)
     {
         StartGame();

@@ -2,9 +2,8 @@ using System;
 using Xunit;
 
 using eJOB = CFight.eJOB;
-using AdWhirl = com.ixneren.summon.AndroidAdWhirlActivity;
 
-// The save, the music and sounds, and the ads, across starts of the game on one save folder.
+// The save, and the music and sounds, across starts of the game on one save folder.
 public class SaveTests : GameTest
 {
     [Fact]
@@ -68,26 +67,6 @@ public class SaveTests : GameTest
         string screen = m_Player.Screen();
         Assert.Contains("music \"BGM_Fight\"", screen);
         Assert.DoesNotContain("music \"BGM_Menu\"", screen);
-        Assert.Empty(m_Player.Exceptions);
-    }
-
-    [Fact]
-    public void Ads_ShownUntilAPurchaseMakesTheGameAdFree()
-    {
-        AdWhirl.m_bShowAD = false;
-        StartGame();
-        Assert.True(AdWhirl.m_bShowAD, "no ad");
-
-        CIAPSellUnit product = CGlobal.IAPSellList.Data[0];
-        CAndroidIAP.m_OnBuySucceed(0, product);
-        m_Player.Wait(0.2f);
-        Assert.False(AdWhirl.m_bShowAD, "the ad stays");
-
-        StartGame();
-        Assert.True(CGameApp.App.gameinfo.AdFree);
-        Assert.Equal(1, CGameApp.App.gameinfo.GetIAPCount(0));
-        Assert.False(AdWhirl.m_bShowAD, "an ad on an ad-free game");
-        Assert.False(CGameApp.App.IsADEnabled());
         Assert.Empty(m_Player.Exceptions);
     }
 }

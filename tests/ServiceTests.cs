@@ -5,6 +5,8 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
+using AdWhirl = com.ixneren.summon.AndroidAdWhirlActivity;
+
 // The services (begun behind the trial check): rankings and invites through the stand-in server on a free port,
 // the diamond shop and its daily diamond, Facebook sharing, rating the game, and the GM console.
 // Several players are several saves (RankIDs) started one after another against the same server.
@@ -103,11 +105,13 @@ public class ServiceTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void Purchase_SucceededByTheTestsOwnCall_GivesDiamondsEndsAdsAndSharingGivesItsBonus()
+    public void Purchase_SucceededByTheTestsOwnCall_GivesDiamondsEndsAdsForGood_SharingGivesItsBonus()
     {
+        AdWhirl.m_bShowAD = false;
         StartAs("bob", 0, 0);
         BeginAt(CGameApp.Stage.IAP);
         Assert.True(CGameApp.App.IsADEnabled());
+        Assert.True(AdWhirl.m_bShowAD, "no ad");
         CIAPSellUnit unit = CGlobal.IAPSellList.Data[1];
 
         CAndroidIAP.m_OnBuySucceed(1, unit);
@@ -117,12 +121,20 @@ public class ServiceTests : GameTest, IDisposable
         Assert.Equal(1, info.GetIAPCount(1));
         Assert.True(info.AdFree);
         Assert.False(CGameApp.App.IsADEnabled());
+        Assert.False(AdWhirl.m_bShowAD, "the ad stays");
         Assert.Equal((100 + unit.Amount).ToString(), Text("HUDIAP/Anchor_Top/UIAttr(Clone)/DiamondValue"));
 
         // the thank-you dialog offers a Facebook post for a bonus
         Touch(DialogOK);
         Assert.True(WaitFor(() => Text(DialogText) == string.Format(CGlobal.GetStringValue("fbpublish_buy_success"), CGlobal.GameInfoTable.FBIAPReward), 5f));
         Assert.Equal(100 + unit.Amount + CGlobal.GameInfoTable.FBIAPReward, CGameApp.App.gameinfo.Diamond);
+
+        // the save keeps the purchase: the next start is ad-free
+        StartAs(null, 0, 0);
+        Assert.True(CGameApp.App.gameinfo.AdFree);
+        Assert.Equal(1, CGameApp.App.gameinfo.GetIAPCount(1));
+        Assert.False(AdWhirl.m_bShowAD, "an ad on an ad-free game");
+        Assert.False(CGameApp.App.IsADEnabled());
         Assert.Empty(m_Player.Exceptions);
     }
 
