@@ -486,21 +486,6 @@ public class FightTests : GameTest
         return GameObject.Find("HUDSelectLevel/SubLevelCardGrid").transform.GetChild(n).FindChild(child).GetComponent<UISprite>().spriteName;
     }
 
-    static string Sprite(string path)
-    {
-        return GameObject.Find(path).GetComponent<UISprite>().spriteName;
-    }
-
-    static bool Shows(string path)
-    {
-        return GameObject.Find(path) != null;
-    }
-
-    static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<UILabel>().text;
-    }
-
     static int Count(string text, string part)
     {
         return text.Split('\n').Count(line => line.Contains(part));

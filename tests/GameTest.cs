@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using UnityEngine;
 using UnityPlayer;
 using Xunit;
 
@@ -50,6 +51,37 @@ public abstract class GameTest : IDisposable
     {
         CGameApp.App.SetStage(stage);
         m_Player.Wait(0.5f);
+    }
+
+    // a level as its sub-level card starts it (SubLevelCardComponent.OnClick)
+    protected void BeginLevel(int level, int sublevel)
+    {
+        CGameApp.App.gameinfo.CurrentLevel = level;
+        CGameApp.App.gameinfo.CurrentSubLevel = sublevel;
+        BeginAt(CGameApp.Stage.FIGHT);
+    }
+
+    // a level, run until the player has control (after its begin story, if it has one)
+    protected void BeginFight(int level, int sublevel)
+    {
+        BeginLevel(level, sublevel);
+        Assert.True(WaitFor(() => CGameStage.Inst != null && CGameStage.Inst.gamestate == CGameStage.eGameState.Normal, 60f), "the fight did not start");
+    }
+
+    protected static bool Shows(string path)
+    {
+        return GameObject.Find(path) != null;
+    }
+
+    protected static string Text(string path)
+    {
+        GameObject go = GameObject.Find(path);
+        return go != null ? go.GetComponent<UILabel>().text : null;
+    }
+
+    protected static string Sprite(string path)
+    {
+        return GameObject.Find(path).GetComponent<UISprite>().spriteName;
     }
 
     protected CUIStage CurrentStage

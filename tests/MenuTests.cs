@@ -253,9 +253,4 @@ public class MenuTests : GameTest
             m_Player.Key(key);
         }
     }
-
-    static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<UILabel>().text;
-    }
 }

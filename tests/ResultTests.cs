@@ -13,6 +13,7 @@ public class ResultTests : GameTest
     [Fact]
     public void Pause_ShowsTheQuest_ResumeOptionsRestartAndQuitToLevelSelect()
     {
+        StartGame();
         BeginFight(1, 2);
         CGameStage stage = CGameStage.Inst;
 
@@ -62,6 +63,7 @@ public class ResultTests : GameTest
     [Fact]
     public void Result_Clear_RollsScores_StarsByTheBounds_SavesBestScoreMoneyAndDiamonds()
     {
+        StartGame();
         BeginFight(1, 2);
         CGameInfo info = CGameApp.App.gameinfo;
         int money = info.CurrentJobMoney;
@@ -102,6 +104,7 @@ public class ResultTests : GameTest
         Assert.True(info.CurrentJobInfo.IsUnlockLevel(1, 3), "the next level stays locked");
 
         // a lower score keeps the best, and shows it
+        StartGame();
         BeginFight(1, 2);
         CGameStage.Inst.GameStageInfo.Time = 50.9f;
         ReachTheExit();
@@ -118,6 +121,7 @@ public class ResultTests : GameTest
     [Fact]
     public void Result_QuestHintRestartAndExit()
     {
+        StartGame();
         BeginFight(1, 2);
         RunOutOfTime();
         Assert.Equal(CGlobal.GetStringValue("clear_timeout"), Text("HUDClear/Message"));
@@ -156,6 +160,7 @@ public class ResultTests : GameTest
     [Fact]
     public void Result_ContinueAfterDeath_ForADiamond_TooFewOffersTheDiamondShop()
     {
+        StartGame();
         BeginFight(1, 2);
         CGameInfo info = CGameApp.App.gameinfo;
         int diamond = info.Diamond;
@@ -193,6 +198,7 @@ public class ResultTests : GameTest
     [Fact]
     public void Shop_FirstVisitFromNextLevel_TutorialBuysHpEnergyAndSp_NextPlaysTheNextLevel()
     {
+        StartGame();
         BeginFight(1, 2);
         ReachTheExit();
         Assert.True(WaitFor(() => CurrentStage is CUIStageClear && ((CUIStageClear)CurrentStage).IsDisplayFinished, 10f), "no result");
@@ -295,6 +301,7 @@ public class ResultTests : GameTest
     [Fact]
     public void Shop_HelpUpgradeHint_AfterThreeFailedRuns_LeadsToMaxHpAndBackToTheLevel()
     {
+        StartGame();
         BeginFight(1, 2);
         CGameApp.App.gameinfo.FirstEnterUpgradeUI = false;
         RunOutOfTime();
@@ -322,16 +329,6 @@ public class ResultTests : GameTest
         Assert.IsType<CUIStageFight>(CurrentStage);
         Assert.Equal(2, CGameStage.Inst.gamelevel.m_SubLevelID);
         Assert.Empty(m_Player.Exceptions);
-    }
-
-    // the fight of that level, as a sub-level card starts it (SubLevelCardComponent.OnClick), until the player has control
-    void BeginFight(int level, int sublevel)
-    {
-        StartGame();
-        CGameApp.App.gameinfo.CurrentLevel = level;
-        CGameApp.App.gameinfo.CurrentSubLevel = sublevel;
-        BeginAt(CGameApp.Stage.FIGHT);
-        Assert.True(WaitFor(() => CGameStage.Inst.gamestate == CGameStage.eGameState.Normal, 60f), "the fight did not start");
     }
 
     // the upgrade shop before that level, as the result's Next opens it (CGameApp.GoNextStage), after the first visit
@@ -367,20 +364,5 @@ public class ResultTests : GameTest
         hit.Damage = 1000000;
         CGameStage.Inst.MainPlayer.OnHit(hit);
         Assert.True(WaitFor(() => CurrentStage is CUIStageClear, 5f), "no result after death");
-    }
-
-    static bool Shows(string path)
-    {
-        return GameObject.Find(path) != null;
-    }
-
-    static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<UILabel>().text;
-    }
-
-    static string Sprite(string path)
-    {
-        return GameObject.Find(path).GetComponent<UISprite>().spriteName;
     }
 }

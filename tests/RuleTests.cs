@@ -33,7 +33,8 @@ public class RuleTests : GameTest
     [Fact]
     public void Fight_PlayerHitsAMob_ByTheLevel_WeakTypesGoodAndUnhurtable()
     {
-        StartFight(1, 2);
+        StartGame();
+        BeginFight(1, 2);
         CMonsterSystem mobs = CGameStage.Inst.MonsterSystem;
         mobs.AutoSpawnDisabled = true;
         CPlayer player = CGameStage.Inst.MainPlayer;
@@ -132,7 +133,8 @@ public class RuleTests : GameTest
     [Fact]
     public void Tween_LaneChangeReachesTheOtherLaneInItsTime()
     {
-        StartFight(1, 2);
+        StartGame();
+        BeginFight(1, 2);
         CPlayer player = CGameStage.Inst.MainPlayer;
         Assert.Equal(CScene.LineHeight1, player.transform.position.y);
 
@@ -148,14 +150,5 @@ public class RuleTests : GameTest
         Assert.InRange(time, CGlobal.ChangeLineTime - 0.03f, CGlobal.ChangeLineTime + 0.03f);
         Assert.Equal(CGlobal.Line2ScaleValue, player.transform.localScale.x);
         Assert.Empty(m_Player.Exceptions);
-    }
-
-    void StartFight(int level, int sublevel)
-    {
-        StartGame();
-        CGameApp.App.gameinfo.CurrentLevel = level;
-        CGameApp.App.gameinfo.CurrentSubLevel = sublevel;
-        BeginAt(CGameApp.Stage.FIGHT);
-        Assert.True(WaitFor(() => CGameStage.Inst != null && CGameStage.Inst.gamestate == CGameStage.eGameState.Normal, 5f), "no fight");
     }
 }

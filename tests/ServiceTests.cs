@@ -341,10 +341,7 @@ public class ServiceTests : GameTest, IDisposable
     // plays that level to its result: the collection quest filled and the player at the exit
     void ClearLevel(int level, int sublevel)
     {
-        CGameApp.App.gameinfo.CurrentLevel = level;
-        CGameApp.App.gameinfo.CurrentSubLevel = sublevel;
-        BeginAt(CGameApp.Stage.FIGHT);
-        Assert.True(WaitFor(() => CGameStage.Inst != null && CGameStage.Inst.gamestate == CGameStage.eGameState.Normal, 5f), "no fight");
+        BeginFight(level, sublevel);
         int[] items = CGameStage.Inst.QuestSystem.CollectionItemNum;
         for (int i = 0; i < items.Length; ++i)
         {
@@ -353,12 +350,6 @@ public class ServiceTests : GameTest, IDisposable
         CPlayer player = CGameStage.Inst.MainPlayer;
         player.Teleport(CGameStage.Inst.gamelevel.m_Distance + 10f, player.transform.position.y);
         Assert.True(WaitFor(() => CurrentStage is CUIStageClear && ((CUIStageClear)CurrentStage).IsDisplayFinished, 15f), "no result screen");
-    }
-
-    string Text(string path)
-    {
-        GameObject go = GameObject.Find(path);
-        return go != null ? go.GetComponent<UILabel>().text : null;
     }
 
     public new void Dispose()

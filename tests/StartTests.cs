@@ -12,7 +12,7 @@ public class StartTests : GameTest
         Assert.True(WaitFor(() => CGameApp.App.gameui != null && CurrentStage is CUIStageComment, 10f), "no title screen");
 
         Assert.Contains("HUDStart/StartGame", m_Player.Screen());
-        Assert.Matches(new Regex(@"^\S+ 1\.0\.0\n.+\(t\)$"), UnityEngine.GameObject.Find("HUDStart/BuildNoBt/BuildNo").GetComponent<UILabel>().text);
+        Assert.Matches(new Regex(@"^\S+ 1\.0\.0\n.+\(t\)$"), Text("HUDStart/BuildNoBt/BuildNo"));
         Assert.IsType<CUIStageComment>(CurrentStage);
         Assert.Contains(CGlobal.GetStringValue("trial_end").Split('\n')[0], m_Player.Screen());
 

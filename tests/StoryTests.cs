@@ -9,7 +9,7 @@ public class StoryTests : GameTest
     {
         // 4-1 begins with chapter 9 (story id 10)
         StartGame();
-        StartLevel(4, 1);
+        BeginLevel(4, 1);
         CGameStage stage = CGameStage.Inst;
         Assert.True(WaitFor(() => CGameApp.App.StoryScript.isPlaying, 2f), "the chapter did not start");
         Assert.Equal(CGameStage.eGameState.BeginStory, stage.gamestate);
@@ -40,10 +40,10 @@ public class StoryTests : GameTest
     {
         StartGame();
         CGameApp.App.gameinfo.CurrentJobInfo.LevelRecord[3, 0].BeginStoryPlayed = true;
-        StartLevel(4, 1);
+        BeginLevel(4, 1);
         Assert.True(WaitFor(() => CGameApp.App.StoryScript.isPlaying, 2f), "the chapter did not start");
         m_Player.Wait(0.5f);
-        Assert.Equal(CGlobal.GetStringValue("skip"), GameObject.Find("HUDFight/Exit/ExitText").GetComponent<UILabel>().text);
+        Assert.Equal(CGlobal.GetStringValue("skip"), Text("HUDFight/Exit/ExitText"));
 
         Touch("HUDFight/Exit/ExitBt");
         Assert.False(CGameApp.App.StoryScript.isPlaying);
@@ -67,7 +67,7 @@ public class StoryTests : GameTest
 
         // the ending stays behind the result
         Assert.True(WaitFor(() => CurrentStage is CUIStageClear && ((CUIStageClear)CurrentStage).IsDisplayFinished, 60f), "no result after the ending");
-        Assert.Equal(CGlobal.GetStringValue("clear_pass"), GameObject.Find("HUDClear/Message").GetComponent<UILabel>().text);
+        Assert.Equal(CGlobal.GetStringValue("clear_pass"), Text("HUDClear/Message"));
         Assert.True(CGameApp.App.gameinfo.CurrentJobInfo.LevelRecord[4, 9].EndStoryPlayed);
 
         // next: the all-clear pages, with its actors gone
@@ -83,7 +83,7 @@ public class StoryTests : GameTest
 
         // the pages turn by themselves; the share offer is declined, then the main menu
         Assert.True(WaitFor(() => CurrentStage is CUIStageComment, 20f), "the pages did not turn");
-        Assert.Equal(string.Format(CGlobal.GetStringValue("fbpublish_tip_stage"), CGlobal.GameInfoTable.FBClearAllReward), GameObject.Find("HUDComment/Anchor/MainText").GetComponent<UILabel>().text);
+        Assert.Equal(string.Format(CGlobal.GetStringValue("fbpublish_tip_stage"), CGlobal.GameInfoTable.FBClearAllReward), Text("HUDComment/Anchor/MainText"));
         Touch("HUDComment/Anchor/Cancel1");
         Touch("HUDGameOver/MainMenu");
         m_Player.Wait(0.3f);
@@ -109,19 +109,10 @@ public class StoryTests : GameTest
         Assert.Empty(m_Player.Exceptions);
     }
 
-    // the fight of that level, as a sub-level card starts it (SubLevelCardComponent.OnClick)
-    void StartLevel(int level, int sublevel)
-    {
-        CGameApp.App.gameinfo.CurrentLevel = level;
-        CGameApp.App.gameinfo.CurrentSubLevel = sublevel;
-        BeginAt(CGameApp.Stage.FIGHT);
-    }
-
     // 5-10 after its begin story (chapter 12); the player unhurt for a while, as after the special attack
     void BeginLastLevelFight()
     {
-        StartLevel(5, 10);
-        Assert.True(WaitFor(() => CGameStage.Inst.gamestate == CGameStage.eGameState.Normal, 60f), "the fight did not start");
+        BeginFight(5, 10);
         CGameStage.Inst.MainPlayer.GlobalSpInvincibleDuration = 30f;
     }
 
