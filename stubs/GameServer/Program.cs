@@ -7,14 +7,13 @@ namespace GameServer
 {
 	public static class Program
 	{
-		public static int Main(string[] args)
+		public static void Main(string[] args)
 		{
 			int port = (args.Length > 0) ? int.Parse(args[0]) : 0;
 			Server server = new Server();
 			port = server.Start(port);
 			Console.WriteLine("GameServer listening on http://127.0.0.1:{0}/ (rank/update, rank/show, invite/update)", port);
 			Thread.Sleep(Timeout.Infinite);
-			return 0;
 		}
 	}
 }

@@ -21,7 +21,7 @@ using System.Xml.Linq;
 
 namespace GameServer
 {
-	public class Server : IDisposable
+	public class Server
 	{
 		// rank categories: 0 = all stages, 1..5 = one stage (CGlobal.m_MaxStageLevel)
 		const int MaxStageLevel = 5;
@@ -79,11 +79,6 @@ namespace GameServer
 			m_Listener.Close();
 			m_Thread.Join();
 			m_Listener = null;
-		}
-
-		public void Dispose()
-		{
-			Stop();
 		}
 
 		void _Loop()

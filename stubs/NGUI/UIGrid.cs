@@ -30,7 +30,7 @@ public class UIGrid : MonoBehaviour
 		}
 	}
 
-	public void Reposition()
+	void Reposition()
 	{
 		int x = 0;
 		int y = 0;

@@ -8,7 +8,6 @@ public abstract class UITweener : MonoBehaviour
 	public enum Style
 	{
 		Once,
-		Loop,
 		PingPong,
 	}
 
@@ -16,8 +15,6 @@ public abstract class UITweener : MonoBehaviour
 	public float duration = 1f;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
-	// as NGUI: tweens run in real time, also while the game is paused (Time.timeScale 0)
-	public bool ignoreTimeScale = true;
 
 	private float m_Factor = 0f;
 	private float m_Direction = 1f;
@@ -28,26 +25,15 @@ public abstract class UITweener : MonoBehaviour
 		m_RealTime = -1f;
 	}
 
+	// as NGUI: tweens run in real time, also while the game is paused (Time.timeScale 0)
 	void Update()
 	{
-		float delta = Time.deltaTime;
-		if (ignoreTimeScale)
-		{
-			float now = Time.realtimeSinceStartup;
-			delta = m_RealTime < 0f ? Time.deltaTime : now - m_RealTime;
-			m_RealTime = now;
-		}
-		float step = duration > 0f ? delta / duration : 1f;
-		m_Factor += m_Direction * step;
+		float now = Time.realtimeSinceStartup;
+		float delta = m_RealTime < 0f ? Time.deltaTime : now - m_RealTime;
+		m_RealTime = now;
+		m_Factor += m_Direction * (duration > 0f ? delta / duration : 1f);
 
-		if (style == Style.Loop)
-		{
-			if (m_Factor > 1f)
-			{
-				m_Factor -= Mathf.Floor(m_Factor);
-			}
-		}
-		else if (style == Style.PingPong)
+		if (style == Style.PingPong)
 		{
 			if (m_Factor > 1f)
 			{
@@ -61,8 +47,7 @@ public abstract class UITweener : MonoBehaviour
 				m_Direction = -m_Direction;
 			}
 		}
-
-		if (style == Style.Once && (m_Factor > 1f || m_Factor < 0f))
+		else if (m_Factor > 1f || m_Factor < 0f)
 		{
 			m_Factor = Mathf.Clamp01(m_Factor);
 			Sample(m_Factor);
@@ -71,11 +56,9 @@ public abstract class UITweener : MonoBehaviour
 			{
 				eventReceiver.SendMessage(callWhenFinished, this);
 			}
+			return;
 		}
-		else
-		{
-			Sample(m_Factor);
-		}
+		Sample(m_Factor);
 	}
 
 	public void Reset()

@@ -1,6 +1,7 @@
 // Stand-in for the third-party in-game debug console (DebugConsole with watch variables WatchInt / WatchFloat), in
 // the project's variant: commands registered with a priority, and a global hook that sees every command typed.
-// Nothing is drawn; the host's `console <line>` command types a line through Execute.
+// Nothing is drawn, so its log and watch variables go nowhere; the host's `console <line>` command types a line
+// through Execute.
 using System.Collections.Generic;
 
 public class DebugConsole
@@ -22,8 +23,6 @@ public class DebugConsole
 
 	private static Dictionary<string, Command> m_Commands = new Dictionary<string, Command>();
 	private static GlobalCmdCallback m_GlobalCmd = null;
-	private static Dictionary<string, WatchVarBase> m_WatchVars = new Dictionary<string, WatchVarBase>();
-	private static List<string> m_Messages = new List<string>();
 
 	public static void RegisterCommand(string name, int priority, DebugCommand cmd)
 	{
@@ -40,25 +39,17 @@ public class DebugConsole
 
 	public static void Log(string message)
 	{
-		Log(message, MessageTypes.Normal);
 	}
 
 	public static void Log(string message, MessageTypes type)
 	{
-		m_Messages.Add(type == MessageTypes.Error ? "error: " + message : message);
-	}
-
-	public static void RegisterWatchVar(WatchVarBase watchVar)
-	{
-		m_WatchVars[watchVar.Name] = watchVar;
 	}
 
 	public static void UnRegisterWatchVar(string name)
 	{
-		m_WatchVars.Remove(name);
 	}
 
-	// Runs a typed line "name arg1 arg2 ...": the global hook, then the command; logs the answer and returns it.
+	// Runs a typed line "name arg1 arg2 ...": the global hook, then the command; returns the command's answer.
 	public static string Execute(string line)
 	{
 		string[] words = line.Trim().Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
@@ -69,22 +60,17 @@ public class DebugConsole
 		string name = words[0];
 		string[] args = new string[words.Length - 1];
 		System.Array.Copy(words, 1, args, 0, args.Length);
-		Log("> " + line);
 
 		Command command;
 		if (!m_Commands.TryGetValue(name, out command))
 		{
-			string error = string.Format("unknown command: {0}", name);
-			Log(error, MessageTypes.Error);
-			return error;
+			return string.Format("unknown command: {0}", name);
 		}
 		if (m_GlobalCmd != null)
 		{
 			m_GlobalCmd(name, command.m_Priority, args);
 		}
-		string answer = command.m_Handler(args);
-		Log(answer);
-		return answer;
+		return command.m_Handler(args);
 	}
 }
 
@@ -95,7 +81,6 @@ public abstract class WatchVarBase
 	protected WatchVarBase(string name)
 	{
 		m_Name = name;
-		DebugConsole.RegisterWatchVar(this);
 	}
 
 	public string Name

@@ -23,7 +23,7 @@ namespace UnityEngine
             m_Instance = instance;
         }
 
-        static Type FindClass(string className)
+        internal static Type FindClass(string className)
         {
             Type t = Engine.FindType(className);
             if (t == null)
@@ -53,9 +53,20 @@ namespace UnityEngine
             return Wrap<T>(Invoke(methodName, args, true));
         }
 
+        // a static field or property
         public T GetStatic<T>(string fieldName)
         {
-            return Wrap<T>(Read(fieldName, true));
+            FieldInfo f = m_Class.GetField(fieldName, BindingFlags.Public | BindingFlags.Static);
+            if (f != null)
+            {
+                return Wrap<T>(f.GetValue(null));
+            }
+            PropertyInfo p = m_Class.GetProperty(fieldName, BindingFlags.Public | BindingFlags.Static);
+            if (p != null)
+            {
+                return Wrap<T>(p.GetValue(null, null));
+            }
+            throw new Exception("AndroidJavaException: java.lang.NoSuchFieldError: " + m_Class.FullName + "." + fieldName);
         }
 
         public void Dispose()
@@ -98,23 +109,6 @@ namespace UnityEngine
             return true;
         }
 
-        object Read(string fieldName, bool isStatic)
-        {
-            BindingFlags flags = BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
-            object target = isStatic ? null : m_Instance;
-            FieldInfo f = m_Class.GetField(fieldName, flags);
-            if (f != null)
-            {
-                return f.GetValue(target);
-            }
-            PropertyInfo p = m_Class.GetProperty(fieldName, flags);
-            if (p != null)
-            {
-                return p.GetValue(target, null);
-            }
-            throw new Exception("AndroidJavaException: java.lang.NoSuchFieldError: " + m_Class.FullName + "." + fieldName);
-        }
-
         static T Wrap<T>(object result)
         {
             if (typeof(T) == typeof(AndroidJavaObject))
@@ -127,18 +121,8 @@ namespace UnityEngine
 
     public class AndroidJavaClass : AndroidJavaObject
     {
-        public AndroidJavaClass(string className) : base(FindStaticClass(className), null)
+        public AndroidJavaClass(string className) : base(FindClass(className), null)
         {
-        }
-
-        static Type FindStaticClass(string className)
-        {
-            Type t = Engine.FindType(className);
-            if (t == null)
-            {
-                throw new Exception("AndroidJavaException: java.lang.ClassNotFoundException: " + className);
-            }
-            return t;
         }
     }
 }

@@ -1,10 +1,9 @@
-// Stand-in for UnityEngine.Animation and AnimationClip (a blank clip with a name): Play / Stop keep which clip
-// plays (nothing moves).
+// Stand-in for UnityEngine.Animation and AnimationClip (a blank clip with a name): Play keeps which clip plays
+// (nothing moves).
 namespace UnityEngine
 {
     public enum PlayMode
     {
-        StopSameLayer = 0,
         StopAll = 4
     }
 
@@ -21,14 +20,12 @@ namespace UnityEngine
         AnimationClip m_Clip;
         string m_Playing;
 
-        // the default clip
+        // the default clip (a prefab's "clip")
         internal AnimationClip clip
         {
             get { return m_Clip; }
             set { m_Clip = value; }
         }
-
-        internal bool isPlaying { get { return m_Playing != null; } }
 
         // the clip playing now, or null (for the host's `screen`)
         internal string playing { get { return m_Playing; } }
@@ -43,20 +40,10 @@ namespace UnityEngine
             return true;
         }
 
-        internal bool Play(string animation)
+        public bool Play(string animation, PlayMode mode)
         {
             m_Playing = animation;
             return true;
-        }
-
-        public bool Play(string animation, PlayMode mode)
-        {
-            return Play(animation);
-        }
-
-        internal void Stop()
-        {
-            m_Playing = null;
         }
     }
 }

@@ -17,13 +17,11 @@ namespace UnityEngine
         internal static bool s_QuitRequested;
         internal static string s_PersistentDataPath;
         internal static string s_LastURL;
-        static int s_TargetFrameRate = -1;
 
         internal static void Reset()
         {
             s_QuitRequested = false;
             s_LastURL = null;
-            s_TargetFrameRate = -1;
         }
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
@@ -50,11 +48,8 @@ namespace UnityEngine
         // the folder the game was installed in
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 
-        public static int targetFrameRate
-        {
-            get { return s_TargetFrameRate; }
-            set { s_TargetFrameRate = value; }
-        }
+        // kept only: the host runs fixed simulated frames
+        public static int targetFrameRate { get; set; }
 
         public static void Quit()
         {

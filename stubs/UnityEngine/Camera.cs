@@ -6,28 +6,19 @@ namespace UnityEngine
     public enum CameraClearFlags
     {
         Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
+        Depth = 3
     }
 
     public sealed class Camera : Behaviour
     {
-        [SerializeField]
-        bool m_Orthographic;
+        const float NearClipPlane = 0.3f;
+
         [SerializeField]
         float m_OrthographicSize = 5f;
-        [SerializeField]
-        float m_NearClipPlane = 0.3f;
-        [SerializeField]
-        CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
 
-        // the view is worked out as orthographic either way
-        public bool orthographic
-        {
-            get { return m_Orthographic; }
-            set { m_Orthographic = value; }
-        }
+        // kept only: the view is worked out as orthographic either way, and nothing is drawn
+        public bool orthographic { get; set; }
+        public CameraClearFlags clearFlags { get; set; }
 
         public float orthographicSize
         {
@@ -35,15 +26,7 @@ namespace UnityEngine
             set { m_OrthographicSize = value; }
         }
 
-        public CameraClearFlags clearFlags
-        {
-            get { return m_ClearFlags; }
-            set { m_ClearFlags = value; }
-        }
-
-        internal float aspect { get { return (float)pixelWidth / pixelHeight; } }
-        internal int pixelWidth { get { return Screen.width; } }
-        internal int pixelHeight { get { return Screen.height; } }
+        internal float aspect { get { return (float)Screen.width / Screen.height; } }
 
         // viewport (0..1, z = distance in front of the camera) <-> world
         internal Vector3 WorldToViewportPoint(Vector3 position)
@@ -65,18 +48,18 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
 
         internal Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
+            return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
         }
 
         // from the near plane, along the camera's forward
         public Ray ScreenPointToRay(Vector3 position)
         {
-            Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, m_NearClipPlane));
+            Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, NearClipPlane));
             return new Ray(origin, transform.rotation * Vector3.forward);
         }
     }

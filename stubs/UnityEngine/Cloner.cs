@@ -13,29 +13,17 @@ namespace UnityEngine
     {
         internal static Object Instantiate(Object original)
         {
-            if (original is GameObject)
+            if (!(original is GameObject))
             {
-                return CloneTree((GameObject)original);
+                throw new ArgumentException("Instantiate: can't clone " + original);
             }
-            if (original is Component)
-            {
-                Component c = (Component)original;
-                GameObject go = CloneTree(c.gameObject);
-                return go.GetComponents(c.GetType())[Array.IndexOf(c.gameObject.GetComponents(c.GetType()), c)];
-            }
-            if (original is ScriptableObject)
-            {
-                ScriptableObject so = ScriptableObject.CreateInstance(original.GetType());
-                CopyFields(original, so, new Dictionary<Object, Object>());
-                so.name = original.name + "(Clone)";
-                return so;
-            }
-            throw new ArgumentException("Instantiate: can't clone " + original);
+            return CloneTree((GameObject)original);
         }
 
         static GameObject CloneTree(GameObject original)
         {
-            Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceComparer.Instance);
+            // by reference: a destroyed object compares equal to null, and so to any other destroyed one
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
             GameObject root = CloneObject(original, null, map, pairs);
             foreach (KeyValuePair<Component, Component> p in pairs)
@@ -208,21 +196,6 @@ namespace UnityEngine
             return type.IsDefined(typeof(SerializableAttribute), false) && !type.IsAbstract && !type.IsGenericTypeDefinition
                 && !type.IsPrimitive && !type.IsEnum && !typeof(Delegate).IsAssignableFrom(type)
                 && type.Assembly != typeof(object).Assembly && (type.Namespace == null || !type.Namespace.StartsWith("System"));
-        }
-
-        sealed class ReferenceComparer : IEqualityComparer<Object>
-        {
-            internal static readonly ReferenceComparer Instance = new ReferenceComparer();
-
-            public bool Equals(Object x, Object y)
-            {
-                return ReferenceEquals(x, y);
-            }
-
-            public int GetHashCode(Object obj)
-            {
-                return RuntimeHelpers.GetHashCode(obj);
-            }
         }
     }
 }

@@ -2,7 +2,7 @@
 // geometry, with the object's position, rotation and scale).
 namespace UnityEngine
 {
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         [SerializeField]
         internal bool m_Enabled = true;
@@ -15,10 +15,7 @@ namespace UnityEngine
 
         internal Bounds bounds { get { return WorldBounds(transform, LocalBox()); } }
 
-        internal virtual Bounds LocalBox()
-        {
-            return new Bounds(Vector3.zero, Vector3.zero);
-        }
+        internal abstract Bounds LocalBox();
 
         // the first point where the ray enters the box, within maxDistance
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)

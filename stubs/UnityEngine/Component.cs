@@ -33,8 +33,8 @@ namespace UnityEngine
         }
 
         public Collider collider { get { return m_GameObject.collider; } }
-        public Renderer renderer { get { return m_GameObject.renderer; } }
-        public Camera camera { get { return m_GameObject.camera; } }
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+        public Camera camera { get { return GetComponent<Camera>(); } }
 
         public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() where T : Component { return m_GameObject.GetComponents<T>(); }

@@ -72,7 +72,6 @@ namespace UnityEngine
             {
                 s_Constructing = outer;
             }
-            c.m_GameObject = go;
             go.m_Components.Add(c);
             return c;
         }
@@ -374,9 +373,9 @@ namespace UnityEngine
             Time.s_DeltaTime = Time.FrameStep * Time.timeScale;
             Time.s_Time += Time.s_DeltaTime;
 
-            while (s_FixedTime + Time.fixedDeltaTime <= Time.s_Time + 1E-06)
+            while (s_FixedTime + Time.FrameStep <= Time.s_Time + 1E-06)
             {
-                s_FixedTime += Time.fixedDeltaTime;
+                s_FixedTime += Time.FrameStep;
                 Time.s_InFixedStep = true;
                 try
                 {

@@ -19,10 +19,6 @@ namespace UnityEngine
         internal bool m_Active = true;
         internal bool m_InScene;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, true)
         {
         }
@@ -57,8 +53,6 @@ namespace UnityEngine
         }
 
         public Collider collider { get { return GetComponent<Collider>(); } }
-        internal Renderer renderer { get { return GetComponent<Renderer>(); } }
-        internal Camera camera { get { return GetComponent<Camera>(); } }
 
         internal Component GetComponent(Type type)
         {
@@ -105,15 +99,7 @@ namespace UnityEngine
 
         internal T[] GetComponents<T>() where T : Component
         {
-            List<T> found = new List<T>();
-            foreach (Component c in m_Components)
-            {
-                if (c is T)
-                {
-                    found.Add((T)c);
-                }
-            }
-            return found.ToArray();
+            return Array.ConvertAll(GetComponents(typeof(T)), c => (T)c);
         }
 
         // this object and its children, depth first; only active objects
@@ -159,13 +145,7 @@ namespace UnityEngine
         {
             if (m_Active || includeInactive)
             {
-                foreach (Component c in m_Components)
-                {
-                    if (type.IsInstanceOfType(c))
-                    {
-                        found.Add(c);
-                    }
-                }
+                found.AddRange(GetComponents(type));
             }
             foreach (Transform child in m_Transform.m_Children)
             {
@@ -203,14 +183,13 @@ namespace UnityEngine
             }
         }
 
-        // "name" anywhere, "a/b" a child b of an object a, "/a/b" from a root; only active objects are found
+        // "name" anywhere, "a/b" a child b of an object a; only active objects are found
         public static GameObject Find(string name)
         {
-            bool fromRoot = name.StartsWith("/");
             string[] parts = name.Trim('/').Split('/');
             foreach (GameObject go in Engine.AllObjects())
             {
-                if (go.m_Active && !go.m_Destroyed && go.MatchesPath(parts, fromRoot))
+                if (go.m_Active && !go.m_Destroyed && go.MatchesPath(parts))
                 {
                     return go;
                 }
@@ -218,7 +197,7 @@ namespace UnityEngine
             return null;
         }
 
-        bool MatchesPath(string[] parts, bool fromRoot)
+        bool MatchesPath(string[] parts)
         {
             Transform t = m_Transform;
             for (int i = parts.Length - 1; i >= 0; i--)
@@ -229,7 +208,7 @@ namespace UnityEngine
                 }
                 t = t.m_Parent;
             }
-            return !fromRoot || t == null;
+            return true;
         }
     }
 }

@@ -16,21 +16,10 @@ namespace UnityEngine
             m_Height = height;
         }
 
-        public Rect(Rect source)
-        {
-            m_XMin = source.m_XMin;
-            m_YMin = source.m_YMin;
-            m_Width = source.m_Width;
-            m_Height = source.m_Height;
-        }
-
-        public float x { get { return m_XMin; } set { m_XMin = value; } }
-        public float y { get { return m_YMin; } set { m_YMin = value; } }
-        public float width { get { return m_Width; } set { m_Width = value; } }
-        public float height { get { return m_Height; } set { m_Height = value; } }
-        public override bool Equals(object other) { return other is Rect && m_XMin == ((Rect)other).m_XMin && m_YMin == ((Rect)other).m_YMin && m_Width == ((Rect)other).m_Width && m_Height == ((Rect)other).m_Height; }
-        public override int GetHashCode() { return m_XMin.GetHashCode() ^ (m_Width.GetHashCode() << 2) ^ (m_YMin.GetHashCode() >> 2) ^ (m_Height.GetHashCode() >> 1); }
-        public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
+        public float x { get { return m_XMin; } }
+        public float y { get { return m_YMin; } }
+        public float width { get { return m_Width; } }
+        public float height { get { return m_Height; } }
     }
 
     public struct Bounds
@@ -44,9 +33,9 @@ namespace UnityEngine
             m_Extents = size * 0.5f;
         }
 
-        internal Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-        public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
+        internal Vector3 center { get { return m_Center; } }
+        public Vector3 size { get { return m_Extents * 2f; } }
+        public Vector3 extents { get { return m_Extents; } }
         internal Vector3 min { get { return m_Center - m_Extents; } }
         internal Vector3 max { get { return m_Center + m_Extents; } }
 
@@ -66,8 +55,6 @@ namespace UnityEngine
             Encapsulate(bounds.min);
             Encapsulate(bounds.max);
         }
-
-        public override string ToString() { return string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents); }
     }
 
     public struct Ray
@@ -81,10 +68,8 @@ namespace UnityEngine
             m_Direction = direction.normalized;
         }
 
-        internal Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-        internal Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-
-        public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", m_Origin, m_Direction); }
+        internal Vector3 origin { get { return m_Origin; } }
+        internal Vector3 direction { get { return m_Direction; } }
     }
 
     public struct RaycastHit

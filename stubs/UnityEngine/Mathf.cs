@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         internal const float PI = 3.14159274f;
         internal const float Deg2Rad = PI / 180f;
-        internal const float Rad2Deg = 180f / PI;
 
         public static float Abs(float f) { return System.Math.Abs(f); }
         public static int Abs(int value) { return System.Math.Abs(value); }
@@ -16,18 +15,11 @@ namespace UnityEngine
         internal static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
         internal static float Sin(float f) { return (float)System.Math.Sin(f); }
         internal static float Cos(float f) { return (float)System.Math.Cos(f); }
-        internal static float Asin(float f) { return (float)System.Math.Asin(f); }
-        internal static float Atan2(float y, float x) { return (float)System.Math.Atan2(y, x); }
         public static float Floor(float f) { return (float)System.Math.Floor(f); }
-
-        internal static float Clamp(float value, float min, float max)
-        {
-            return value < min ? min : (value > max ? max : value);
-        }
 
         public static float Clamp01(float value)
         {
-            return Clamp(value, 0f, 1f);
+            return value < 0f ? 0f : (value > 1f ? 1f : value);
         }
     }
 

@@ -68,22 +68,22 @@ namespace UnityEngine
         internal string m_MethodName;
         internal Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
-        internal object m_Wait;
-        internal int m_ResumeFrame;
-        internal double m_ResumeTime;
+        // what the last yield waits for: the next frame, and for a WaitForSeconds its time too
+        int m_ResumeFrame;
+        double m_ResumeTime;
 
         internal Coroutine()
         {
         }
 
-        // runs the routine until it waits; true once it has ended
-        internal bool Step()
+        // runs the routine until it waits or ends
+        internal void Step()
         {
             while (!m_Done)
             {
-                if (!Ready())
+                if (Time.frameCount < m_ResumeFrame || Time.s_Time < m_ResumeTime - 1E-09)
                 {
-                    return false;
+                    return;
                 }
                 IEnumerator top = m_Stack.Peek();
                 bool more;
@@ -93,11 +93,11 @@ namespace UnityEngine
                 }
                 catch (System.Exception e)
                 {
+                    Engine.s_Exceptions.Add(e);
                     Debug.LogException(e);
                     m_Done = true;
                     break;
                 }
-                m_Wait = null;
                 if (!more)
                 {
                     m_Stack.Pop();
@@ -113,31 +113,9 @@ namespace UnityEngine
                     m_Stack.Push((IEnumerator)current);
                     continue;
                 }
-                m_Wait = current;
                 m_ResumeFrame = Time.frameCount + 1;
-                if (current is WaitForSeconds)
-                {
-                    m_ResumeTime = Time.s_Time + ((WaitForSeconds)current).m_Seconds;
-                }
+                m_ResumeTime = current is WaitForSeconds ? Time.s_Time + ((WaitForSeconds)current).m_Seconds : 0;
             }
-            return true;
-        }
-
-        bool Ready()
-        {
-            if (m_Wait == null && m_ResumeFrame == 0)
-            {
-                return true;
-            }
-            if (Time.frameCount < m_ResumeFrame)
-            {
-                return false;
-            }
-            if (m_Wait is WaitForSeconds)
-            {
-                return Time.s_Time >= m_ResumeTime - 1E-09;
-            }
-            return true;
         }
     }
 }

@@ -3,10 +3,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        static int s_NextInstanceID = 1;
-
         string m_Name = string.Empty;
-        int m_InstanceID = s_NextInstanceID++;
         internal bool m_Destroyed;
 
         public string name
@@ -60,9 +57,10 @@ namespace UnityEngine
             return this == (Object)other;
         }
 
+        // one per object, whatever its name
         public override int GetHashCode()
         {
-            return m_InstanceID;
+            return base.GetHashCode();
         }
 
         public override string ToString()
@@ -70,7 +68,7 @@ namespace UnityEngine
             return name + " (" + GetType().FullName + ")";
         }
 
-        // a deep copy: a GameObject with its children and components, a component's whole GameObject, or an asset
+        // a deep copy of a GameObject with its children and components (the game clones only loaded prefabs)
         public static Object Instantiate(Object original)
         {
             return Cloner.Instantiate(original);
@@ -85,6 +83,5 @@ namespace UnityEngine
             }
             Engine.QueueDestroy(obj);
         }
-
     }
 }

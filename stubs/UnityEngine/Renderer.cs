@@ -9,7 +9,7 @@ namespace UnityEngine
             get
             {
                 MeshFilter filter = GetComponent<MeshFilter>();
-                Mesh mesh = filter != null ? filter.sharedMesh : null;
+                Mesh mesh = filter != null ? filter.mesh : null;
                 return Collider.WorldBounds(transform, mesh != null ? mesh.bounds : new Bounds(Vector3.zero, Vector3.zero));
             }
         }
@@ -24,39 +24,16 @@ namespace UnityEngine
         [SerializeField]
         Mesh m_Mesh;
 
-        // as Unity: this object's own copy of the mesh
+        // the game's batchers make their own mesh in the scene (a prefab holds none), so none is shared
         public Mesh mesh
         {
-            get
-            {
-                if (m_Mesh != null && m_Mesh.m_Owner != this)
-                {
-                    Mesh copy = new Mesh();
-                    copy.bounds = m_Mesh.bounds;
-                    m_Mesh = copy;
-                }
-                if (m_Mesh != null)
-                {
-                    m_Mesh.m_Owner = this;
-                }
-                return m_Mesh;
-            }
-            set
-            {
-                m_Mesh = value;
-                if (value != null)
-                {
-                    value.m_Owner = this;
-                }
-            }
+            get { return m_Mesh; }
+            set { m_Mesh = value; }
         }
-
-        internal Mesh sharedMesh { get { return m_Mesh; } }
     }
 
     public sealed class Mesh : Object
     {
-        internal MeshFilter m_Owner;
         Bounds m_Bounds;
 
         public Bounds bounds

@@ -11,7 +11,6 @@ namespace UnityEngine
         internal static int s_FrameCount;
         internal static bool s_InFixedStep;
         static float s_TimeScale = 1f;
-        static float s_FixedDeltaTime = FrameStep;
 
         internal static void Reset()
         {
@@ -20,7 +19,6 @@ namespace UnityEngine
             s_FrameCount = 0;
             s_InFixedStep = false;
             s_TimeScale = 1f;
-            s_FixedDeltaTime = FrameStep;
         }
 
         public static float time { get { return (float)s_Time; } }
@@ -28,16 +26,14 @@ namespace UnityEngine
         // real time: one frame step per frame, whatever timeScale is (NGUI's tweens run on it)
         public static float realtimeSinceStartup { get { return s_FrameCount * FrameStep; } }
 
-        // inside FixedUpdate this is fixedDeltaTime, as in Unity
-        public static float deltaTime { get { return s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime; } }
+        // inside FixedUpdate this is the fixed step, as in Unity
+        public static float deltaTime { get { return s_InFixedStep ? FrameStep : s_DeltaTime; } }
 
         public static float timeScale
         {
             get { return s_TimeScale; }
             set { s_TimeScale = value < 0f ? 0f : value; }
         }
-
-        internal static float fixedDeltaTime { get { return s_FixedDeltaTime; } }
 
         internal static int frameCount { get { return s_FrameCount; } }
     }

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public enum Space
     {
-        World,
         Self
     }
 
@@ -38,7 +37,6 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles
         {
-            get { return m_LocalRotation.eulerAngles; }
             set { m_LocalRotation = Quaternion.Euler(value); }
         }
 
@@ -76,8 +74,7 @@ namespace UnityEngine
                 SetParentKeepLocal(value);
                 position = worldPosition;
                 rotation = worldRotation;
-                Vector3 parentScale = m_Parent == null ? Vector3.one : m_Parent.lossyScale;
-                m_LocalScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
+                m_LocalScale = Divide(worldScale, m_Parent == null ? Vector3.one : m_Parent.lossyScale);
             }
         }
 
@@ -115,7 +112,7 @@ namespace UnityEngine
         }
 
         // a child by name or by "a/b" path below this one, active or not
-        internal Transform Find(string name)
+        public Transform FindChild(string name)
         {
             Transform t = this;
             foreach (string part in name.Split('/'))
@@ -138,36 +135,20 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string name)
-        {
-            return Find(name);
-        }
-
+        // about the object's own axes (Space.Self, the only space the game gives)
         public void Translate(Vector3 translation)
         {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            if (relativeTo == Space.World)
-            {
-                position += translation;
-            }
-            else
-            {
-                position += TransformDirection(translation);
-            }
+            position += rotation * translation;
         }
 
         public void Translate(float x, float y, float z)
         {
-            Translate(new Vector3(x, y, z), Space.Self);
+            Translate(new Vector3(x, y, z));
         }
 
         public void Translate(float x, float y, float z, Space relativeTo)
         {
-            Translate(new Vector3(x, y, z), relativeTo);
+            Translate(new Vector3(x, y, z));
         }
 
         // about the object's own axes
@@ -190,21 +171,20 @@ namespace UnityEngine
         internal Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 v = m_Parent == null ? position : m_Parent.InverseTransformPoint(position);
-            v = Quaternion.Inverse(m_LocalRotation) * (v - m_LocalPosition);
-            return new Vector3(Divide(v.x, m_LocalScale.x), Divide(v.y, m_LocalScale.y), Divide(v.z, m_LocalScale.z));
-        }
-
-        internal Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
+            return Divide(Quaternion.Inverse(m_LocalRotation) * (v - m_LocalPosition), m_LocalScale);
         }
 
         // a direction with scale (for collider rays)
         internal Vector3 InverseTransformVector(Vector3 vector)
         {
             Vector3 v = m_Parent == null ? vector : m_Parent.InverseTransformVector(vector);
-            v = Quaternion.Inverse(m_LocalRotation) * v;
-            return new Vector3(Divide(v.x, m_LocalScale.x), Divide(v.y, m_LocalScale.y), Divide(v.z, m_LocalScale.z));
+            return Divide(Quaternion.Inverse(m_LocalRotation) * v, m_LocalScale);
+        }
+
+        // each part by its scale; a zero scale gives zero
+        static Vector3 Divide(Vector3 value, Vector3 scale)
+        {
+            return new Vector3(Divide(value.x, scale.x), Divide(value.y, scale.y), Divide(value.z, scale.z));
         }
 
         static float Divide(float value, float scale)

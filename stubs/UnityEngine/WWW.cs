@@ -20,11 +20,6 @@ namespace UnityEngine
         {
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, url);
             request.Content = form.Content();
-            Send(request);
-        }
-
-        void Send(HttpRequestMessage request)
-        {
             try
             {
                 using (HttpResponseMessage response = s_Client.Send(request))

@@ -23,9 +23,6 @@ namespace UnityPlayer
         // where the game keeps its save (default: UNITY_PERSISTENT_DATA_PATH, else a folder under the home folder)
         public string PersistentDataPath;
 
-        // the Resources folder (default: UNITY_RESOURCES, else Assets/Resources beside the program)
-        public string ResourcesRoot;
-
         public Player() : this(System.Console.Out)
         {
         }
@@ -50,7 +47,6 @@ namespace UnityPlayer
         {
             Engine.Reset();
             Debug.s_Out = m_Out;
-            Resources.s_Root = ResourcesRoot;
             Application.s_PersistentDataPath = PersistentDataPath;
             AudioSource.s_OneShots.Clear();
             m_Quit = false;
@@ -466,7 +462,7 @@ namespace UnityPlayer
                 RaycastHit hit;
                 foreach (Collider c in go.GetComponents<Collider>())
                 {
-                    if (c.enabled && c.Raycast(ray, out hit, float.MaxValue) && hit.distance <= bestDistance && IsUI(go))
+                    if (c.Raycast(ray, out hit, float.MaxValue) && hit.distance <= bestDistance && IsUI(go))
                     {
                         best = go;
                         bestDistance = hit.distance;

@@ -1,7 +1,7 @@
 // Stand-in for 2D Toolkit's tk2dAnimatedSprite: plays the clips of its tk2dSpriteAnimation (anim). Each Update
 // advances the clip by Time.deltaTime at the clip's fps (unless Paused), shows the frame's sprite (and builds it), calls
 // animationEventDelegate for every frame reached whose triggerEvent is set, and at the end of a Once clip stops on
-// its last frame and calls animationCompleteDelegate. Loop clips start again, Single ones hold their one frame.
+// its last frame and calls animationCompleteDelegate. Loop clips start again.
 using UnityEngine;
 
 public class tk2dAnimatedSprite : tk2dSprite
@@ -37,7 +37,7 @@ public class tk2dAnimatedSprite : tk2dSprite
 	{
 		if (playAutomatically)
 		{
-			Play(clipId);
+			Play(clipId, 0f);
 		}
 	}
 
@@ -56,11 +56,6 @@ public class tk2dAnimatedSprite : tk2dSprite
 		Play(GetClipIdByName(name), clipStartTime);
 	}
 
-	public void Play(int id)
-	{
-		Play(id, 0f);
-	}
-
 	// An unknown clip (id -1, or no anim) plays nothing.
 	public void Play(int id, float clipStartTime)
 	{
@@ -69,11 +64,7 @@ public class tk2dAnimatedSprite : tk2dSprite
 			return;
 		}
 		clipId = id;
-		Play(anim.clips[id], clipStartTime);
-	}
-
-	public void Play(tk2dSpriteAnimationClip clip, float clipStartTime)
-	{
+		tk2dSpriteAnimationClip clip = anim.clips[id];
 		m_CurrentClip = clip;
 		m_bPlaying = true;
 		++m_PlayCount;
@@ -103,11 +94,6 @@ public class tk2dAnimatedSprite : tk2dSprite
 		int count = clip.frames.Length;
 		if (count == 0)
 		{
-			return;
-		}
-		if (clip.wrapMode == tk2dSpriteAnimationClip.WrapMode.Single)
-		{
-			_FireEvents(clip, 0);
 			return;
 		}
 		m_ClipTime += Time.deltaTime * clip.fps;

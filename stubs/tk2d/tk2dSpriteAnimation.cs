@@ -28,7 +28,6 @@ public class tk2dSpriteAnimationClip
 	{
 		Loop,
 		Once,
-		Single,
 	}
 
 	public string name = "";

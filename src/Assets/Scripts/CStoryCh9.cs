@@ -20,8 +20,6 @@ public class CStoryCh9 : CStoryInterface
         Hero = 0,
     }
 
-    private string m_Hero1;
-
     public CStoryCh9(int arg = 0)
     {
         m_StorySound = new CStorySound();
@@ -42,23 +40,8 @@ public class CStoryCh9 : CStoryInterface
     {
         m_StoryCam.Teleport(0);
 
-        if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_FIGHTER)
-        {
-            m_Hero1 = "pc1";
-        }
-        else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_ARCHER)
-        {
-            m_Hero1 = "pc2";
-        }
-        else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE)
-        {
-            m_Hero1 = "pc3";
-        }
-        else
-        {
-            m_Hero1 = "pc" + ((int)CGameApp.App.gameinfo.CurrentJob + 1).ToString();
-        }
-        m_StoryObj.Spawn(CStoryObj.eType.PLAYER, m_Hero1, -100, true, true, 180);
+        string hero1 = "pc" + ((int)CGameApp.App.gameinfo.CurrentJob + 1).ToString();
+        m_StoryObj.Spawn(CStoryObj.eType.PLAYER, hero1, -100, true, true, 180);
 
         m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "51", 330, true, true, 150);
         m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "6", 385, true, true, 150);

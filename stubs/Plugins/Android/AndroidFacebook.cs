@@ -53,15 +53,7 @@ namespace com.fbplugin
 		void _Answer(string method, string arg)
 		{
 			GameObject obj = GameObject.Find("Facebook");
-			if (obj == null)
-			{
-				return;
-			}
-			if (arg == null)
-			{
-				obj.SendMessage(method);
-			}
-			else
+			if (obj != null)
 			{
 				obj.SendMessage(method, arg);
 			}

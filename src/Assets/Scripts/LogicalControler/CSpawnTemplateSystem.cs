@@ -50,7 +50,7 @@ public class CSpawnTemplateSystem
 
     public void Update(float dt)
     {
-        if (!m_bEnabled || m_MobSys == null)
+        if (!m_bEnabled)
             return;
 
         m_TimeCount += dt;

@@ -1,12 +1,11 @@
 using System.Collections.Generic;
 
-// 商城的一個商品, 價錢與幣別由 CIAP 從商店取得後更新
+// 商城的一個商品
 public class CIAPSellUnit
 {
     public enum eType
     {
         Diamond,
-        Gold,
     }
 
     public CIAPSellUnit(string iapName, string name, eType type, int amount, float price, string currencyName)
@@ -47,14 +46,12 @@ public class CIAPSellUnit
     public float Price
     {
         get { return m_Price; }
-        set { m_Price = value; }
     }
 
     private string m_CurrencyName;
     public string CurrencyName
     {
         get { return m_CurrencyName; }
-        set { m_CurrencyName = value; }
     }
 }
 
