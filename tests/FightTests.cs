@@ -153,6 +153,15 @@ public class FightTests : GameTest
         string screen = m_Player.Screen();
         Assert.Contains(LevelCard + "/Clear ", screen);
         Assert.Equal(4, Count(screen, LevelCard + "/GrayBox "));
+
+        // the mage charges on the sword button too
+        CGameApp.App.gameinfo.CurrentJob = CFight.eJOB.JOB_MAGE;
+        BeginFight(1, 2);
+        player = CGameStage.Inst.MainPlayer;
+        ammo = player.FightAttr.AmmoNum;
+        m_Player.Touch("HUDFight/AttackShort", CGlobal.PCJobTable.m_ChargeTime + 0.2f);
+        Assert.Equal(CCharacter.ePoseState.CHARGEATTACK, player.PoseState);
+        Assert.Equal(ammo - player.FightAttr.GetSkill(CFight.eAttackType.ATKTYPE_CHARGE, false).m_AmmoCost, player.FightAttr.AmmoNum);
         Assert.Empty(m_Player.Exceptions);
     }
 

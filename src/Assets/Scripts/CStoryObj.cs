@@ -703,6 +703,10 @@ public class CStoryObj
         {
             m_BossSystem.Update();
         }            
+
+        // Update hurt text
+        if (m_HurtText != null)
+            m_HurtText.Update();
     }
 #endregion
 }
