@@ -32,6 +32,19 @@ public class StoryTests : GameTest
         float x = stage.MainPlayer.transform.position.x;
         Touch("HUDFight/MoveRight", 1f);
         Assert.True(stage.MainPlayer.transform.position.x > x + 50f, "the player does not move after the chapter");
+
+        // a story's monster of a kind the monster table lacks is left out; the pointing arrow turns as told each time
+        CStoryObj storyObj = new CStoryObj();
+        storyObj.Spawn(CStoryObj.eType.MONSTER, "0", x, true, true);
+        Assert.Null(storyObj.getObj(CStoryObj.eType.MONSTER, 0));
+        storyObj.ShowPointArrow(x, 0f, 0f, true, CStoryObj.eArrowDir.RIGHT);
+        Transform arrow = GameObject.Find("ArrowPoint(Clone)").transform;
+        Quaternion right = arrow.localRotation;
+        storyObj.ShowPointArrow(x, 0f, 0f, true, CStoryObj.eArrowDir.RIGHT);
+        Assert.Equal(right, arrow.localRotation);
+        storyObj.ShowPointArrow(x, 0f, 0f, true, CStoryObj.eArrowDir.DOWN);
+        Assert.Equal(Quaternion.identity, arrow.localRotation);
+        storyObj.DestroyPointArrow();
         Assert.Empty(m_Player.Exceptions);
     }
 

@@ -261,16 +261,16 @@ public class CStoryObj
             if (m_MonsterID < m_ActorNum)
             {
                 int storyid = m_MonsterSystem.Spawn(oid, posX, firstLine, false);
-                m_MonsterSystem.Get(storyid).FaceTo(faceRight);
-                m_MonsterSystem.Get(storyid).DisableAI = true;
-                m_MonsterSystem.Get(storyid).show = bShow;
-                m_MonsterSystem.Get(storyid).Collidable = false;
 
                 if (storyid >= 0)
                 {
                     CMonster pMonster = m_MonsterSystem.Get(storyid);
                     if (pMonster != null)
                     {
+                        pMonster.FaceTo(faceRight);
+                        pMonster.DisableAI = true;
+                        pMonster.show = bShow;
+                        pMonster.Collidable = false;
                         m_MonsterList[m_MonsterID] = m_MonsterSystem.Get(storyid);
                         m_MonsterList[m_MonsterID].Speed = moveSpeed;
                         m_MonsterID++;
@@ -452,6 +452,7 @@ public class CStoryObj
         m_PointArrowObj.SetActiveRecursively(true);
         if (!shadow)    m_ShadowObj.active = false;
         m_PointArrowObj.transform.position = new Vector3(x, y, z);
+        m_PointArrowObj.transform.localRotation = Quaternion.identity;
 
         if (dir == eArrowDir.UP)
             m_PointArrowObj.transform.Rotate(Vector3.forward, 180);
