@@ -47,6 +47,15 @@ public class SaveTests : GameTest
         Assert.False(mage.LevelRecord[1, 9].EndStoryPlayed);
         Assert.Equal(0, info.JobInfo[(int)eJOB.JOB_FIGHTER].GetLevelScore(2, 10));
         Assert.Empty(m_Player.Exceptions);
+
+        // a save cut short in the ID after the name (an interrupted write): the next start begins anew
+        string path = System.IO.Path.Combine(m_SaveFolder, CGameInfo.m_SaveFileName);
+        byte[] save = System.IO.File.ReadAllBytes(path);
+        System.IO.File.WriteAllBytes(path, save[..(save.AsSpan().IndexOf(rankID.ToByteArray()) + 8)]);
+        StartGame();
+        Assert.NotEqual(rankID, CGameApp.App.gameinfo.RankID);
+        Assert.Equal(CGlobal.GameInfoTable.InitDiamond, CGameApp.App.gameinfo.Diamond);
+        Assert.Empty(m_Player.Exceptions);
     }
 
     [Fact]

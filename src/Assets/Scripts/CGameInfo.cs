@@ -127,7 +127,11 @@ public class CGameInfo
                 header.Load(br);
 
                 m_Name = br.ReadString();
-                m_RankID = new Guid(br.ReadBytes(16));
+                byte[] rankID = br.ReadBytes(16);
+                // a file cut short here fails the load as the other reads do
+                if (rankID.Length < 16)
+                    throw new EndOfStreamException();
+                m_RankID = new Guid(rankID);
                 m_Diamond = br.ReadInt32();
                 m_GetDiamondSys = br.ReadInt32();
                 m_GetDiamondDev = br.ReadInt32();
