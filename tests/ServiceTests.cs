@@ -98,6 +98,14 @@ public class ServiceTests : GameTest, IDisposable
         Touch(DialogOK);
         Touch(Card + "0");
         Assert.Equal(CGlobal.GetStringValue("daily_received"), Text(DialogText));
+        Touch(DialogOK);
+
+        // the server out of reach: the waiting ends and the player is told
+        m_Server.Stop();
+        Touch(Card + "0");
+        Assert.Equal(CGlobal.GetStringValue("timeout"), Text(DialogText));
+        Touch(DialogOK);
+        Assert.False(((CUIStageIAP)CurrentStage).IsWaiting());
 
         StartAs(null, 0, 0);
         Assert.Equal(101, CGameApp.App.gameinfo.Diamond);

@@ -317,6 +317,7 @@ public class Inviter : MonoBehaviour {
 		
 		if ( UpdateWWW.error != null ) {
 			Debug.Log(UpdateWWW.error);
+			_DailyRewardFail();
 		} else {
 			XmlReader reader = XmlReader.Create(new StringReader(UpdateWWW.text));
 			while ( reader.Read() ) {
@@ -341,9 +342,21 @@ public class Inviter : MonoBehaviour {
 					}
 
 				} else if ( reader.LocalName == "errorcode" ) {
+					_DailyRewardFail();
 				}
 			}
 		}
+	}
+
+	// the daily reward request failed: the waiting ends and the player is told, as when it times out
+	void _DailyRewardFail()
+	{
+		CUIStageIAP stage = CGameApp.App.gameui.currentstage as CUIStageIAP;
+		if( stage != null )
+		{
+			stage.EnableWaiting(false);
+		}
+		CUIUtil._ShowInfo( CGlobal.GetStringValue("timeout") );
 	}
 
 	void Update () {
