@@ -70,7 +70,7 @@ public class Inviter : MonoBehaviour {
 		form.AddField("querykey", "QUERY_KEY;get");
 		form.AddField("name", m_Info.Name);
 		bw.Write(m_Info.RankID.ToByteArray(), 0, 16);
-		form.AddBinaryData( "getdata", ms.GetBuffer() );
+		form.AddBinaryData( "getdata", ms.ToArray() );
 		string updateurl = null;
 		if( m_bDebug )
 		{
@@ -148,7 +148,7 @@ public class Inviter : MonoBehaviour {
 		form.AddField("inviteid", m_InviteID);
 		form.AddField("deviceid", _GetDeviceID());
 		bw.Write(m_Info.RankID.ToByteArray(), 0, 16);
-		form.AddBinaryData( "invitedata", ms.GetBuffer() );
+		form.AddBinaryData( "invitedata", ms.ToArray() );
 		string updateurl = null;
 		if( m_bDebug )
 		{
@@ -223,7 +223,7 @@ public class Inviter : MonoBehaviour {
 		form.AddField("name", m_Info.Name);
 		form.AddField("inputinviteid", inputid);
 		bw.Write(m_Info.RankID.ToByteArray(), 0, 16);
-		form.AddBinaryData( "inputdata", ms.GetBuffer() );
+		form.AddBinaryData( "inputdata", ms.ToArray() );
 		string updateurl = null;
 		if( m_bDebug )
 		{
@@ -299,7 +299,7 @@ public class Inviter : MonoBehaviour {
 		form.AddField("name", m_Info.Name);
 		form.AddField("deviceid", _GetDeviceID());
 		bw.Write(m_Info.RankID.ToByteArray(), 0, 16);
-		form.AddBinaryData( "dailydata", ms.GetBuffer() );
+		form.AddBinaryData( "dailydata", ms.ToArray() );
 		string updateurl = null;
 		if( m_bDebug )
 		{

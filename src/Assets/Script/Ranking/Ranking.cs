@@ -104,7 +104,7 @@ public class Ranking : MonoBehaviour {
 		}
 		_AppendLogInfo( bw );
 
-		form.AddBinaryData( "data", ms.GetBuffer() );
+		form.AddBinaryData( "data", ms.ToArray() );
 
 		string updateurl = null;
 		if( !m_bDebug )
