@@ -228,7 +228,11 @@ public class Ranking : MonoBehaviour {
 				showurl = CGlobal.ConfigTable.URL_Rank_ShowDebug;
 			}
 			m_QueryWWW = new WWW(showurl, form);
+			WWW queryWWW = m_QueryWWW;
 			yield return m_QueryWWW;
+			// m_QueryWWW cleared by CancelQuery (or taken by a later query): this query ends and shows nothing
+			if( m_QueryWWW != queryWWW )
+				yield break;
 			
 			if ( m_QueryWWW.error != null ) {
 				Debug.Log(m_QueryWWW.error);
@@ -263,6 +267,8 @@ public class Ranking : MonoBehaviour {
 				}
 
 				yield return new WaitForSeconds(0.5f);
+				if( m_QueryWWW != queryWWW )
+					yield break;
 				
 				CUIStageRank stage = CGameApp.App.gameui.currentstage as CUIStageRank;
 				if( stage != null )
@@ -321,6 +327,8 @@ public class Ranking : MonoBehaviour {
 	
 	public void CancelQuery() {
 		StopCoroutine("QueryRank");
+		// the queries are started from an enumerator, which the stop by name does not reach: QueryRank ends on this
+		m_QueryWWW = null;
 	}
 	
 	private void _AppendLogInfo(BinaryWriter bw1) {
