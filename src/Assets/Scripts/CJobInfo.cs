@@ -656,17 +656,19 @@ public class CJobInfo
       {
           for (int j = 0; j < count2; j++)
           {
-              m_LevelRecord[i, j].Score = br.ReadInt32();
-              m_LevelRecord[i, j].Star = br.ReadInt32();
+              // levels the current game no longer has are read past
+              CLevelRecord record = (i < CGlobal.m_MaxStageLevel && j < CGlobal.m_MaxStageSubLevel) ? m_LevelRecord[i, j] : new CLevelRecord();
+              record.Score = br.ReadInt32();
+              record.Star = br.ReadInt32();
 
               if (header.m_BuildNo.IsNewerThan(0, 0, 12))
               {
-                  m_LevelRecord[i, j].ClearCount = br.ReadInt32();
+                  record.ClearCount = br.ReadInt32();
               }
               if (header.m_BuildNo.IsNewerThan(0, 0, 13))
               {
-                  m_LevelRecord[i, j].BeginStoryPlayed = br.ReadBoolean();
-                  m_LevelRecord[i, j].EndStoryPlayed = br.ReadBoolean();
+                  record.BeginStoryPlayed = br.ReadBoolean();
+                  record.EndStoryPlayed = br.ReadBoolean();
               }
           }
       }
