@@ -207,7 +207,7 @@ public class CFacebook
 
         CDialogSet Dialog = new CDialogSet(CDialogSet.eType.OK);
         Dialog.OnOK     = new System.Action<CDialogHandler>(_OnErrorOK);
-        Dialog.Text     = string.Format(CGlobal.GetStringValue("fbpublish_error") + "\n\n" + str);
+        Dialog.Text     = string.Format(CGlobal.GetStringValue("fbpublish_error")) + "\n\n" + str;
 
         CGameApp.App.OpenDialog(Dialog);
     }
@@ -295,20 +295,20 @@ public class CFacebook
             {
                 if(mRewardType == eFacebookRewardType.BUY)
                 {
-                    message         = string.Format(m_UserName + " " + CGlobal.GetStringValue("fbpublish_buy_message"));
+                    message         = m_UserName + " " + string.Format(CGlobal.GetStringValue("fbpublish_buy_message"));
                     title           = CGlobal.GetStringValue("fbpublish_buy_title");
                     caption         = CGlobal.GetStringValue("fbpublish_buy_caption");
-                    description     = string.Format(m_UserName + " " + CGlobal.GetStringValue("fbpublish_buy_description"), m_BuyNum);
+                    description     = m_UserName + " " + string.Format(CGlobal.GetStringValue("fbpublish_buy_description"), m_BuyNum);
                     picture         = CGlobal.ConfigTable.URL_FB_IAP_Pic;
                     link            = CGlobal.ConfigTable.URL_FB_Link_Android;
                     unityPostID     = string.Format(CGlobal.GetStringValue("fbpublish_buy_success"), CGlobal.GameInfoTable.FBIAPReward);
 
                 }else if(mRewardType == eFacebookRewardType.HIGHSCORE)
                 {
-                    message         = string.Format(m_UserName + " " + CGlobal.GetStringValue("fbpublish_score_message"), CGameApp.App.gameinfo.CurrentLevel, CGameApp.App.gameinfo.CurrentSubLevel);
+                    message         = m_UserName + " " + string.Format(CGlobal.GetStringValue("fbpublish_score_message"), CGameApp.App.gameinfo.CurrentLevel, CGameApp.App.gameinfo.CurrentSubLevel);
                     title           = CGlobal.GetStringValue("fbpublish_score_title");
                     caption         = CGlobal.GetStringValue("fbpublish_score_caption");
-                    description     = string.Format(m_UserName + " " + CGlobal.GetStringValue("fbpublish_score_description"), m_ScoreNum, CGameApp.App.gameinfo.CurrentLevel, CGameApp.App.gameinfo.CurrentSubLevel);
+                    description     = m_UserName + " " + string.Format(CGlobal.GetStringValue("fbpublish_score_description"), m_ScoreNum, CGameApp.App.gameinfo.CurrentLevel, CGameApp.App.gameinfo.CurrentSubLevel);
                     picture         = CGlobal.ConfigTable.URL_FB_BestScore_Pic;
                     link            = CGlobal.ConfigTable.URL_FB_Link_Android;
 
@@ -331,20 +331,20 @@ public class CFacebook
                         JobName = CGlobal.GetStringValue("jobname2");
                     }
 
-                    message         = string.Format(m_UserName + " " + CGlobal.GetStringValue("fbpublish_stage_message"), CGlobal.m_MaxStageLevel * CGlobal.m_MaxStageSubLevel, JobName);
+                    message         = m_UserName + " " + string.Format(CGlobal.GetStringValue("fbpublish_stage_message"), CGlobal.m_MaxStageLevel * CGlobal.m_MaxStageSubLevel, JobName);
                     title           = CGlobal.GetStringValue("fbpublish_stage_title");
                     caption         = CGlobal.GetStringValue("fbpublish_stage_caption");
-                    description     = string.Format(m_UserName + " " + CGlobal.GetStringValue("fbpublish_stage_description"), CGlobal.m_MaxStageLevel * CGlobal.m_MaxStageSubLevel, JobName);
+                    description     = m_UserName + " " + string.Format(CGlobal.GetStringValue("fbpublish_stage_description"), CGlobal.m_MaxStageLevel * CGlobal.m_MaxStageSubLevel, JobName);
                     picture         = CGlobal.ConfigTable.URL_FB_ClearAll_Pic;
                     link            = CGlobal.ConfigTable.URL_FB_Link_Android;
                     unityPostID     = string.Format(CGlobal.GetStringValue("fbpublish_stage_success"), CGlobal.GameInfoTable.FBClearAllReward);
 
                 }else if(mRewardType == eFacebookRewardType.INVITE)
                 {
-                    message         = string.Format(m_UserName + " " + CGlobal.GetStringValue("fbpublish_invite_message"));
+                    message         = m_UserName + " " + string.Format(CGlobal.GetStringValue("fbpublish_invite_message"));
                     title           = CGlobal.GetStringValue("fbpublish_invite_title");
                     caption         = CGlobal.GetStringValue("fbpublish_invite_caption");
-                    description     = string.Format(m_UserName + " " + CGlobal.GetStringValue("fbpublish_invite_description"), CGameApp.App.Inviter.InviteStage.InviteComp.YourInviteID.text);
+                    description     = m_UserName + " " + string.Format(CGlobal.GetStringValue("fbpublish_invite_description"), CGameApp.App.Inviter.InviteStage.InviteComp.YourInviteID.text);
                     picture         = CGlobal.ConfigTable.URL_FB_Invite_Pic;
                     link            = CGlobal.ConfigTable.URL_FB_Link_Android;
                     unityPostID     = string.Format(CGlobal.GetStringValue("fbpublish_invite_success"));
