@@ -162,6 +162,14 @@ public class FightTests : GameTest
         m_Player.Touch("HUDFight/AttackShort", CGlobal.PCJobTable.m_ChargeTime + 0.2f);
         Assert.Equal(CCharacter.ePoseState.CHARGEATTACK, player.PoseState);
         Assert.Equal(ammo - player.FightAttr.GetSkill(CFight.eAttackType.ATKTYPE_CHARGE, false).m_AmmoCost, player.FightAttr.AmmoNum);
+
+        // her laser (attack 2) turns with her before it shows
+        Assert.True(WaitFor(() => player.IsControlable(), 2f), "the charge did not end");
+        player.Attack2();
+        player.FaceTo(false);
+        m_Player.Wait(0.5f);
+        Assert.True(player.IsLaserAttacking(), "no laser");
+        player.EndAttack2();
         Assert.Empty(m_Player.Exceptions);
     }
 
@@ -200,6 +208,20 @@ public class FightTests : GameTest
         Assert.Equal(sp, stage.GameStageInfo.UseSP);
         Touch("HUDFight/SpAttack");
         Assert.Equal(CGlobal.GetStringValue("outofsp"), Text("HUDFight/HUDMessage"));
+
+        // a monster sent forward while it walks to a place goes on forward; frozen, it moves again when it waits
+        int type = stage.MonsterSystem.Data.Values.First(m => m.FightAttr.DataEntry.m_Type == 0).FightAttr.TypeID;
+        CMonster mob = stage.MonsterSystem.Get(stage.MonsterSystem.Spawn(type, player.transform.position.x + 200f, !player.AtFirstLine, false));
+        mob.DisableAI = true;
+        float x = mob.transform.position.x;
+        mob.MoveThere(x + 100f);
+        mob.EnableMoveForward(true);
+        m_Player.Wait(0.5f);
+        Assert.True(mob.transform.position.x > x + 10f, "the monster stopped");
+        mob.ChangeState(CCharacter.ePoseState.WAIT, true);
+        mob.ChangeState(CCharacter.ePoseState.FREEZE1);
+        mob.ChangeState(CCharacter.ePoseState.WAIT, true);
+        Assert.False(mob.RootGameObject.transform.GetComponentInChildren<tk2dAnimatedSprite>().Paused, "the monster stayed frozen");
         Assert.Empty(m_Player.Exceptions);
     }
 

@@ -1345,7 +1345,7 @@ public class CPlayer : CCharacter {
 
     protected override void OnFaceChange()
     {
-        if (IsLaserAttacking())
+        if (IsLaserAttacking() && m_LaserSfx1 != null && m_LaserSfx1.Playing)
         {
             _SetupLaserAttack(m_LaserAttackSkillUnit);
         }

@@ -495,6 +495,7 @@ public class CCharacter
 					m_Sprite.PlayFromFrame("hurt", 3); 	// 直接凍在第三張
 					m_Sprite.Paused = true;				// 凍住
 				}
+				m_PoseState = state;
 				break;
 				
 			case ePoseState.FREEZE2:
@@ -770,6 +771,7 @@ public class CCharacter
 		if(m_bEnableMoveforward){
 			if(m_bStartMove){
 				StopMove(false);
+				m_bEnableMoveforward = true;	// StopMove 會清掉
 			}		
 		}else{
 
