@@ -131,7 +131,7 @@ public class FacebookiOSObj : MonoBehaviour, FacebookInterface {
 
     public void iOSMessage(string message)
     {
-        Debug.Log(m_UserName);
+        Debug.Log(message);
     }
 
 
