@@ -329,11 +329,21 @@ public class Inviter : MonoBehaviour {
 				{
 					int dailyreward = Convert.ToInt32(reader["dailyreward"]);
 
+					// the shop may have been left while the request ran: the diamond is given all the same
 					CUIStageIAP stage = CGameApp.App.gameui.currentstage as CUIStageIAP;
-					stage.EnableWaiting(false);
+					if( stage != null )
+					{
+						stage.EnableWaiting(false);
+					}
 					if( dailyreward == 1 )
 					{
-						stage.UpdateDiamonValue(1);
+						if( stage != null )
+						{
+							stage.UpdateDiamonValue(1);
+						}
+						else {
+							CGameApp.App.gameinfo.Diamond += 1;
+						}
 						CGameApp.App.gameinfo.Save();
 						CUIUtil._ShowInfo(string.Format(CGlobal.GetStringValue("daily_success_msg"), 1));
 					}
