@@ -192,6 +192,8 @@ public class CMonster : CCharacter {
             else
             {
                 ret = CountCollision(bFaceRight, transform.position.x, ref ScreenTarget);
+                if (ret)
+                    m_BounceEndTarget = ScreenTarget;
             }
             
             if (ret)
@@ -199,7 +201,10 @@ public class CMonster : CCharacter {
             else
                 m_BoundDis = GetBounceDis();
             if (m_BoundDis < 0)
+            {
+                BounceReset();
                 return;
+            }
             if (m_BounceState == 0)
             {
                 if (m_BounceActive == 1)

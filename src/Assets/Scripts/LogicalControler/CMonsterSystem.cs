@@ -143,8 +143,8 @@ public class CMonsterSystem
 
         foreach (KeyValuePair<int, CMonster> item in m_DeleteList)
         {
-            item.Value.Destroy();
-            m_Data.Remove(item.Key);
+            if (m_Data.Remove(item.Key))
+                item.Value.Destroy();
         }
 
         m_AutoSpawnExceptCount = 0;

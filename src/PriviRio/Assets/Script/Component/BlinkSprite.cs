@@ -71,6 +71,7 @@ public class CBlink
                     if (m_DurationCount <= 0.0f)
                     {
                         _Active(m_Object, false);
+                        return;
                     }
                 }
                 else
@@ -147,6 +148,7 @@ public class CBlink1
                 if (m_DurationCount <= 0.0f)
                 {
                     _Active(m_Object, false);
+                    return;
                 }
             }
             else

@@ -45,7 +45,7 @@ internal class CBossCharAI
         if (!IsInsideAttackRange(m_LazyDistance))
         {
             float p_x = CGameStage.Inst.MainPlayer.transform.position.x;
-            p_x = CMath.Clamp(p_x, p_x + CGameStage.Inst.Scene.LevelDistance - m_Obj.GetBounds().extents.x, m_Obj.GetBounds().extents.x);
+            p_x = CMath.Clamp(p_x, CGameStage.Inst.Scene.LevelDistance - m_Obj.GetBounds().extents.x, m_Obj.GetBounds().extents.x);
             m_Obj.MoveThere(p_x);
         }
         m_RemainMovePeriod = m_MovePeriod;

@@ -787,6 +787,7 @@ public class CCharacter
 			if(m_Sprite != null){
 				m_Sprite.FlipX();
 			}
+			OnFaceChange();
 		}
 		
 		// 移動力, 與框框大小有關
