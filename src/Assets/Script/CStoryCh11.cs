@@ -351,7 +351,7 @@ public class CStoryCh11 : CStoryInterface
 					{
 						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).PlayEmotionPose("hurt");
 						this.m_StorySound.PlaySound(CGlobal.StoryBGMTable.hurt_box);
-						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).TweenTranslateX(this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).transform.position.x, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).transform.position.x, 0.5f);
+						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).TweenTranslateX(this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).transform.position.x, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).transform.position.x - 20f, 0.5f);
 						this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero2).PlaySfx(-1, "e_001", this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero2).transform.position.x - 80f, this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero2).transform.position.y + 50f, 0.2f, true);
 						this.m_StateCount++;
 						this.m_Count = 0f;

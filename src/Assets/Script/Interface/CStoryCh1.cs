@@ -295,6 +295,7 @@ public class CStoryCh1 : CStoryInterface
                     {
                         GetChar( CStoryObj.eType.MONSTER, eActorList.Robber ).PlayEmotionPose( "attack1" );
                         m_StateCount++;
+                        m_Count = 0;
                     } 
                 }
                 else if( m_StateCount == 201 )

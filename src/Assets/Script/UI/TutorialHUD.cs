@@ -141,7 +141,7 @@ public class CHelpUpgrade
 				m_comp.TutorialArrow.gameObject.active = true;
 				
                 m_comp.TutorialArrow.transform.parent.localPosition = new Vector3(m_comp.Next.transform.parent.parent.localPosition.x - 80, -130, -165);
-                m_comp.TutorialArrow.transform.parent.localRotation = new Quaternion(0, 0, 0, 0);
+                m_comp.TutorialArrow.transform.parent.localRotation = Quaternion.identity;
 				m_UpgradeSubState++;
 			}
 			else if(m_UpgradeSubState == 1)

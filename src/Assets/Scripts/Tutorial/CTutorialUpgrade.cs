@@ -170,7 +170,7 @@ public class CTutorialUpgrade {
 					EnableAllSkillButton();
 					m_comp.TutorialArrow.gameObject.active=true;
 					m_comp.TutorialArrow.transform.parent.localPosition=new Vector3(-125,88,-2);
-					m_comp.TutorialArrow.transform.parent.localRotation=new Quaternion(0,0,0,0);
+					m_comp.TutorialArrow.transform.parent.localRotation=Quaternion.identity;
 					
 					label.text=string.Format(CGlobal.GetStringValue("upgrade_tutorial_tab"),m_comp.Upgrade_TabText[0].text);
 					
@@ -241,7 +241,7 @@ public class CTutorialUpgrade {
 				m_StageSelectLevel.TutorialEnableInput("UpgradePanel1");
 				m_comp.TutorialArrow.gameObject.active=true;
 				m_comp.TutorialArrow.transform.parent.localPosition=new Vector3(-116,-5,-2);
-				m_comp.TutorialArrow.transform.parent.localRotation=new Quaternion(0,0,0,0);
+				m_comp.TutorialArrow.transform.parent.localRotation=Quaternion.identity;
 				
 				label.text=CGlobal.GetStringValue("upgrade_tutorial_sp");
 				EnableAllSkillButton();
@@ -300,7 +300,7 @@ public class CTutorialUpgrade {
 				label.text=CGlobal.GetStringValue("upgrade_tutorial_finish");
 				m_comp.TutorialArrow.gameObject.active=true;
 				m_comp.TutorialArrow.transform.parent.localPosition=new Vector3(m_comp.Next.transform.parent.parent.localPosition.x-80,-130,-165);
-				m_comp.TutorialArrow.transform.parent.localRotation=new Quaternion(0,0,0,0);
+				m_comp.TutorialArrow.transform.parent.localRotation=Quaternion.identity;
 				
 				m_UpgradeSubState++;
 			}else if(m_UpgradeSubState==1){

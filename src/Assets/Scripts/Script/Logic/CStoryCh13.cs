@@ -123,7 +123,7 @@ public class CStoryCh13 : CStoryInterface
         m_StoryObj.Spawn(CStoryObj.eType.PLAYER, m_Hero3, m_InitRightPosX, true, false, 200, true);
         m_BoxPos = 350;
         m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "6", m_BoxPos, true, false, 200, false);
-        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).transform.localRotation = new Quaternion(0f, 180f, 0f, 1f);
+        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).transform.localRotation = new Quaternion(0f, 1f, 0f, 0f);
         m_StoryObj.ShowBoss(5);
         m_StoryObj.BossTeleport(365f, -160f);
         m_StoryObj.GetBossSys().GetBossChar().RootGameObject.transform.Rotate(0, 0, 340);
@@ -258,7 +258,7 @@ public class CStoryCh13 : CStoryInterface
                     if (GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).IsDashing() == false && m_Count > 0.4f)
                     {
                         m_StoryObj.GetHeroObj(1).Dash(65, CGameApp.App.gameinfo.CurrentJob);
-                        if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE)
+                        if (m_Hero2 == "pc3")
                         {
                             m_StorySound.PlaySound(CGlobal.StoryBGMTable.dash_mage);
                         }
@@ -408,7 +408,7 @@ public class CStoryCh13 : CStoryInterface
                     if (GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).IsDashing() == false && m_Count > 0.4f)
                     {
                         m_StoryObj.GetHeroObj(2).Dash(65, CGameApp.App.gameinfo.CurrentJob);
-                        if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE)
+                        if (m_Hero3 == "pc3")
                         {
                             m_StorySound.PlaySound(CGlobal.StoryBGMTable.dash_mage);
                         }

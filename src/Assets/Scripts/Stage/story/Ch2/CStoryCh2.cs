@@ -18,6 +18,7 @@ public class CStoryCh2 : CStoryInterface {
     private string hero2;
     private string herobubble;
     private AudioClip m_Hero1hurtSound;
+    private AudioClip m_Hero1attackSound;
 	
 	private enum eActorList{
 		Hero1 = 0,
@@ -58,6 +59,7 @@ public class CStoryCh2 : CStoryInterface {
             hero2 = "pc2";
             herobubble = "e_111";
             m_Hero1hurtSound = CGlobal.StoryBGMTable.hurt_warrior;
+            m_Hero1attackSound = CGlobal.StoryBGMTable.att_warrior;
         }
         else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_ARCHER)
         {
@@ -65,6 +67,7 @@ public class CStoryCh2 : CStoryInterface {
             hero2 = "pc3";
             herobubble = "e_112";
             m_Hero1hurtSound = CGlobal.StoryBGMTable.hurt_archer;
+            m_Hero1attackSound = CGlobal.StoryBGMTable.att_archer;
         }
         else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE)
         {
@@ -72,6 +75,7 @@ public class CStoryCh2 : CStoryInterface {
             hero2 = "pc1";
             herobubble = "e_113";
             m_Hero1hurtSound = CGlobal.StoryBGMTable.hurt_mage;
+            m_Hero1attackSound = CGlobal.StoryBGMTable.att_mage;
         }
         else
         {
@@ -79,6 +83,7 @@ public class CStoryCh2 : CStoryInterface {
             hero2 = "pc1";
             herobubble = "e_111";
             m_Hero1hurtSound = CGlobal.StoryBGMTable.hurt_warrior;
+            m_Hero1attackSound = CGlobal.StoryBGMTable.att_warrior;
         }
 		
 		m_StoryObj.Spawn(CStoryObj.eType.PLAYER, hero1, m_InitLeftPosX, false, true, 120, true);
@@ -334,7 +339,7 @@ public class CStoryCh2 : CStoryInterface {
 					m_Count += Time.deltaTime;
 					if(m_Count>=0.5f){
 						m_StoryObj.PlayAnimation(CStoryObj.eType.PLAYER, 0, CCharacter.ePoseState.ATTACK1);
-						m_StorySound.PlaySound(CGlobal.StoryBGMTable.att_warrior);
+						m_StorySound.PlaySound(m_Hero1attackSound);
 						m_StoryObj.PlaySfx(CStoryObj.eType.PLAYER, 0, "e_105", 2, true);
 						m_StateCount++;
 					}

@@ -208,7 +208,7 @@ public class CStoryCh6 : CStoryInterface
 					}
 					
 					m_Count += Time.deltaTime;
-					if((int)m_Count == 3){
+					if(m_Count >= 3 && m_Count - Time.deltaTime < 3){
 						m_StoryObj.PlaySfx( CStoryObj.eType.MONSTER, 4, "e_107", GetChar(CStoryObj.eType.MONSTER, eActorList.house).transform.position.x + 80, GetChar(CStoryObj.eType.MONSTER, eActorList.house).transform.position.y + 50, 2.0f );
 					}
 
