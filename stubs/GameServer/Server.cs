@@ -145,7 +145,7 @@ namespace GameServer
 			DateTime now = DateTime.Now;
 
 			// RankID, device id, then per job: job, levelcount, (level, star, score) x levelcount.
-			// What follows (telemetry, zero padding) is not read.
+			// What follows (telemetry) is not read.
 			BinaryReader br = new BinaryReader(new MemoryStream(data, 16, data.Length - 16));
 			br.ReadInt32();
 			int jobnum = br.ReadInt32();
@@ -330,7 +330,7 @@ namespace GameServer
 
 		// ---- players and forms ----
 
-		// The player whose RankID heads the binary part (the rest is GetBuffer() padding); keeps the posted name.
+		// The player whose RankID heads the binary part; keeps the posted name.
 		Player _GetPlayer(byte[] data, Dictionary<string, byte[]> form)
 		{
 			if (data.Length < 16)
