@@ -332,6 +332,18 @@ public class FightTests : GameTest
 
         Assert.True(WaitFor(() => stage.MonsterSystem.Data.Values.Count(m => m.FightAttr.DataEntry.m_Type == 0) >= 2, 10f), "no monsters spawned");
         Assert.True(Count(m_Player.Screen(), "/mob") >= 2, "the monsters are not shown");
+
+        // the scene loaded again, a boss stage's after a level's: the new far layer takes the fade, both halves
+        // of a layer fade, and the old exit's blink goes with the exit
+        CScene scene = stage.Scene;
+        scene.TweenAlpha(1, 1, 0);
+        scene.LoadScene(2, 10);
+        Assert.Null(scene.ExitBlink);
+        scene.TweenAlpha(1, 0, 0);
+        m_Player.Wait(0.1f);
+        Assert.DoesNotContain("Far(Clone)", m_Player.Screen());
+        tk2dStaticSpriteBatcher nearNext = (tk2dStaticSpriteBatcher)typeof(CScene).GetField("m_NearNext", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(scene);
+        Assert.Equal(0f, nearNext.batchedSprites[0].color.a);
         Assert.Empty(m_Player.Exceptions);
     }
 

@@ -221,12 +221,12 @@ public class CScene
 		m_MediumGameObj = Object.Instantiate(Medium) as GameObject;
 		m_Medium = m_MediumGameObj.GetComponent<tk2dStaticSpriteBatcher>();
 		
-		m_Medium.transform.Translate(- m_Medium.transform.position.x, m_Medium.transform.position.y, CGlobal.m_SceneMediumZ - m_Medium.transform.position.z);
+		m_Medium.transform.Translate(- m_Medium.transform.position.x, - m_Medium.transform.position.y, CGlobal.m_SceneMediumZ - m_Medium.transform.position.z);
 		
 		m_MediumNextGameObj = Object.Instantiate(Medium) as GameObject;
 		m_MediumNext = m_MediumNextGameObj.GetComponent<tk2dStaticSpriteBatcher>();
 		
-		m_MediumNext.transform.Translate(- m_MediumNext.transform.position.x, m_MediumNext.transform.position.y, CGlobal.m_SceneMediumZ - m_MediumNext.transform.position.z);
+		m_MediumNext.transform.Translate(- m_MediumNext.transform.position.x, - m_MediumNext.transform.position.y, CGlobal.m_SceneMediumZ - m_MediumNext.transform.position.z);
 		
 		//2013.5.17 新增
 		scroll = new CScroll(m_MediumGameObj, m_MediumNextGameObj, m_MediumLayerSpeed, m_Medium.renderer.bounds.size.x);
@@ -265,7 +265,7 @@ public class CScene
           m_ExitSymbol = Object.Instantiate(obj) as GameObject;
 		
 			//2013.5.17決定移動量
-			m_ExitSymbol.transform.Translate(LevelDistance - m_ExitSymbol.transform.position.x , 153 - m_ExitSymbol.transform.position.y, 1f);
+			m_ExitSymbol.transform.Translate(LevelDistance - m_ExitSymbol.transform.position.x -58, 153 - m_ExitSymbol.transform.position.y, 1f);
 			
 
 		  m_ExitBlink = new CBlink(m_ExitSymbol);
@@ -282,6 +282,7 @@ public class CScene
 		{
 			GameObject.Destroy(m_FarGameObj);
 			m_FarGameObj = null;
+			m_TweenAlphaFar = null;
 		}
 		
 		if(m_MediumGameObj != null)
@@ -315,6 +316,7 @@ public class CScene
       {
           GameObject.Destroy(m_ExitSymbol);
           m_ExitSymbol = null;
+          m_ExitBlink = null;
       }
 	}
 
@@ -454,7 +456,9 @@ public class CScene
 			{
 				Color color2 = new Color(1, 1, 1, m_DstValue);
 				_SetSpriteBatcherColor(m_Near, color2);
+				_SetSpriteBatcherColor(m_NearNext, color2);
 				_SetSpriteBatcherColor(m_Medium, color2);
+				_SetSpriteBatcherColor(m_MediumNext, color2);
 				m_bStart = false;
 			}
 			else
@@ -462,7 +466,9 @@ public class CScene
 				float fadeValue =  m_SrcValue + (m_TotalTime-m_RemainingTime) * (m_DstValue-m_SrcValue) / m_TotalTime;
 				Color color2 = new Color(1, 1, 1, fadeValue);
 				_SetSpriteBatcherColor(m_Near, color2);
+				_SetSpriteBatcherColor(m_NearNext, color2);
 				_SetSpriteBatcherColor(m_Medium, color2);
+				_SetSpriteBatcherColor(m_MediumNext, color2);
 			}
 		}
 	}
@@ -473,7 +479,9 @@ public class CScene
 		{
 			Color color2 = new Color(1, 1, 1, m_DstValue);
 			_SetSpriteBatcherColor(m_Near, color2);
+			_SetSpriteBatcherColor(m_NearNext, color2);
 			_SetSpriteBatcherColor(m_Medium, color2);
+			_SetSpriteBatcherColor(m_MediumNext, color2);
 			m_bStart = false;
 		}
 	}
