@@ -222,6 +222,15 @@ public class FightTests : GameTest
         mob.ChangeState(CCharacter.ePoseState.FREEZE1);
         mob.ChangeState(CCharacter.ePoseState.WAIT, true);
         Assert.False(mob.RootGameObject.transform.GetComponentInChildren<tk2dAnimatedSprite>().Paused, "the monster stayed frozen");
+
+        // the screen's buttons hidden and shown again: one by its name, then all
+        stage.uifightstage.HideInput("GamePause");
+        Assert.False(Shows("HUDFight/GamePause"));
+        stage.uifightstage.ShowInput("GamePause");
+        Assert.True(Shows("HUDFight/GamePause"), "the hidden button stayed hidden");
+        stage.uifightstage.HideAllInput();
+        stage.uifightstage.ShowAllInput();
+        Assert.True(Shows("HUDFight/GamePause"), "the hidden buttons stayed hidden");
         Assert.Empty(m_Player.Exceptions);
     }
 

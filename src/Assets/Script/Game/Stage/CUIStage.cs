@@ -177,7 +177,7 @@ public abstract class CUIStage
 
 	public void ShowInput( string obj )
 	{
-		BoxCollider[] bcs = this._Hud.GetComponentsInChildren<BoxCollider>();
+		BoxCollider[] bcs = this._Hud.transform.GetComponentsInChildren<BoxCollider>(true);
 		foreach( BoxCollider bc in bcs )
 		{
 			if( bc.gameObject.name == obj )
@@ -199,7 +199,7 @@ public abstract class CUIStage
 
 	public void ShowAllInput()
 	{
-		BoxCollider[] bcs = this._Hud.GetComponentsInChildren<BoxCollider>();
+		BoxCollider[] bcs = this._Hud.transform.GetComponentsInChildren<BoxCollider>(true);
 		foreach (BoxCollider bc in bcs)
 		{
 			bc.gameObject.active = true;
