@@ -57,6 +57,19 @@ public class ResultTests : GameTest
         Assert.Null(CGameStage.Inst);
         Assert.Equal(ammo, CGameApp.App.gameinfo.CurrentJobInfo.Ammo);
         Assert.True(Shows("HUDSelectLevel/SubLevelCardGrid"), "not back at the level's sub-level list");
+
+        // a switch asked twice, then a push, before the screens update (a device's frames can outrun the fixed step)
+        CGameApp.App.gameui.SetStage(new CUIStageEmpty());
+        CGameApp.App.gameui.SetStage(new CUIStageSelectLevel());
+        CGameApp.App.gameui.PushStage(new CUIStageOption());
+        Assert.IsType<CUIStageOption>(CurrentStage);
+        Touch("HUDOption/BackBt");
+        Assert.IsType<CUIStageSelectLevel>(CurrentStage);
+        // the back key in the frame that switches the screen
+        CGameApp.App.SetStage(CGameApp.Stage.SELECT_LEVEL);
+        m_Player.Key(KeyCode.Escape);
+        m_Player.Wait(0.2f);
+        Assert.IsType<CUIStageSelectLevel>(CurrentStage);
         Assert.Empty(m_Player.Exceptions);
     }
 

@@ -68,13 +68,19 @@ public class CGameUIBase
         }
         _BackStages.Clear();
 
-        m_CurrentStage.Shutdown();
+        if (m_CurrentStage != null){
+            m_CurrentStage.Shutdown();
+        }
         m_CurrentStage = null;
         m_BaseStage = null;
         m_NextStage = currentStage;
     }
 
     public void PushStage(CUIStage currentStage){
+        // a switch not launched yet comes first: the pushed stage goes over it
+        if (m_CurrentStage == null){
+            Update();
+        }
         m_CurrentStage.DisableAllInput();
 
         _BackStages.Push(m_CurrentStage);

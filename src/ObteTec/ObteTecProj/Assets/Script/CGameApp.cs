@@ -362,7 +362,7 @@ public class CGameApp : MonoBehaviour
             if (UnityEngine.Input.GetKey(KeyCode.Escape))
             {
                 m_ClickInterval = 30;
-                if (m_GameUI != null)
+                if (m_GameUI != null && m_GameUI.currentstage != null)
                     m_GameUI.currentstage.Escape();
                 return;
             }
