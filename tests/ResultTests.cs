@@ -128,6 +128,16 @@ public class ResultTests : GameTest
         Assert.False(Shows("HUDClear/Crown"));
         Assert.Equal("10000", Text("HUDClear/BestScore"));
         Assert.Equal(10000, CGameApp.App.gameinfo.CurrentJobInfo.GetLevelScore(1, 2));
+
+        // a new best with three stars over the two-star one shows all three gold
+        StartGame();
+        BeginFight(1, 2);
+        CGameStage.Inst.GameStageInfo.Time = 130.9f;
+        ReachTheExit();
+        Assert.True(WaitFor(() => CurrentStage is CUIStageClear && ((CUIStageClear)CurrentStage).IsDisplayFinished, 10f), "no result");
+        Assert.True(Shows("HUDClear/Crown"), "no new best");
+        Assert.Equal("13000", Text("HUDClear/BestScore"));
+        Assert.Equal(new[] { "Score_StarGold", "Score_StarGold", "Score_StarGold" }, new[] { Sprite("HUDClear/BestStar0"), Sprite("HUDClear/BestStar1"), Sprite("HUDClear/BestStar2") });
         Assert.Empty(m_Player.Exceptions);
     }
 

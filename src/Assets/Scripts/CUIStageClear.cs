@@ -373,9 +373,9 @@ public class CUIStageClear : CUIStage
 			NGUITools.SetActive(comp.BestStar[2].gameObject,true);
 			NGUITools.SetActive(comp.BestScore.gameObject,true);
 	
-			for ( int i = StarNum; i < 3; i++ )
+			for ( int i = 0; i < 3; i++ )
 			{
-				comp.BestStar[i].spriteName = "CrossingRecord_StarBlack";
+				comp.BestStar[i].spriteName = ( i < StarNum ) ? "Score_StarGold" : "CrossingRecord_StarBlack";
 			}
 		
 			comp.BestScore.text = BestScore.ToString();
