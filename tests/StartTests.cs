@@ -21,5 +21,11 @@ public class StartTests : GameTest
 
         Assert.True(m_Player.HasQuit);
         Assert.Empty(m_Player.Exceptions);
+
+        // a scene without the FPS text starts all the same
+        m_Player.Start();
+        UnityEngine.GameObject.Find("FPS").active = false;
+        Assert.True(WaitFor(() => CGameApp.App.gameui != null && CurrentStage is CUIStageComment, 10f), "no title screen without the FPS text");
+        Assert.Empty(m_Player.Exceptions);
     }
 }

@@ -313,12 +313,14 @@ public class CGameApp : MonoBehaviour
 
         m_FPS = UnityEngine.GameObject.Find("FPS");
 
-        UnityEngine.GUIText gt = m_FPS.GetComponent<GUIText>();
-
-        gt.pixelOffset = new Vector2(UnityEngine.Screen.width,UnityEngine.Screen.height * 0.5f);
-
         if (m_FPS != null)
+        {
+            UnityEngine.GUIText gt = m_FPS.GetComponent<GUIText>();
+
+            gt.pixelOffset = new Vector2(UnityEngine.Screen.width,UnityEngine.Screen.height * 0.5f);
+
             m_FPS.active = false;
+        }
 
         CGMCommand.Init();
 
