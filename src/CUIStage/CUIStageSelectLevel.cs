@@ -1502,9 +1502,11 @@ public class CUIStageSelectLevel : CUIStage
         CPrice cost = new CPrice(0, CGlobal.GameInfoTable.UpgradeShop_BuyExpPrice);
         if (cost.IsEnough())
         {
+            m_bNeedSave = true;
             cost.PayIt();
 
             CGameApp.App.gameinfo.CurrentJobInfo.Exp += CGlobal.GameInfoTable.UpgradeShop_BuyExpAmount;
+            CGameApp.App.gameinfo.CurrentJobInfo.GetExp += CGlobal.GameInfoTable.UpgradeShop_BuyExpAmount;
             CGameApp.App.gameinfo.CurrentJobInfo.Diamond2ExpCount++;
             m_UIAttrComponent.UpdateValue(UIAttrComponent.eValue.Exp);
             m_UIAttrComponent.UpdateValue(UIAttrComponent.eValue.Diamond);

@@ -46,7 +46,7 @@ public class CShake {
 			}
 			
 			//當達到一定間隔，才將背景震動。有別於以前一直震動，卻無法看出震動感狀態
-			if((m_shakeRateCount%m_shakeRate) == 0)
+			if(m_shakeRateCount >= m_shakeRate)
 			{					
 				//由於改用localPosition,模塊一旦移向Z。原作Position會變動，改為localPosition。會把原Z值顿止
 				//但是當unity Stop時，模塊會自動復回，所以不需考量歸原的問題

@@ -142,7 +142,7 @@ public class CGameApp : MonoBehaviour
             }
 
             m_bBuildNoClicked = false;
-            m_bOptionSoundTextBtClicked = false;
+            m_bOptionControlTextBtClicked = false;
             m_bOptionSoundTextBtClicked = false;
         }
     }
