@@ -210,7 +210,9 @@ public class FightTests : GameTest
         Assert.Equal(CGlobal.GetStringValue("outofsp"), Text("HUDFight/HUDMessage"));
 
         // a monster sent forward while it walks to a place goes on forward; frozen, it moves again when it waits
-        int type = stage.MonsterSystem.Data.Values.First(m => m.FightAttr.DataEntry.m_Type == 0).FightAttr.TypeID;
+        int type = CGlobal.MonsterTable.Values.First(m => m.m_Type == 0 && m.m_MoveSpeed > 0).m_ID;
+        stage.MonsterSystem.AutoSpawnDisabled = true;
+        stage.MonsterSystem.DespawnAll();
         CMonster mob = stage.MonsterSystem.Get(stage.MonsterSystem.Spawn(type, player.transform.position.x + 200f, !player.AtFirstLine, false));
         mob.DisableAI = true;
         float x = mob.transform.position.x;

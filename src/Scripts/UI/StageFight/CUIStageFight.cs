@@ -19,7 +19,7 @@ public class CUIStageFight : CUIStage {
         _UI.transform.localScale = new Vector3(CGlobal.Line2ScaleValue, CGlobal.Line2ScaleValue, 1f);
         y_offset = 110f;
       } else {
-        _UI.transform.localScale = new Vector3(1f, 1f, 0f);
+        _UI.transform.localScale = new Vector3(1f, 1f, 1f);
       }
 
       
