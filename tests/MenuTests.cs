@@ -113,7 +113,7 @@ public class MenuTests : GameTest
         Assert.Empty(m_Player.Exceptions);
     }
 
-    // issue 5: a YesNo dialog's Yes runs its callback (CommentComponent.OnOK)
+    // A YesNo dialog's Yes runs its callback (CommentComponent.OnOK)
     [Fact]
     public void BuyCharacter_TooFewDiamonds_YesOpensTheDiamondShop()
     {
