@@ -117,7 +117,7 @@ public class CJobInfo
   public int[] m_SkillLevel = new int[3] {1,1,1};
 
 
-  private ushort[] m_NewSkillLevel = new ushort[14];
+  private ushort[] m_NewSkillLevel = new ushort[(int)eSkillLvType.Num];
   public int GetNewSkillLevel(eSkillLvType type)
   {
       return m_NewSkillLevel[(int)type];
@@ -539,13 +539,13 @@ public class CJobInfo
 
     // New Skill Levels
     int ncount = 0;
-    for (int i = 0; i < 14; i++)
+    for (int i = 0; i < (int)eSkillLvType.Num; i++)
     {
         if (GetNewSkillLevel((eSkillLvType)i) > 0)
             ncount++;
     }
     bw.Write(ncount);
-    for (int i = 0; i < 14; i++)
+    for (int i = 0; i < (int)eSkillLvType.Num; i++)
     {
         if (GetNewSkillLevel((eSkillLvType)i) > 0)
         {
@@ -606,7 +606,7 @@ public class CJobInfo
       // New Skill Levels
       if (header.m_BuildNo.IsNewerThan(0, 0, 14))
       {
-          for (int i = 0; i < 14; i++)
+          for (int i = 0; i < (int)eSkillLvType.Num; i++)
           {
               SetNewSkillLevel((eSkillLvType)i, 0);
           }
