@@ -52,7 +52,7 @@ public class Ranking : MonoBehaviour {
 
 		//數job總數
 		int jobnum = 0;
-		for( int j = 0; j < 3; ++j )
+		for( int j = 0; j < (int)CFight.eJOB.JOB_NUM; ++j )
 		{
 			if( !info.IsUnlockJob((CFight.eJOB)j) )
 			{
@@ -71,7 +71,7 @@ public class Ranking : MonoBehaviour {
 		bw.Write(jobnum);
 		
 		//寫分數及等級
-		for( int j = 0; j < 3; ++j )
+		for( int j = 0; j < (int)CFight.eJOB.JOB_NUM; ++j )
 		{
 			if( !info.IsUnlockJob((CFight.eJOB)j) )
 			{
@@ -361,15 +361,15 @@ public class Ranking : MonoBehaviour {
 		}
 		
 		//GM info
-		bw1.Write(3);
-		for( int i = 0; i < 3; ++i )
+		bw1.Write((int)CGMCommand.Priority.NUM);
+		for( int i = 0; i < (int)CGMCommand.Priority.NUM; ++i )
 		{
 			info.GetGMCommandCount((CGMCommand.Priority)i);
 			bw1.Write(info.GetGMCommandCount((CGMCommand.Priority)i));
 		}
 		
 		//player info
-		for( int i = 0; i < 3; ++i )
+		for( int i = 0; i < (int)CFight.eJOB.JOB_NUM; ++i )
 		{
 			if( !info.IsUnlockJob((CFight.eJOB)i) )
 			{

@@ -57,7 +57,7 @@ public class CGlobal
     private static readonly int TotalSubLevelNum = 10;
 
     private static GameLevel[,] m_GameLevelTable = new GameLevel[TotalLevelNum, TotalSubLevelNum];
-    private static PCLevelTable[] m_PCLevelTable = new PCLevelTable[3];
+    private static PCLevelTable[] m_PCLevelTable = new PCLevelTable[(int)CFight.eJOB.JOB_NUM];
 
     private static Dictionary<int, Mob> m_MonsterTable;
     private static Dictionary<int, Boss> m_BossTable;
