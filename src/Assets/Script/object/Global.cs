@@ -334,9 +334,9 @@ public class CGlobal
             {
                 Debug.LogWarning(String.Format("GameLevel table SubLevelID {0} is out of range, order {1}", i.m_SubLevelID, index));
             }
-            else if (m_GameLevelTable[(int)(i.m_LevelID - 1), (int)(i.m_SubLevelID - 1)] == null)
+            else if (m_GameLevelTable[i.m_LevelID - 1, i.m_SubLevelID - 1] == null)
             {
-                m_GameLevelTable[(int)(i.m_LevelID - 1), (int)(i.m_SubLevelID - 1)] = i;
+                m_GameLevelTable[i.m_LevelID - 1, i.m_SubLevelID - 1] = i;
             }
             else
             {
