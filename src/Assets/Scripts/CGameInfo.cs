@@ -140,16 +140,16 @@ public class CGameInfo
                 int count = br.ReadInt32();
                 for (int i = 0; i < count; i++)
                 {
-                    int value1 = br.ReadInt32();
+                    int iapCount = br.ReadInt32();
                     if (i < m_IAPCount.Length)
-                        m_IAPCount[i] = value1;
+                        m_IAPCount[i] = iapCount;
                 }
                 count = br.ReadInt32();
                 for (int i = 0; i < count; i++)
                 {
-                    int value1 = br.ReadInt32();
+                    int commandCount = br.ReadInt32();
                     if (i < m_GMCommandCount.Length)
-                        m_GMCommandCount[i] = value1;
+                        m_GMCommandCount[i] = commandCount;
                 }
 
                 // options
@@ -475,9 +475,9 @@ public class CGameInfo
         get { return CurrentJobInfo.SpAttackMax; }
     }
 
-    public void AddCurrentJobSPAttack(int value1, CJobInfo.CheckSPLimitType CheckLimit)
+    public void AddCurrentJobSPAttack(int amount, CJobInfo.CheckSPLimitType CheckLimit)
     {
-        CurrentJobInfo.AddSPAttack(value1, CheckLimit);
+        CurrentJobInfo.AddSPAttack(amount, CheckLimit);
     }
     #endregion
 }

@@ -122,9 +122,9 @@ public class CJobInfo
   {
       return m_NewSkillLevel[(int)type];
   }
-  public void SetNewSkillLevel(eSkillLvType type, int value1)
+  public void SetNewSkillLevel(eSkillLvType type, int value)
   {
-      m_NewSkillLevel[(int)type] = (ushort)value1;
+      m_NewSkillLevel[(int)type] = (ushort)value;
   }
 
   public int GetNewSkillLevelMax(eSkillLvType type)
@@ -173,56 +173,56 @@ public class CJobInfo
   {
       get { return m_SpAttack; }
   }
-  public void AddSPAttack(int value1, CheckSPLimitType CheckLimit = CheckSPLimitType.Check)
+  public void AddSPAttack(int amount, CheckSPLimitType CheckLimit = CheckSPLimitType.Check)
   {
       if (CheckLimit == CheckSPLimitType.Check)
       {
-          if (value1 > 0)
+          if (amount > 0)
           {
               if (SpAttack < SpAttackMax)
               {
-                  m_SpAttack += value1;
+                  m_SpAttack += amount;
                   if (m_SpAttack > SpAttackMax)
                       m_SpAttack = SpAttackMax;
               }
           }
-          else if (value1 < 0)
+          else if (amount < 0)
           {
-              if (SpAttack + value1 < 0)
+              if (SpAttack + amount < 0)
                   m_SpAttack = 0;
               else
-                  m_SpAttack += value1;
+                  m_SpAttack += amount;
           }
       }
       else if (CheckLimit == CheckSPLimitType.CheckIfHaveOutBound)
       {
-          if (value1 > 0)
+          if (amount > 0)
           {
               if (SpAttack < SpAttackMax)
               {
-                  m_SpAttack += value1;
+                  m_SpAttack += amount;
               }
           }
-          else if (value1 < 0)
+          else if (amount < 0)
           {
-              if (SpAttack + value1 < 0)
+              if (SpAttack + amount < 0)
                   m_SpAttack = 0;
               else
-                  m_SpAttack += value1;
+                  m_SpAttack += amount;
           }
       }
       else
       {
-          m_SpAttack += value1;
+          m_SpAttack += amount;
           if (m_SpAttack < 0)
               m_SpAttack = 0;
       }
   }
-  public void SetSPAttack(int value1)
+  public void SetSPAttack(int value)
   {
-      if (value1 > 20)
-          value1 = 20;
-      m_SpAttack = value1;
+      if (value > 20)
+          value = 20;
+      m_SpAttack = value;
   }
 
   public int DefaultSpAttackMax
@@ -275,18 +275,18 @@ public class CJobInfo
   }
   public bool IsUnlockLevel(int level, int sublevel)
   {
-      int Astage = CGlobal.m_MaxStageSubLevel * level + sublevel;
-      int Bstage = CGlobal.m_MaxStageSubLevel * UnlockLevel + UnlockSubLevel;
+      int stage = CGlobal.m_MaxStageSubLevel * level + sublevel;
+      int unlockStage = CGlobal.m_MaxStageSubLevel * UnlockLevel + UnlockSubLevel;
 
       if (!IsUnlock()) // 해당 직업이 unlock 되지 않았을 때 최대 unlock 가능한 레벨은 레벨1-1로 한다.
       {
           int lockStage = CGlobal.m_MaxStageSubLevel * 1 + 1;
 
-          if (Bstage > lockStage)
-              Bstage = lockStage;
+          if (unlockStage > lockStage)
+              unlockStage = lockStage;
       }
 
-      return Astage <= Bstage;
+      return stage <= unlockStage;
   }
   public static bool IsFinalLevel(int currentlevel, int currentsublevel)
   {
@@ -510,11 +510,11 @@ public class CJobInfo
           return 0;
       return m_UpgradeSelect[tab];
   }
-  public void SetUpgradeSelect(int tab, int value1)
+  public void SetUpgradeSelect(int tab, int value)
   {
       if (tab < 0 || tab > 2)
           return;
-      m_UpgradeSelect[tab] = value1;
+      m_UpgradeSelect[tab] = value;
   }
   #endregion
 
@@ -650,11 +650,11 @@ public class CJobInfo
           m_Diamond2ExpCount = br.ReadInt32();
           m_PlayFightLevelTimeFromFile = br.ReadSingle();
       }
-      int count1 = br.ReadInt32();
-      int count2 = br.ReadInt32();
-      for (int i = 0; i < count1; i++)
+      int levelCount = br.ReadInt32();
+      int subLevelCount = br.ReadInt32();
+      for (int i = 0; i < levelCount; i++)
       {
-          for (int j = 0; j < count2; j++)
+          for (int j = 0; j < subLevelCount; j++)
           {
               // levels the current game no longer has are read past
               CLevelRecord record = (i < CGlobal.m_MaxStageLevel && j < CGlobal.m_MaxStageSubLevel) ? m_LevelRecord[i, j] : new CLevelRecord();
