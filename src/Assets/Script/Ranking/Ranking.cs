@@ -176,17 +176,17 @@ public class Ranking : MonoBehaviour {
 	private int _GetHaveScoreLevelNum(int jobid)
 	{		
 		CGameInfo info = CGameApp.App.gameinfo;
-		int num = 0;
+		int levelNum = 0;
 
 		for( int i = 1; i <= CGlobal.m_MaxStageLevel; ++i )
 		{
 			if( info.JobInfo[jobid].GetLevelScore(i) > 0 )
 			{
-				++num;
+				++levelNum;
 			}
 		}
 
-		return num;
+		return levelNum;
 	}
 	
 	public IEnumerator QueryRank(int leveltype, int page, bool In24H) {

@@ -312,8 +312,8 @@ public class CFacebook
                     picture         = CGlobal.ConfigTable.URL_FB_BestScore_Pic;
                     link            = CGlobal.ConfigTable.URL_FB_Link_Android;
 
-                    int temp = CGameStage.Inst.GameStageInfo.Money * CGlobal.GameInfoTable.FBBestScoreReward / 100;
-                    unityPostID     = string.Format(CGlobal.GetStringValue("fbpublish_score_success"), temp);
+                    int reward = CGameStage.Inst.GameStageInfo.Money * CGlobal.GameInfoTable.FBBestScoreReward / 100;
+                    unityPostID     = string.Format(CGlobal.GetStringValue("fbpublish_score_success"), reward);
 
                 }else if(mRewardType == eFacebookRewardType.STAGE)
                 {
@@ -377,9 +377,9 @@ public class CFacebook
             }
             if (mRewardType == eFacebookRewardType.HIGHSCORE)
             {
-                int temp = CGameStage.Inst.GameStageInfo.Money * CGlobal.GameInfoTable.FBBestScoreReward / 100;
+                int reward = CGameStage.Inst.GameStageInfo.Money * CGlobal.GameInfoTable.FBBestScoreReward / 100;
 
-                CGameApp.App.gameinfo.CurrentJobMoney    += temp;
+                CGameApp.App.gameinfo.CurrentJobMoney    += reward;
                 CGameApp.App.UpdateUIValue(UIAttrComponent.eValue.Exp);
                 CGameApp.App.gameinfo.Save();
             }
