@@ -43,8 +43,7 @@ public class Inviter : MonoBehaviour {
 			Debug.Log(startIndex);
 		}
 
-		string resultString = m_Info.RankID.ToString().Substring(startIndex, 8);
-		return resultString;
+		return m_Info.RankID.ToString().Substring(startIndex, 8);
 	}
 
 	void ROL(ref string rolvalue)
