@@ -356,7 +356,6 @@ public class Ranking : MonoBehaviour {
 		bw1.Write(info.IAPCountSize);
 		for( int i = 0; i < info.IAPCountSize; ++i )
 		{
-			info.GetIAPCount(i);
 			bw1.Write(info.GetIAPCount(i));
 		}
 		
@@ -364,7 +363,6 @@ public class Ranking : MonoBehaviour {
 		bw1.Write((int)CGMCommand.Priority.NUM);
 		for( int i = 0; i < (int)CGMCommand.Priority.NUM; ++i )
 		{
-			info.GetGMCommandCount((CGMCommand.Priority)i);
 			bw1.Write(info.GetGMCommandCount((CGMCommand.Priority)i));
 		}
 		
@@ -412,7 +410,6 @@ public class Ranking : MonoBehaviour {
 				{
 					if( job.IsUnlockLevel( j, k ) )
 					{
-						job.GetLevelClearCount(j, k);
 						bw1.Write( job.GetLevelClearCount(j, k) );
 					}
 					else {
