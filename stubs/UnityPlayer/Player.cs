@@ -53,7 +53,7 @@ namespace UnityPlayer
 
             List<GameObject> scene = new List<GameObject>();
 
-            // CGameApp first: the others' Start read what its Start makes (Inviter.cs:32 reads CGameApp.App.gameinfo)
+            // CGameApp first: the others' Start read what its Start makes (Inviter.Start reads CGameApp.App.gameinfo)
             GameObject app = NewObject("GameApp", scene);
             AddByName(app, "CGameApp");
             for (int i = 0; i < 5; i++)
