@@ -62,7 +62,7 @@ public class CGlobal
     private static Dictionary<int, Mob> m_MonsterTable;
     private static Dictionary<int, Boss> m_BossTable;
 
-    private static CTableLoader<string> m_StringTable;
+    private static CTableLoader<string> m_StringEntry;
     private static Pure.Util.CTable<string, CTableLoader<string>> m_Table;
 
     private static DataTable    m_DataTable;
@@ -220,12 +220,12 @@ public class CGlobal
 	#region method
 	public static string GetStringValue(string key)
 	{
-        m_StringTable = m_Table.FindEntry(key);
-        if (m_StringTable == null)
+        m_StringEntry = m_Table.FindEntry(key);
+        if (m_StringEntry == null)
         {
             return "[" + key + "]";
         }
-		return m_StringTable.m_sValue;
+		return m_StringEntry.m_sValue;
 	}
 	#endregion
 
