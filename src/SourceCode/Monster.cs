@@ -207,13 +207,13 @@ public class CMonster : CCharacter {
             }
             if (m_BounceState == 0)
             {
-                if (m_BounceActive == 1)
+                if (m_BounceActive == (int)eBounceType.NORMAL)
                 {
                     m_knockBackPoint = transform.position.x + m_Direction * m_BackDistance;
                     TweenTranslateX(transform.position.x, m_knockBackPoint, 0.3f);
                     m_BounceState = 1;
                 }
-                else if (m_BounceActive == 2)
+                else if (m_BounceActive == (int)eBounceType.HITWALL)
                 {
                     TweenTranslateX(transform.position.x, transform.position.x + m_Direction * m_BoundDis, m_V0 * (m_BoundDis / m_D0));
 
@@ -310,7 +310,7 @@ public class CMonster : CCharacter {
 			//Create a component to handle monster AI
             if (m_Attr.DataEntry.m_Type != (int)eMobType.TBOX)
             {
-                if (m_Attr.DataEntry.m_AIType <= 2)
+                if (m_Attr.DataEntry.m_AIType <= (int)CMonsterAI.Type.CHANGE_LINE)
                 {
                     CMonsterAIBasic ai = new CMonsterAIBasic();
                     ai.Init(this);
@@ -318,7 +318,7 @@ public class CMonster : CCharacter {
                     ai.ChangeLineTimeMax = CGlobal.GameInfoTable.AIChangeLineWaitingTimeMax;
                     m_AI = ai;
                 }
-                else if (m_Attr.DataEntry.m_AIType >= 11 && m_Attr.DataEntry.m_AIType <= 12)
+                else if (m_Attr.DataEntry.m_AIType >= (int)CMonsterAI.Type.NOPOSE_ATTACK && m_Attr.DataEntry.m_AIType <= (int)CMonsterAI.Type.POSE_ATTACK)
                 {
                     CMonsterAI_AlwaysAttack ai = new CMonsterAI_AlwaysAttack();
                     ai.Init(this);
@@ -373,7 +373,7 @@ public class CMonster : CCharacter {
             Gizmos.color = new Color(1, 0, 0, 1);
             float halfRange = m_Attr.DataEntry.m_Skill.m_Range * 0.5f;
             Vector3 ms = transform.position;
-            if (m_Attr.DataEntry.m_AIType != 12 && m_Attr.DataEntry.m_AIType != 11)
+            if (m_Attr.DataEntry.m_AIType != (int)CMonsterAI.Type.POSE_ATTACK && m_Attr.DataEntry.m_AIType != (int)CMonsterAI.Type.NOPOSE_ATTACK)
             {
                 if (FaceRight) { ms.x += halfRange; } else { ms.x -= halfRange; }
             }
@@ -562,7 +562,7 @@ public class CMonster : CCharacter {
         int skillType = (int)skillunit.SkillType;
         switch (skillType)
         {
-            case 0:
+            case (int)SkillUnit.eSkillType.NORMAL:
                 //Close Attack
                 float range = FightAttr.DataEntry.m_Skill.m_Range;
 
@@ -605,7 +605,7 @@ public class CMonster : CCharacter {
                     }
 
                     bool IncludeMob = false;
-                    if (FightAttr.DataEntry.m_AIType == 12)
+                    if (FightAttr.DataEntry.m_AIType == (int)CMonsterAI.Type.POSE_ATTACK)
                     {
                         IncludeMob = true;
                     }
@@ -847,6 +847,6 @@ public class CMonster : CCharacter {
 
     public bool CanBeEffectedSPAttack()
     {
-        return FightAttr.DataEntry.m_AIType < 11;
+        return FightAttr.DataEntry.m_AIType < (int)CMonsterAI.Type.NOPOSE_ATTACK;
     }
 }

@@ -188,7 +188,7 @@ public class CScene
 
 		string src = "Scene/";
 
-		if (SubStageID == 10)
+		if (SubStageID == CGlobal.m_MaxStageSubLevel)
 		{
 			src += "boss";
 		}
@@ -258,7 +258,7 @@ public class CScene
 		}
 
       //出口關卡素材
-      if (SubStageID < 10 && MainStageID != 0)
+      if (SubStageID < CGlobal.m_MaxStageSubLevel && MainStageID != 0)
       {
           string path = "Item/Symbol_EXIT";
           Object obj = Resources.Load(path);

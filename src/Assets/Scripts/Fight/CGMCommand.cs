@@ -223,7 +223,7 @@ public class CGMCommand
 		currentJobInfo.DefenseLevel = CGlobal.GameInfoTable.MaxDefenseLevel;
 		currentJobInfo.HPLevel = CGlobal.GameInfoTable.MaxHPLevel;
 		currentJobInfo.AmmoLevel = CGlobal.GameInfoTable.MaxAmmoLevel;
-		for (int num = 0; num < 14; num++)
+		for (int num = 0; num < (int)CFight.eSkillLvType.Num; num++)
 		{
 			ShopData shopData = CGlobal.ShopTable.GetData(CGameApp.App.gameinfo.CurrentJob, (CFight.eSkillLvType)num);
 			if (shopData != null)
@@ -245,7 +245,7 @@ public class CGMCommand
 		currentJobInfo.DefenseLevel = 1;
 		currentJobInfo.HPLevel = 1;
 		currentJobInfo.AmmoLevel = 1;
-		for (int num = 0; num < 14; num++)
+		for (int num = 0; num < (int)CFight.eSkillLvType.Num; num++)
 		{
 			ShopData shopData = CGlobal.ShopTable.GetData(CGameApp.App.gameinfo.CurrentJob, (CFight.eSkillLvType)num);
 			if (shopData != null)

@@ -331,7 +331,7 @@ public class CPlayerFightAttr : CFightAttr
 		{
 			return null;
 		}
-		int newSkillLevel = this.GetNewSkillLevel((CFight.eSkillLvType)(10 + num));
+		int newSkillLevel = this.GetNewSkillLevel((CFight.eSkillLvType)((int)CFight.eSkillLvType.NewSkill0 + num));
 		ShopData newSkill = CGlobal.ShopTable.GetNewSkill(this.m_Job, etype);
 		PCSkillUnit result;
 		if (newSkill != null && newSkillLevel > 0 && newSkillLevel <= newSkill.Units.Length && CGlobal.PCSkillTable.TryGetValue(newSkill.Units[newSkillLevel - 1].DataI1, out result))

@@ -687,7 +687,7 @@ public class CBossSystem {
 	{
 		SkillUnit que = BossEntry.m_Skill[i];
 		int skilltype = que.SkillType;
-		if((skilltype==0))
+		if((skilltype==(int)SkillUnit.eSkillType.NORMAL))
 		{
 			float range = que.m_Range;
 			float scaner_left;
