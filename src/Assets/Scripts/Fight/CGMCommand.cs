@@ -103,14 +103,14 @@ public class CGMCommand
 		}
 		int currentJobMoney = gameinfo.CurrentJobMoney;
 		gameinfo.CurrentJobMoney = Mathf.Max(0, int.Parse(args[0]));
-		int num = gameinfo.CurrentJobMoney - currentJobMoney;
-		if (num > 0)
+		int change = gameinfo.CurrentJobMoney - currentJobMoney;
+		if (change > 0)
 		{
-			gameinfo.CurrentJobInfo.GetExpDev += num;
+			gameinfo.CurrentJobInfo.GetExpDev += change;
 		}
 		else
 		{
-			gameinfo.CurrentJobInfo.UseExpDev += Mathf.Abs(num);
+			gameinfo.CurrentJobInfo.UseExpDev += Mathf.Abs(change);
 		}
 		gameinfo.Save();
 		CGameApp.App.UpdateUIValue(UIAttrComponent.eValue.All);
@@ -129,29 +129,29 @@ public class CGMCommand
 
 	private static string SetDiamond(string[] args)
 	{
-		int num = 0;
+		int diamond = 0;
 		if (args.Length >= 1)
 		{
-			num = int.Parse(args[0]);
-			if (num < 0)
+			diamond = int.Parse(args[0]);
+			if (diamond < 0)
 			{
-				num = 0;
+				diamond = 0;
 			}
 		}
-		int diamond = CGameApp.App.gameinfo.Diamond;
-		CGameApp.App.gameinfo.Diamond = num;
-		int num2 = CGameApp.App.gameinfo.Diamond - diamond;
-		if (num2 > 0)
+		int oldDiamond = CGameApp.App.gameinfo.Diamond;
+		CGameApp.App.gameinfo.Diamond = diamond;
+		int change = CGameApp.App.gameinfo.Diamond - oldDiamond;
+		if (change > 0)
 		{
-			CGameApp.App.gameinfo.GetDiamondDev += num2;
+			CGameApp.App.gameinfo.GetDiamondDev += change;
 		}
 		else
 		{
-			CGameApp.App.gameinfo.UseDiamondDev += -num2;
+			CGameApp.App.gameinfo.UseDiamondDev += -change;
 		}
 		CGameApp.App.gameinfo.Save();
 		CGameApp.App.UpdateUIValue(UIAttrComponent.eValue.Diamond);
-		return string.Format("set diamond {0}", num);
+		return string.Format("set diamond {0}", diamond);
 	}
 
 	private static string ADDebug(string[] args)
@@ -198,37 +198,37 @@ public class CGMCommand
 
 	private static string UnlockLV(string[] args)
 	{
-		int num = CGlobal.m_MaxStageLevel;
-		int num2 = CGlobal.m_MaxStageSubLevel;
+		int level = CGlobal.m_MaxStageLevel;
+		int subLevel = CGlobal.m_MaxStageSubLevel;
 		if (args.Length > 0)
 		{
-			num = int.Parse(args[0]);
+			level = int.Parse(args[0]);
 		}
 		if (args.Length > 1)
 		{
-			num2 = int.Parse(args[1]);
+			subLevel = int.Parse(args[1]);
 		}
-		CGameApp.App.gameinfo.CurrentJobInfo.UnlockLevel = num;
-		CGameApp.App.gameinfo.CurrentJobInfo.UnlockSubLevel = num2;
-		return string.Format("levels of Job {0} is open to {1}-{2}", (int)CGameApp.App.gameinfo.CurrentJob, num, num2);
+		CGameApp.App.gameinfo.CurrentJobInfo.UnlockLevel = level;
+		CGameApp.App.gameinfo.CurrentJobInfo.UnlockSubLevel = subLevel;
+		return string.Format("levels of Job {0} is open to {1}-{2}", (int)CGameApp.App.gameinfo.CurrentJob, level, subLevel);
 	}
 
 	private static string Upgrade(string[] args)
 	{
 		CJobInfo currentJobInfo = CGameApp.App.gameinfo.CurrentJobInfo;
-		for (int i = 2, num = 0; num <= i; num++)
+		for (int i = 0; i <= 2; i++)
 		{
-			currentJobInfo.m_SkillLevel[num] = CGlobal.GameInfoTable.MaxSkillLevel[num];
+			currentJobInfo.m_SkillLevel[i] = CGlobal.GameInfoTable.MaxSkillLevel[i];
 		}
 		currentJobInfo.DefenseLevel = CGlobal.GameInfoTable.MaxDefenseLevel;
 		currentJobInfo.HPLevel = CGlobal.GameInfoTable.MaxHPLevel;
 		currentJobInfo.AmmoLevel = CGlobal.GameInfoTable.MaxAmmoLevel;
-		for (int num = 0; num < (int)CFight.eSkillLvType.Num; num++)
+		for (int i = 0; i < (int)CFight.eSkillLvType.Num; i++)
 		{
-			ShopData shopData = CGlobal.ShopTable.GetData(CGameApp.App.gameinfo.CurrentJob, (CFight.eSkillLvType)num);
+			ShopData shopData = CGlobal.ShopTable.GetData(CGameApp.App.gameinfo.CurrentJob, (CFight.eSkillLvType)i);
 			if (shopData != null)
 			{
-				currentJobInfo.SetNewSkillLevel((CFight.eSkillLvType)num, shopData.Units.Length);
+				currentJobInfo.SetNewSkillLevel((CFight.eSkillLvType)i, shopData.Units.Length);
 			}
 		}
 		CGameApp.App.gameinfo.Save();
@@ -238,19 +238,19 @@ public class CGMCommand
 	private static string Downgrade(string[] args)
 	{
 		CJobInfo currentJobInfo = CGameApp.App.gameinfo.CurrentJobInfo;
-		for (int i = 2, num = 0; num <= i; num++)
+		for (int i = 0; i <= 2; i++)
 		{
-			currentJobInfo.m_SkillLevel[num] = 1;
+			currentJobInfo.m_SkillLevel[i] = 1;
 		}
 		currentJobInfo.DefenseLevel = 1;
 		currentJobInfo.HPLevel = 1;
 		currentJobInfo.AmmoLevel = 1;
-		for (int num = 0; num < (int)CFight.eSkillLvType.Num; num++)
+		for (int i = 0; i < (int)CFight.eSkillLvType.Num; i++)
 		{
-			ShopData shopData = CGlobal.ShopTable.GetData(CGameApp.App.gameinfo.CurrentJob, (CFight.eSkillLvType)num);
+			ShopData shopData = CGlobal.ShopTable.GetData(CGameApp.App.gameinfo.CurrentJob, (CFight.eSkillLvType)i);
 			if (shopData != null)
 			{
-				currentJobInfo.SetNewSkillLevel((CFight.eSkillLvType)num, 0);
+				currentJobInfo.SetNewSkillLevel((CFight.eSkillLvType)i, 0);
 			}
 		}
 		CGameApp.App.gameinfo.Save();
@@ -319,29 +319,29 @@ public class CGMCommand
 		{
 			return "cpout filename";
 		}
-		string text = Application.persistentDataPath + "/" + args[0];
-		string text2;
+		string savePath = Application.persistentDataPath + "/" + args[0];
+		string externalPath;
 		if (Application.platform == RuntimePlatform.Android)
 		{
-			text2 = "/mnt/sdcard/tmp/" + args[0];
+			externalPath = "/mnt/sdcard/tmp/" + args[0];
 		}
 		else if (Application.platform == RuntimePlatform.IPhonePlayer)
 		{
-			string text3 = Application.dataPath.Substring(0, Application.dataPath.Length - 5);
-			text3 = text3.Substring(0, text3.LastIndexOf('/')) + "/Documents/";
-			text2 = text3 + args[0];
+			string documentsPath = Application.dataPath.Substring(0, Application.dataPath.Length - 5);
+			documentsPath = documentsPath.Substring(0, documentsPath.LastIndexOf('/')) + "/Documents/";
+			externalPath = documentsPath + args[0];
 		}
 		else
 		{
 			return "not support in this platform";
 		}
-		Debug.Log(string.Format("copy {0} to {1} ok", text, text2));
-		File.Copy(text, text2, true);
-		if (File.Exists(text2))
+		Debug.Log(string.Format("copy {0} to {1} ok", savePath, externalPath));
+		File.Copy(savePath, externalPath, true);
+		if (File.Exists(externalPath))
 		{
-			return string.Format("copy {0} to {1} ok", text, text2);
+			return string.Format("copy {0} to {1} ok", savePath, externalPath);
 		}
-		return string.Format("copy {0} to {1} fail", text, text2);
+		return string.Format("copy {0} to {1} fail", savePath, externalPath);
 	}
 
 	private static string CopyIn(string[] args)
@@ -350,28 +350,28 @@ public class CGMCommand
 		{
 			return "cpin filename";
 		}
-		string text = Application.persistentDataPath + "/" + args[0];
-		string text2 = string.Empty;
+		string savePath = Application.persistentDataPath + "/" + args[0];
+		string externalPath = string.Empty;
 		if (Application.platform == RuntimePlatform.Android)
 		{
-			text2 = "/mnt/sdcard/tmp/" + args[0];
+			externalPath = "/mnt/sdcard/tmp/" + args[0];
 		}
 		else if (Application.platform == RuntimePlatform.IPhonePlayer)
 		{
-			string text3 = Application.dataPath.Substring(0, Application.dataPath.Length - 5);
-			text3 = text3.Substring(0, text3.LastIndexOf('/')) + "/Documents/";
-			text2 = text3 + args[0];
+			string documentsPath = Application.dataPath.Substring(0, Application.dataPath.Length - 5);
+			documentsPath = documentsPath.Substring(0, documentsPath.LastIndexOf('/')) + "/Documents/";
+			externalPath = documentsPath + args[0];
 		}
 		else
 		{
 			return "not support in this platform";
 		}
-		File.Copy(text2, text, true);
-		if (File.Exists(text))
+		File.Copy(externalPath, savePath, true);
+		if (File.Exists(savePath))
 		{
-			return string.Format("copy {0} to {1} ok", text2, text);
+			return string.Format("copy {0} to {1} ok", externalPath, savePath);
 		}
-		return string.Format("copy {0} to {1} fail", text2, text);
+		return string.Format("copy {0} to {1} fail", externalPath, savePath);
 	}
 
 	private static bool GlobalCmdCallback(string cmd, int priority, params string[] args)
