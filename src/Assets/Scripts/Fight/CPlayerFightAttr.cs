@@ -140,27 +140,27 @@ public class CPlayerFightAttr : CFightAttr
 
 	public int GetDamage(CFight.eAttackType type, bool ExtraAttack)
 	{
-		int num = this.GetAttackLevel(type);
-		num = CMath.Clamp<int>(num, CGlobal.GameInfoTable.MaxSkillLevel[(int)type], 1);
-		num--;
-		int result = CGlobal.PCLevelTable[(int)this.Job].m_Data[num].m_Damage[(int)type].m_Damage;
+		int level = this.GetAttackLevel(type);
+		level = CMath.Clamp<int>(level, CGlobal.GameInfoTable.MaxSkillLevel[(int)type], 1);
+		level--;
+		int result = CGlobal.PCLevelTable[(int)this.Job].m_Data[level].m_Damage[(int)type].m_Damage;
 		return result;
 	}
 
 	public float GetKnockbackDistance(CFight.eAttackType type)
 	{
-		int num = this.GetAttackLevel(type);
-		num = CMath.Clamp<int>(num, CGlobal.GameInfoTable.MaxSkillLevel[(int)type], 1);
-		num--;
-		return CGlobal.PCLevelTable[(int)this.Job].m_Data[num].m_Damage[(int)type].m_KnockbackDistance;
+		int level = this.GetAttackLevel(type);
+		level = CMath.Clamp<int>(level, CGlobal.GameInfoTable.MaxSkillLevel[(int)type], 1);
+		level--;
+		return CGlobal.PCLevelTable[(int)this.Job].m_Data[level].m_Damage[(int)type].m_KnockbackDistance;
 	}
 
 	public float GetEffectFreezeTime(CFight.eAttackType type)
 	{
-		int num = this.GetAttackLevel(type);
-		num = CMath.Clamp<int>(num, CGlobal.GameInfoTable.MaxSkillLevel[(int)type], 1);
-		num--;
-		return CGlobal.PCLevelTable[(int)this.Job].m_Data[num].m_Damage[(int)type].m_EffectFreezeTime;
+		int level = this.GetAttackLevel(type);
+		level = CMath.Clamp<int>(level, CGlobal.GameInfoTable.MaxSkillLevel[(int)type], 1);
+		level--;
+		return CGlobal.PCLevelTable[(int)this.Job].m_Data[level].m_Damage[(int)type].m_EffectFreezeTime;
 	}
 
 	public float HPPercent
@@ -273,12 +273,12 @@ public class CPlayerFightAttr : CFightAttr
 		get
 		{
 			int newSkillLevel = this.GetNewSkillLevel(CFight.eSkillLvType.DecChargeTime);
-			float num = 0f;
+			float reduction = 0f;
 			if (newSkillLevel > 0 && newSkillLevel <= CGlobal.ShopTable.DecChargeTime.Units.Length)
 			{
-				num = CGlobal.PCJobTable.m_ChargeTime * CGlobal.ShopTable.DecChargeTime.Units[newSkillLevel - 1].DataF1;
+				reduction = CGlobal.PCJobTable.m_ChargeTime * CGlobal.ShopTable.DecChargeTime.Units[newSkillLevel - 1].DataF1;
 			}
-			return CGlobal.PCJobTable.m_ChargeTime - num;
+			return CGlobal.PCJobTable.m_ChargeTime - reduction;
 		}
 	}
 
@@ -286,13 +286,13 @@ public class CPlayerFightAttr : CFightAttr
 	{
 		get
 		{
-			float num = CGlobal.GameInfoTable.SpAttackInvincibleTime;
+			float time = CGlobal.GameInfoTable.SpAttackInvincibleTime;
 			int newSkillLevel = this.GetNewSkillLevel(CFight.eSkillLvType.SPIncTime);
 			if (newSkillLevel > 0 && newSkillLevel <= CGlobal.ShopTable.FighterSPIncTime.Units.Length)
 			{
-				num += (float)CGlobal.ShopTable.FighterSPIncTime.Units[newSkillLevel - 1].DataI1;
+				time += (float)CGlobal.ShopTable.FighterSPIncTime.Units[newSkillLevel - 1].DataI1;
 			}
-			return num;
+			return time;
 		}
 	}
 
@@ -313,32 +313,32 @@ public class CPlayerFightAttr : CFightAttr
 	{
 		get
 		{
-			float num = CGlobal.PCJobTable.m_MoveSpeed;
-			float num2 = 0f;
+			float speed = CGlobal.PCJobTable.m_MoveSpeed;
+			float bonus = 0f;
 			int newSkillLevel = this.GetNewSkillLevel(CFight.eSkillLvType.IncMoveSpeed);
 			if (newSkillLevel > 0 && newSkillLevel <= CGlobal.ShopTable.IncMoveSpeed.Units.Length)
 			{
-				num2 = num * CGlobal.ShopTable.IncMoveSpeed.Units[newSkillLevel - 1].DataF1;
+				bonus = speed * CGlobal.ShopTable.IncMoveSpeed.Units[newSkillLevel - 1].DataF1;
 			}
-			return num + num2;
+			return speed + bonus;
 		}
 	}
 
 	private PCSkillUnit _GetSkill(CFight.eAttackType etype)
 	{
-		int num = (int)etype;
-		if (num < 0 || num > 2)
+		int index = (int)etype;
+		if (index < 0 || index > 2)
 		{
 			return null;
 		}
-		int newSkillLevel = this.GetNewSkillLevel((CFight.eSkillLvType)((int)CFight.eSkillLvType.NewSkill0 + num));
+		int newSkillLevel = this.GetNewSkillLevel((CFight.eSkillLvType)((int)CFight.eSkillLvType.NewSkill0 + index));
 		ShopData newSkill = CGlobal.ShopTable.GetNewSkill(this.m_Job, etype);
 		PCSkillUnit result;
 		if (newSkill != null && newSkillLevel > 0 && newSkillLevel <= newSkill.Units.Length && CGlobal.PCSkillTable.TryGetValue(newSkill.Units[newSkillLevel - 1].DataI1, out result))
 		{
 			return result;
 		}
-		int key = CGlobal.PCJobTable.m_Job[(int)this.m_Job].m_Skills[num];
+		int key = CGlobal.PCJobTable.m_Job[(int)this.m_Job].m_Skills[index];
 		if (CGlobal.PCSkillTable.TryGetValue(key, out result))
 		{
 			return result;
@@ -348,16 +348,16 @@ public class CPlayerFightAttr : CFightAttr
 
 	public PCSkillUnit GetSkill(CFight.eAttackType etype, bool ExtraAttack)
 	{
-		int num = (int)etype;
-		if (num < 0 || num > 2)
+		int index = (int)etype;
+		if (index < 0 || index > 2)
 		{
 			return null;
 		}
 		if (!ExtraAttack)
 		{
-			return this.m_Skill[num];
+			return this.m_Skill[index];
 		}
-		return this.m_ExtraAttack[num];
+		return this.m_ExtraAttack[index];
 	}
 
 	public SkillUnitBase.eCounterType GetSkillCounterType(CFight.eAttackType type, bool ExtraAttack)
