@@ -105,7 +105,7 @@ public class CReward
 
 		float fOffset = 9;
 
-		float y =(float) ((bFirstLine == true) ? CScene.LineHeight1 : CScene.LineHeight2);
+		float y = (bFirstLine == true) ? CScene.LineHeight1 : CScene.LineHeight2;
 		y -= fOffset;
 		int iRet = _Create(sPathName, sFName, x, y, bFirstLine);
 		switch(rewardtype)

@@ -143,8 +143,7 @@ public class CPlayerFightAttr : CFightAttr
 		int level = this.GetAttackLevel(type);
 		level = CMath.Clamp<int>(level, CGlobal.GameInfoTable.MaxSkillLevel[(int)type], 1);
 		level--;
-		int result = CGlobal.PCLevelTable[(int)this.Job].m_Data[level].m_Damage[(int)type].m_Damage;
-		return result;
+		return CGlobal.PCLevelTable[(int)this.Job].m_Data[level].m_Damage[(int)type].m_Damage;
 	}
 
 	public float GetKnockbackDistance(CFight.eAttackType type)
@@ -290,7 +289,7 @@ public class CPlayerFightAttr : CFightAttr
 			int newSkillLevel = this.GetNewSkillLevel(CFight.eSkillLvType.SPIncTime);
 			if (newSkillLevel > 0 && newSkillLevel <= CGlobal.ShopTable.FighterSPIncTime.Units.Length)
 			{
-				time += (float)CGlobal.ShopTable.FighterSPIncTime.Units[newSkillLevel - 1].DataI1;
+				time += CGlobal.ShopTable.FighterSPIncTime.Units[newSkillLevel - 1].DataI1;
 			}
 			return time;
 		}
