@@ -127,8 +127,8 @@ public class CFlyItem
 	public int Init(string sfxname, float size, float initx, float inity, bool bFirstLine, float direction, float speed)
 	{
 		this.m_Sfx = new CSfx();
-		int num = this.m_Sfx.Init(sfxname, initx, inity, bFirstLine);
-		if (num < 0)
+		int ret = this.m_Sfx.Init(sfxname, initx, inity, bFirstLine);
+		if (ret < 0)
 		{
 			this.m_Sfx.Destroy();
 			this.m_Sfx = null;
@@ -235,10 +235,10 @@ public class CFlyItem
 		{
 			return new Vector2(0f, 1f);
 		}
-		float num = this.m_Size * 0.5f;
-		float num2 = this.m_Sfx.transform.position.x + this.m_SizeOffset * this.m_Direction - num;
-		float y = this.m_Sfx.transform.position.x + this.m_SizeOffset * this.m_Direction + num;
-		return new Vector2(num2, y);
+		float halfSize = this.m_Size * 0.5f;
+		float left = this.m_Sfx.transform.position.x + this.m_SizeOffset * this.m_Direction - halfSize;
+		float right = this.m_Sfx.transform.position.x + this.m_SizeOffset * this.m_Direction + halfSize;
+		return new Vector2(left, right);
 	}
 
 	public bool IsInsideScreen()
