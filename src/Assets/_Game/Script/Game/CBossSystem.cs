@@ -169,11 +169,11 @@ public class CBossSystem {
 		{
 			m_AttackModeRate = new int[5]{0,0,0,0,0};
 		}
-		int temp = 0;
+		int rateSum = 0;
 		for(int j=0;(j<5);j++)
 		{
-			m_AttackModeRate[j] = temp+m_BossEntry.m_AI[i].m_AttackModeProbability[j];
-			temp = m_AttackModeRate[j];
+			m_AttackModeRate[j] = rateSum+m_BossEntry.m_AI[i].m_AttackModeProbability[j];
+			rateSum = m_AttackModeRate[j];
 		}
 	}
 	
@@ -398,39 +398,39 @@ public class CBossSystem {
 	}
 	void ApplySecondFist1()
 	{
-		float x1 = CGameStage.Inst.MainPlayer.transform.position.x;
+		float targetX = CGameStage.Inst.MainPlayer.transform.position.x;
 		float width = m_Fist1[0].width;
-		float x2 = m_Fist1[0].transform.position.x;
+		float fistX = m_Fist1[0].transform.position.x;
 		if((CGameStage.Inst.MainPlayer.AtFirstLine==m_Fist1[0].AtFirstLine))
 		{
-			if((Mathf.Abs(x1-x2)<width+width))
+			if((Mathf.Abs(targetX-fistX)<width+width))
 			{
-				if((x1<x2))
+				if((targetX<fistX))
 				{
-					x1 = x2-width;
+					targetX = fistX-width;
 					CGameLevelCamera cam = CGameStage.Inst.GameLevelCamera;
-					if((x1-((int)(width*0.5f))<cam.GetLeftBound()))
+					if((targetX-((int)(width*0.5f))<cam.GetLeftBound()))
 					{
-						x1 = x2+width;
+						targetX = fistX+width;
 					}
 				}
 				else
 				{
-					x1 = x2+width;
+					targetX = fistX+width;
 					CGameLevelCamera cam = CGameStage.Inst.GameLevelCamera;
 					
-					if((x1+((int)(width*0.5f))>cam.GetRightBound()))
+					if((targetX+((int)(width*0.5f))>cam.GetRightBound()))
 					{
-						x1 = x2-width;
+						targetX = fistX-width;
 					}
 				}
 				
 			}
-			GoFist1(1,(m_Fist1[0].FaceRight==false),x1,CGameStage.Inst.MainPlayer.AtFirstLine);
+			GoFist1(1,(m_Fist1[0].FaceRight==false),targetX,CGameStage.Inst.MainPlayer.AtFirstLine);
 		}
 		else
 		{
-			GoFist1(1,(m_Fist1[0].FaceRight==false),x1,CGameStage.Inst.MainPlayer.AtFirstLine);
+			GoFist1(1,(m_Fist1[0].FaceRight==false),targetX,CGameStage.Inst.MainPlayer.AtFirstLine);
 		}
 	}
 	public void GoFist1(int iOrder,bool bFaceRight,float x,bool bFirstLine,bool bShowDanger=true)
@@ -484,10 +484,10 @@ public class CBossSystem {
 				break;
 			case 2:
 				{
-					bool bLeft = CGameStage.Inst.MainPlayer.AtFirstLine;
+					bool bFirst = CGameStage.Inst.MainPlayer.AtFirstLine;
 					int iBelow50 = m_RandomNumber.Next(1,101);
-					bool bFirst = iBelow50<=50;
-					GoFist2(0,bFirst,bLeft);
+					bool bLeft = iBelow50<=50;
+					GoFist2(0,bLeft,bFirst);
 				}
 				break;
 			case 3:
@@ -685,22 +685,22 @@ public class CBossSystem {
 	}
 	public void _CountAttack(int i,bool bFaceRight,float x,bool atfirstline,bool CountDirByCenter)
 	{
-		SkillUnit que = BossEntry.m_Skill[i];
-		int skilltype = que.SkillType;
+		SkillUnit skill = BossEntry.m_Skill[i];
+		int skilltype = skill.SkillType;
 		if((skilltype==(int)SkillUnit.eSkillType.NORMAL))
 		{
-			float range = que.m_Range;
+			float range = skill.m_Range;
 			float scaner_left;
 			float scaner_right;
 			if((bFaceRight))
 			{
-				scaner_left = x+que.FlyItemX;
-				scaner_right = x+range+que.FlyItemX;
+				scaner_left = x+skill.FlyItemX;
+				scaner_right = x+range+skill.FlyItemX;
 			}
 			else
 			{
-				scaner_right = x-que.FlyItemX;
-				scaner_left = x-range-que.FlyItemX;
+				scaner_right = x-skill.FlyItemX;
+				scaner_left = x-range-skill.FlyItemX;
 			}
 			float AtkCenter_x = (scaner_left+scaner_right)*0.5f;
 			float player_x = CGameStage.Inst.MainPlayer.transform.position.x;
@@ -709,7 +709,7 @@ public class CBossSystem {
 			{
 				BossDir = (AtkCenter_x<player_x)?1:-1;
 			}
-			CMonster.ExecuteAttackCount(atfirstline,que,scaner_left,scaner_right,BossDir,0,false);
+			CMonster.ExecuteAttackCount(atfirstline,skill,scaner_left,scaner_right,BossDir,0,false);
 		}
 	}
 	public void OnAttack(int type,int order)
@@ -756,26 +756,26 @@ public class CBossSystem {
 				fistSymbol = m_Fist2Symbol[order];
 				fistSymbol.SetActiveRecursively(true);
 				Vector3 fist_pos = m_Fist2[order].transform.position;
-				float x = fist_pos.y-fistSymbol.transform.position.y+60;
-				float y=0;
-				float x2=0;
-				float z=0;
+				float shiftY = fist_pos.y-fistSymbol.transform.position.y+60;
+				float shiftX=0;
+				float angleX=0;
+				float angleY=0;
 				float offset = 68;
-				float y2 = 0;
+				float angleZ = 0;
 				if((m_Fist2[order].FromLeft))
 				{
-					y = fist_pos.x-fistSymbol.transform.position.x+(m_Fist2[order].width*0.5f)+offset;
-					y2 = 90;
+					shiftX = fist_pos.x-fistSymbol.transform.position.x+(m_Fist2[order].width*0.5f)+offset;
+					angleZ = 90;
 				}
 				else
 				{
-					y = fist_pos.x-fistSymbol.transform.position.x-(m_Fist2[order].width*0.5f)-offset;
-					y2 = 270;
+					shiftX = fist_pos.x-fistSymbol.transform.position.x-(m_Fist2[order].width*0.5f)-offset;
+					angleZ = 270;
 				}
 				GameObject rotatebase = GameObject.Find(m_Fist2[order].name+"/fistsymbol/arrowbase/rotatebase");
-				Vector3 eular = new Vector3(x2,z,y2);
+				Vector3 eular = new Vector3(angleX,angleY,angleZ);
 				rotatebase.transform.localEulerAngles=eular;
-				fistSymbol.transform.Translate(y,x,fist_pos.z-fistSymbol.transform.position.z);
+				fistSymbol.transform.Translate(shiftX,shiftY,fist_pos.z-fistSymbol.transform.position.z);
 				
 				fistSymbol.transform.parent = m_Fist2[order].transform;
 			}
