@@ -236,8 +236,8 @@ public class CBossFist1 : CBossFist
 
     override public void OnHit(CDamageUnit unit)
     {
-        int HitNum = m_BossSystem.OnHit(unit);
-        CGameStage.Inst.TextLabel.Create(this.transform.position, string.Format("-" + HitNum.ToString()), Color.white);
+        int damage = m_BossSystem.OnHit(unit);
+        CGameStage.Inst.TextLabel.Create(this.transform.position, string.Format("-" + damage.ToString()), Color.white);
     }
 
     public void TweenColor(Vector3 color1, Vector3 color2, float changeperiod, float sec)

@@ -173,9 +173,9 @@ public class CBossFist2 : CBossFist
         float left = camera.transform.parent.position.x;
         float right = left + width;
 
-        float sprheight = Mathf.Abs(m_Sprite.GetBounds().size.x * 0.5f);
-        float sprLeft = m_Sprite.transform.position.x - sprheight;
-        float sprRight = m_Sprite.transform.position.x + sprheight;
+        float halfWidth = Mathf.Abs(m_Sprite.GetBounds().size.x * 0.5f);
+        float sprLeft = m_Sprite.transform.position.x - halfWidth;
+        float sprRight = m_Sprite.transform.position.x + halfWidth;
 
         return CMath.IsInside(sprLeft, sprRight, left, right);
     }
@@ -258,19 +258,19 @@ public class CBossFist2 : CBossFist
     }
     override public void OnHit(CDamageUnit unit)
     {
-        int HitNum = m_BossSystem.OnHit(unit);
+        int damage = m_BossSystem.OnHit(unit);
         if (m_RootGameObject == null)
             return;
         Vector3 pos;
         if (m_bFromLeft)
         {
             pos = new Vector3(transform.position.x + 75, transform.position.y, transform.position.z);
-            CGameStage.Inst.TextLabel.Create(pos, string.Format("-" + HitNum.ToString()), Color.white);
+            CGameStage.Inst.TextLabel.Create(pos, string.Format("-" + damage.ToString()), Color.white);
         }
         else
         {
             pos = new Vector3(transform.position.x - 75, transform.position.y, transform.position.z);
-            CGameStage.Inst.TextLabel.Create(pos, string.Format("-" + HitNum.ToString()), Color.white);
+            CGameStage.Inst.TextLabel.Create(pos, string.Format("-" + damage.ToString()), Color.white);
         }
     }
     public void TweenColor(Vector3 color1, Vector3 color2, float changeperiod, float sec)
