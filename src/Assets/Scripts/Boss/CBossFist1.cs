@@ -50,7 +50,7 @@ public class CBossFist1 : CBossFist
             return m_RootGameObject.transform;
         }
     }
-    new public void Destroy()
+    public void Destroy()
     {
         Object.Destroy(m_RootGameObject);
     }

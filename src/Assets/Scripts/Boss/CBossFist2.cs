@@ -44,7 +44,7 @@ public class CBossFist2 : CBossFist
             return m_RootGameObject.transform;
         }
     }
-    new public void Destroy()
+    public void Destroy()
     {
         Object.Destroy(m_RootGameObject);
     }
