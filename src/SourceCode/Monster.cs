@@ -551,8 +551,8 @@ public class CMonster : CCharacter {
         }
         StopMove();
         ChangeState(ePoseState.ATTACK1, false);
-        AudioClip m_sound = FightAttr.DataEntry.m_Skill.Sound;
-        CGameApp.App.PlaySound(m_sound);
+        AudioClip sound = FightAttr.DataEntry.m_Skill.Sound;
+        CGameApp.App.PlaySound(sound);
     }
 
     public void Attack1CountNoDirection()

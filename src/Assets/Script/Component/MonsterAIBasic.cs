@@ -3,7 +3,7 @@ using UnityEngine;
 internal class CMonsterAIBasic : CMonsterAI
 {
     float m_AttackPeriod = 0.0f;
-    int m_bChangeLineCount = 0;
+    int m_ChangeLineCount = 0;
     enum eTargetValidRes
     {
         Valid,
@@ -92,7 +92,7 @@ internal class CMonsterAIBasic : CMonsterAI
                 {
                     m_bWaitChangeLine = false;
                     m_Obj.ChangeLine();
-                    ++m_bChangeLineCount;
+                    ++m_ChangeLineCount;
                 }
             }
         }
@@ -160,7 +160,7 @@ internal class CMonsterAIBasic : CMonsterAI
             if (m_Obj.AtFirstLine != pl.AtFirstLine)
                 return eTargetValidRes.DifferentLine;
         }
-        else if (m_Obj.FightAttr.DataEntry.m_MaxChangeLineCount > 0 && m_Obj.FightAttr.DataEntry.m_MaxChangeLineCount <= m_bChangeLineCount)
+        else if (m_Obj.FightAttr.DataEntry.m_MaxChangeLineCount > 0 && m_Obj.FightAttr.DataEntry.m_MaxChangeLineCount <= m_ChangeLineCount)
         {
             if (m_Obj.AtFirstLine != pl.AtFirstLine)
                 return eTargetValidRes.DifferentLine;

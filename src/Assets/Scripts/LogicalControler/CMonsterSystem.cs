@@ -39,22 +39,22 @@ public class CMonsterSystem
 
     int Spawn(int Type, bool bFirstLine, CMonster.eSpawnType SpawnType)
     {
-        int nGenCount = 0;
+        int oid = 0;
         switch (SpawnType)
         {
             case CMonster.eSpawnType.SPAWN_LEFT:
                 {
                     float fX = CGameStage.Inst.GameLevelCamera.tk2dCamera.transform.parent.position.x - 120.0f;
-                    nGenCount = Spawn(Type, fX, bFirstLine, true);
+                    oid = Spawn(Type, fX, bFirstLine, true);
                 }
                 break;
             case CMonster.eSpawnType.SPAWN_RIGHT:
                 {
                     float fX = CGameStage.Inst.GameLevelCamera.tk2dCamera.transform.parent.position.x + CGameStage.Inst.GameLevelCamera.tk2dCamera.ScaledResolution.x + 120.0f;
-                    nGenCount = Spawn(Type, fX, bFirstLine, true);
-                    if (nGenCount > 0)
+                    oid = Spawn(Type, fX, bFirstLine, true);
+                    if (oid > 0)
                     {
-                        CMonster spawnMonster = m_Data[nGenCount];
+                        CMonster spawnMonster = m_Data[oid];
                         if (spawnMonster != null)
                             spawnMonster.FaceTo(false);
                     }
@@ -64,7 +64,7 @@ public class CMonsterSystem
                 break;
         }
 
-        return nGenCount;
+        return oid;
     }
 
     public Dictionary<int, CMonster> Data { get { return m_Data; } }
@@ -188,11 +188,11 @@ public class CMonsterSystem
 
         foreach (KeyValuePair<int, CMonster> item in m_DeleteList)
         {
-            bool bAutoSpawn = item.Value.AutoDespawn;
+            bool bAutoDespawn = item.Value.AutoDespawn;
             if (m_Data.Remove(item.Key))
             {
                 item.Value.Destroy();
-                if (!bAutoSpawn)
+                if (!bAutoDespawn)
                     m_AutoSpawnExceptCount--;
             }
         }
