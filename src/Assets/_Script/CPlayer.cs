@@ -1102,22 +1102,22 @@ public class CPlayer : CCharacter {
 			var SPAttackType = CGlobal.PCJobTable.m_Job[(int)m_Attr.Job].m_SpAttackType;
 			if(SPAttackType == 0)
 			{
-				_SpAttackCount2();
+				_SpAttackInvincible();
 			}
 			else if (SPAttackType == 1)
 			{
-				_SpAttackCount1();
+				_SpAttackFreeze();
 			}
             else if (SPAttackType == 2)
             {
-                _SpAttackCount3();
+                _SpAttackKill();
             }
 		}
 	}
 
      
 
-    void _SpAttackCount3()
+    void _SpAttackKill()
     {
         bool bFeedback = false;
         CDamageUnit damageUnit = null;
@@ -1163,7 +1163,7 @@ public class CPlayer : CCharacter {
             CGameApp.App.PlaySound(clip);
         }
     }
-	void _SpAttackCount1()
+	void _SpAttackFreeze()
 	{
 		bool bFeedback = false;
 		CDamageUnit damageUnit = null;
@@ -1221,7 +1221,7 @@ public class CPlayer : CCharacter {
         }
 	}
 
-	void _SpAttackCount2()
+	void _SpAttackInvincible()
 	{
         float kishiPitch = transform.position.y - CGlobal.m_SpAttackHitSfxOffset;
         CGameStage.Inst.PlaySfx("e_006", transform.position.x, kishiPitch, AtFirstLine);
