@@ -516,32 +516,32 @@ public class CPlayer : CCharacter {
 	{
 		if(PoseState == ePoseState.ATTACK1)
 		{
-			float py = 0.0f;
-			float pz = 0.0f;
-            string attackSfx = FightAttr.GetAttackSfx(CFight.eAttackType.ATKTYPE_ATK1, false, ref py, ref pz);
+			float offsetX = 0.0f;
+			float offsetY = 0.0f;
+            string attackSfx = FightAttr.GetAttackSfx(CFight.eAttackType.ATKTYPE_ATK1, false, ref offsetX, ref offsetY);
             if (!string.IsNullOrEmpty(attackSfx))
             {
-                _PlaySfx(attackSfx, py, pz);
+                _PlaySfx(attackSfx, offsetX, offsetY);
             }
 		}
 		else if(PoseState == ePoseState.ATTACK2)
 		{
-			float py = 0.0f;
-			float pz = 0.0f;
-            string attackSfx = FightAttr.GetAttackSfx(CFight.eAttackType.ATKTYPE_ATK2, false, ref py, ref pz);
+			float offsetX = 0.0f;
+			float offsetY = 0.0f;
+            string attackSfx = FightAttr.GetAttackSfx(CFight.eAttackType.ATKTYPE_ATK2, false, ref offsetX, ref offsetY);
             if (!string.IsNullOrEmpty(attackSfx))
             {
-                _PlaySfx(attackSfx, py, pz);
+                _PlaySfx(attackSfx, offsetX, offsetY);
             }
 		}
 		else if(PoseState == ePoseState.CHARGEATTACK)
 		{
-			float py = 0.0f;
-			float pz = 0.0f;
-            string attackSfx = FightAttr.GetAttackSfx(CFight.eAttackType.ATKTYPE_CHARGE, false, ref py, ref pz);
+			float offsetX = 0.0f;
+			float offsetY = 0.0f;
+            string attackSfx = FightAttr.GetAttackSfx(CFight.eAttackType.ATKTYPE_CHARGE, false, ref offsetX, ref offsetY);
             if (!string.IsNullOrEmpty(attackSfx))
             {
-                _PlaySfx(attackSfx, py, pz);
+                _PlaySfx(attackSfx, offsetX, offsetY);
             }
 		}
 	}
@@ -588,15 +588,15 @@ public class CPlayer : CCharacter {
 		}
 		else if (skillType == (int)SkillUnitBase.eSkillType.CHASE)
 		{
-            float py = 0.0f, pz = 0.0f;
-            string sfxType = FightAttr.GetFlyItemName(type, ExtraAttack, ref py, ref pz);
+            float offsetX = 0.0f, offsetY = 0.0f;
+            string sfxType = FightAttr.GetFlyItemName(type, ExtraAttack, ref offsetX, ref offsetY);
 
             float freezeCameraSec = 0.0f;
 			for(int i = 0 ; i < skillunit.m_FlyItemAmount ; ++i)
 			{
 				CFlyItem item = new CFlyItem();
-				float pitemx = FaceRight ? transform.position.x + py : transform.position.x - py;
-                float pitemy = transform.position.y + pz;
+				float pitemx = FaceRight ? transform.position.x + offsetX : transform.position.x - offsetX;
+                float pitemy = transform.position.y + offsetY;
                 float dir = FaceRight ? 1.0f : -1.0f;
 
                 item.Init(sfxType, skillunit.FlyItemSize, pitemx, pitemy, AtFirstLine, dir, skillunit.FlyItemSpeed);
@@ -1141,9 +1141,9 @@ public class CPlayer : CCharacter {
             damageUnit.AttackType = CFight.eAttackType.ATKTYPE_SPATTACK;
             monster_kv.Value.OnHit(damageUnit);
 
-            float kishiPitch = monster_kv.Value.transform.position.y - CGlobal.m_SpAttackHitSfxOffset;
+            float hitSfxY = monster_kv.Value.transform.position.y - CGlobal.m_SpAttackHitSfxOffset;
             float pz = AtFirstLine ? CGlobal.m_SpAttackHitSfxHeight.x + monster_kv.Value.transform.position.y : CGlobal.m_SpAttackHitSfxHeight.y + monster_kv.Value.transform.position.y;
-            CGameStage.Inst.PlaySfx("e_006", monster_kv.Value.transform.position.x, kishiPitch, monster_kv.Value.AtFirstLine);
+            CGameStage.Inst.PlaySfx("e_006", monster_kv.Value.transform.position.x, hitSfxY, monster_kv.Value.AtFirstLine);
 
             if (monster_kv.Value.FightAttr.DataEntry.m_Type == 0)
             {
@@ -1195,9 +1195,9 @@ public class CPlayer : CCharacter {
             damageUnit.AttackType = CFight.eAttackType.ATKTYPE_SPATTACK;
 			monster_kv.Value.OnHit(damageUnit);
 
-            float kishiPitch = monster_kv.Value.transform.position.y - CGlobal.m_SpAttackHitSfxOffset;
+            float hitSfxY = monster_kv.Value.transform.position.y - CGlobal.m_SpAttackHitSfxOffset;
             float pz = AtFirstLine ? CGlobal.m_SpAttackHitSfxHeight.x + monster_kv.Value.transform.position.y : CGlobal.m_SpAttackHitSfxHeight.y + monster_kv.Value.transform.position.y;
-            CGameStage.Inst.PlaySfx("e_006", monster_kv.Value.transform.position.x, kishiPitch, monster_kv.Value.AtFirstLine);
+            CGameStage.Inst.PlaySfx("e_006", monster_kv.Value.transform.position.x, hitSfxY, monster_kv.Value.AtFirstLine);
 
             if (monsterType == 0)
             {
@@ -1223,8 +1223,8 @@ public class CPlayer : CCharacter {
 
 	void _SpAttackInvincible()
 	{
-        float kishiPitch = transform.position.y - CGlobal.m_SpAttackHitSfxOffset;
-        CGameStage.Inst.PlaySfx("e_006", transform.position.x, kishiPitch, AtFirstLine);
+        float hitSfxY = transform.position.y - CGlobal.m_SpAttackHitSfxOffset;
+        CGameStage.Inst.PlaySfx("e_006", transform.position.x, hitSfxY, AtFirstLine);
 
         float SpAttackInvincibleTime = FightAttr.SpAttackInvincibleTime;
 		m_InvincibleDuration += SpAttackInvincibleTime;
@@ -1261,8 +1261,8 @@ public class CPlayer : CCharacter {
                     damageUnit.AttackType = CFight.eAttackType.ATKTYPE_SPATTACK;
                 }
                 bFeedback = true;
-                float kishiPitch = fist1.transform.position.y - CGlobal.m_SpAttackHitSfxOffset;
-                CGameStage.Inst.PlaySfx("e_006", fist1.transform.position.x, kishiPitch, fist1.AtFirstLine);
+                float hitSfxY = fist1.transform.position.y - CGlobal.m_SpAttackHitSfxOffset;
+                CGameStage.Inst.PlaySfx("e_006", fist1.transform.position.x, hitSfxY, fist1.AtFirstLine);
             }
 
             for (int i = 0; i < 2; ++i)
@@ -1282,8 +1282,8 @@ public class CPlayer : CCharacter {
                     damageUnit.AttackType = CFight.eAttackType.ATKTYPE_SPATTACK;
                 }
                 bFeedback = true;
-                float kishiPitch = fist2.transform.position.y - CGlobal.m_SpAttackHitSfxOffset;
-                CGameStage.Inst.PlaySfx("e_006", fist2.transform.position.x, kishiPitch, fist2.AtFirstLine);
+                float hitSfxY = fist2.transform.position.y - CGlobal.m_SpAttackHitSfxOffset;
+                CGameStage.Inst.PlaySfx("e_006", fist2.transform.position.x, hitSfxY, fist2.AtFirstLine);
             }
 
             if (bFeedback)
@@ -1319,25 +1319,25 @@ public class CPlayer : CCharacter {
 
     void _SetupLaserAttack(SkillUnitBase skillunit)
 	{
-        float py = 0.0f, pz = 0.0f;
-		string attacksfx = FightAttr.GetAttackSfx(m_LaserAttackType, false, ref py, ref pz);
+        float offsetX = 0.0f, offsetY = 0.0f;
+		string attacksfx = FightAttr.GetAttackSfx(m_LaserAttackType, false, ref offsetX, ref offsetY);
         float dir = FaceRight ? 1 : -1;
-        m_LaserSfx1.Init(attacksfx, transform.position.x + py * dir, transform.position.y + pz, true);
+        m_LaserSfx1.Init(attacksfx, transform.position.x + offsetX * dir, transform.position.y + offsetY, true);
         m_LaserSfx1.transform.Translate(0, 0, CGlobal.m_LASERTSFX1Z - m_LaserSfx1.transform.position.z);
         m_LaserSfx1.FaceRight = FaceRight;
         m_LaserSfx1.transform.parent = transform;
 
-        float flyItempy = 0.0f, flyItempz = 0.0f;
-        string flyItemSfx = FightAttr.GetFlyItemName(m_LaserAttackType, false, ref flyItempy, ref flyItempz);
-        m_LaserSfx2.Init(flyItemSfx, transform.position.x + flyItempy * dir, transform.position.y + flyItempz, true);
+        float flyItemOffsetX = 0.0f, flyItemOffsetY = 0.0f;
+        string flyItemSfx = FightAttr.GetFlyItemName(m_LaserAttackType, false, ref flyItemOffsetX, ref flyItemOffsetY);
+        m_LaserSfx2.Init(flyItemSfx, transform.position.x + flyItemOffsetX * dir, transform.position.y + flyItemOffsetY, true);
         m_LaserSfx2.transform.Translate(0, 0, CGlobal.m_LASERTSFX2Z - m_LaserSfx2.transform.position.z);
-        m_LaserSfx2PosX = flyItempy;
+        m_LaserSfx2PosX = flyItemOffsetX;
         m_LaserSfx2.transform.parent = transform;
         m_LaserSfx2.FaceRight = FaceRight;
 
         {
             string laserHitSfx = FightAttr.GetLaserHitSfx(m_LaserAttackType, false);
-            m_LaserSfx3.Init(laserHitSfx, transform.position.x + py * dir, transform.position.y + pz, AtFirstLine);
+            m_LaserSfx3.Init(laserHitSfx, transform.position.x + offsetX * dir, transform.position.y + offsetY, AtFirstLine);
             m_LaserSfx3.transform.Translate(0, 0, CGlobal.m_LASERTSFX3Z - m_LaserSfx3.transform.position.z);
             m_LaserSfx3.FaceRight = FaceRight;
         }
@@ -1486,30 +1486,30 @@ public class CPlayer : CCharacter {
 		CMonster closeone = null;
 		foreach(var monster_kv in Monsters)
 		{
-			var monster1 = monster_kv.Value;
-			if(!monster1.IsHitable())
+			var monster = monster_kv.Value;
+			if(!monster.IsHitable())
 				continue;
-            if (!monster1.IsInsideScreen())
+            if (!monster.IsInsideScreen())
                 continue;
-			if(monster1.AtFirstLine != bAtFirstLine)
+			if(monster.AtFirstLine != bAtFirstLine)
 				continue;
-			float dist = monster1.transform.position.x - x;
+			float dist = monster.transform.position.x - x;
 			if(bFaceRight && dist >= 0.0f)
 			{
-				float dist1 = monster1.GetBound1().x - x;
+				float dist1 = monster.GetBound1().x - x;
 				if(Less(dist1, closedist, bClosed))
 				{
 					closedist = dist1;
-					closeone = monster1;
+					closeone = monster;
 				}
 			}
 			else if(!bFaceRight && dist <= 0.0f)
 			{
-				float dist1 = x - monster1.GetBound1().y;
+				float dist1 = x - monster.GetBound1().y;
 				if(Less(dist1, closedist, bClosed))
 				{
 					closedist = dist1;
-					closeone = monster1;
+					closeone = monster;
 				}
 			}
 		}
@@ -1527,32 +1527,31 @@ public class CPlayer : CCharacter {
 
         var FlyItems = CGameStage.Inst.FlyItemList;
 		CFlyItem closeone = null;
-		foreach(CFlyItem FlyItem in FlyItems)
+		foreach(CFlyItem flyItem in FlyItems)
 		{
-			var monster1 = FlyItem;
-			if(!monster1.IsHitable())
+			if(!flyItem.IsHitable())
 				continue;
-            if (!monster1.IsInsideScreen())
+            if (!flyItem.IsInsideScreen())
                 continue;
-            if (monster1.AtFirstLine != bAtFirstLine)
+            if (flyItem.AtFirstLine != bAtFirstLine)
 				continue;
-			float dist = monster1.transform.position.x - x;
+			float dist = flyItem.transform.position.x - x;
 			if(bFaceRight && dist >= 0.0f)
 			{
-				float dist1 = monster1.GetBound1().x - x;
+				float dist1 = flyItem.GetBound1().x - x;
 				if(Less(dist1, closedist, bClosed))
 				{
 					closedist = dist1;
-					closeone = monster1;
+					closeone = flyItem;
 				}
 			}
 			else if(!bFaceRight && dist <= 0.0f)
 			{
-				float dist1 = x - monster1.GetBound1().y;
+				float dist1 = x - flyItem.GetBound1().y;
 				if(Less(dist1, closedist, bClosed))
 				{
 					closedist = dist1;
-					closeone = monster1;
+					closeone = flyItem;
 				}
 			}
 		}
