@@ -1698,8 +1698,7 @@ public class CPlayer : CCharacter {
     {
         CGameApp.App.PlaySound(CGlobal.PCJobTable.m_Job[(int)job].m_DashSound);
 
-        int dashSfxID = DashSfxID;
-        DashSfxID = character.PlaySfx(dashSfxID, "e_023", 0.0f, 0.0f, 0.0f, false);
+        DashSfxID = character.PlaySfx(DashSfxID, "e_023", 0.0f, 0.0f, 0.0f, false);
 
         CSfx dashSfx = character.GetSfx(DashSfxID);
 
