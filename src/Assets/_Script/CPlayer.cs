@@ -44,11 +44,11 @@ public class CPlayer : CCharacter {
 		SpeedUpMaxTime = 0.2f;
 		Speed = m_Attr.MoveSpeed;
         m_UseSpAttackCount = 0;
-        float d = 0.0f, h = 0.0f;
-        string attackSfx = FightAttr.GetAttackSfx(CFight.eAttackType.ATKTYPE_ATK1, false, ref d, ref h);
+        float offsetX = 0.0f, offsetY = 0.0f;
+        string attackSfx = FightAttr.GetAttackSfx(CFight.eAttackType.ATKTYPE_ATK1, false, ref offsetX, ref offsetY);
         if (!string.IsNullOrEmpty(attackSfx))
         {
-            _PlaySfx(attackSfx, d, h);
+            _PlaySfx(attackSfx, offsetX, offsetY);
         }
 	}
 
@@ -678,10 +678,10 @@ public class CPlayer : CCharacter {
 
             if( !isDead && skillunit.m_SkillType != ((int)SkillUnitBase.eSkillType.LASER))
             {
-                float pz = AtFirstLine ? CGlobal.m_HitSfxHeight.x + monster_kv.Value.transform.position.y : CGlobal.m_HitSfxHeight.y + monster_kv.Value.transform.position.y;
+                float hitSfxY = AtFirstLine ? CGlobal.m_HitSfxHeight.x + monster_kv.Value.transform.position.y : CGlobal.m_HitSfxHeight.y + monster_kv.Value.transform.position.y;
                  
                 string hitsfx = FightAttr.GetHitSfx(type, ExtraAttack);
-                CGameStage.Inst.PlaySfx(hitsfx, monster_kv.Value.transform.position.x, pz, monster_kv.Value.AtFirstLine);
+                CGameStage.Inst.PlaySfx(hitsfx, monster_kv.Value.transform.position.x, hitSfxY, monster_kv.Value.AtFirstLine);
             }
 
             ++countValue;
@@ -782,9 +782,9 @@ public class CPlayer : CCharacter {
                 item.AttackType = type;
                 item.DestPos = item.transform.position.x + dir * 400.0f;
 
-                float pz = item.transform.position.y;
+                float hitSfxY = item.transform.position.y;
                 string hitsfx = FightAttr.GetHitSfx(type, ExtraAttack);
-                CGameStage.Inst.PlaySfx(hitsfx, item.transform.position.x, pz, item.AtFirstLine);
+                CGameStage.Inst.PlaySfx(hitsfx, item.transform.position.x, hitSfxY, item.AtFirstLine);
 
                 ++countValue;
 
@@ -812,9 +812,9 @@ public class CPlayer : CCharacter {
                     continue;
                 item.TryDestroy();
 
-                float pz = item.transform.position.y;
+                float hitSfxY = item.transform.position.y;
                 string hitsfx = FightAttr.GetHitSfx(type, ExtraAttack);
-                CGameStage.Inst.PlaySfx(hitsfx, item.transform.position.x, pz, item.AtFirstLine);
+                CGameStage.Inst.PlaySfx(hitsfx, item.transform.position.x, hitSfxY, item.AtFirstLine);
 
                 ++countValue;
 
