@@ -35,18 +35,18 @@ internal class CUIUtil
 	}
 	
 	//------------------------------------------
-	public static bool IsAscii( string checkName )
+	public static bool HasNonAscii( string checkName )
 	{
-		bool ascii = false;
+		bool nonAscii = false;
 		for( int i = 0; i < checkName.Length; i++ ){
 			if( Convert.ToInt32(Convert.ToChar(checkName.Substring(i, 1))) < 128 ){
-				ascii = false;
+				nonAscii = false;
 			}
 			else{
-				return ascii = true;
+				return nonAscii = true;
 			}
 		}
-		return ascii;
+		return nonAscii;
 	}
 	
 	//------------------------------------------
@@ -56,7 +56,7 @@ internal class CUIUtil
 		
 		char[] c = checkString.ToCharArray();
 
-		if( IsAscii(checkString) ){
+		if( HasNonAscii(checkString) ){
 			_ShowInfo(CGlobal.GetStringValue("newid_input_english"));
 			return false;
 		}
