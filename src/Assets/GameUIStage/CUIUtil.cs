@@ -13,12 +13,12 @@ internal class CUIUtil
         go.transform.localPosition = new Vector3(93f, -28f, 0f);
         go.transform.localScale = new Vector3(1f, 1f, 1f);
 
-        GameObject gid = GameObject.Find("IDName");
-        var label = gid.GetComponent<UILabel>();
+        GameObject idName = GameObject.Find("IDName");
+        var label = idName.GetComponent<UILabel>();
         label.text = CGameApp.App.gameinfo.Name;
 
-        GameObject gid_bg = GameObject.Find("IDBackground");
-        UIInput id_input = gid_bg.GetComponent<UIInput>();
+        GameObject idBackground = GameObject.Find("IDBackground");
+        UIInput id_input = idBackground.GetComponent<UIInput>();
         id_input.eventReceiver = inputtarget;
 
         return label;
@@ -28,10 +28,10 @@ internal class CUIUtil
 	public static UIAttrComponent	_CreateUIAttr( GameObject parentobj )
 	{
 		GameObject attr = NGUITools.AddChild(parentobj, Resources.Load("GameUIComponment/UIAttr") as GameObject);
-		UIAttrComponent cc = attr.GetComponent<UIAttrComponent>();
-		cc.UpdateValue(UIAttrComponent.eValue.All);
-		cc.m_Ammo.spriteName = "SArrow0_1";
-		return cc;
+		UIAttrComponent attrComp = attr.GetComponent<UIAttrComponent>();
+		attrComp.UpdateValue(UIAttrComponent.eValue.All);
+		attrComp.m_Ammo.spriteName = "SArrow0_1";
+		return attrComp;
 	}
 	
 	//------------------------------------------
@@ -72,21 +72,21 @@ internal class CUIUtil
 		}
 
 		if( checkString.Length > 0 ){
-			int fspc = 0;
+			int spaceCount = 0;
 			for( int i = 0; i < checkString.Length; ++i ){
 				if( c[i] == ' ' ){
-					fspc++;
+					spaceCount++;
 				}
 			}
-			if( fspc == checkString.Length ){
+			if( spaceCount == checkString.Length ){
 				_ShowInfo(CGlobal.GetStringValue("newid_space_error"));
 				return false;
 			}
 			
 			foreach( var r in CGlobal.m_StringFilter ){
-				string str = r.ToLower();
-				string on1 = checkString.ToLower();
-				if( on1.Contains(str) ){
+				string filterWord = r.ToLower();
+				string lowerName = checkString.ToLower();
+				if( lowerName.Contains(filterWord) ){
 					_ShowInfo(CGlobal.GetStringValue("newid_name_error"));
 					return false;
 				}
