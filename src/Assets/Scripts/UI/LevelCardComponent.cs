@@ -38,8 +38,8 @@ public class LevelCardComponent : MonoBehaviour {
         }
         else
         {
-            CUIStageSelectLevel store = CGameApp.App.gameui.currentstage as CUIStageSelectLevel;
-            store.GoSubLevel(m_mylevel);
+            CUIStageSelectLevel stage = CGameApp.App.gameui.currentstage as CUIStageSelectLevel;
+            stage.GoSubLevel(m_mylevel);
         }
 
      }

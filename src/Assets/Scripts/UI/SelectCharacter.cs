@@ -149,8 +149,8 @@ public class SelectCharacter : MonoBehaviour {
 
     void OnSubmit()
     { 
-        CUIStageSelectRole store = CGameApp.App.gameui.currentstage as CUIStageSelectRole;
-        store.OnSubmit();
+        CUIStageSelectRole currentStage = CGameApp.App.gameui.currentstage as CUIStageSelectRole;
+        currentStage.OnSubmit();
     }
 
 }
