@@ -47,7 +47,7 @@ class CUINumberRolling : CTween
 			}
 			else
 			{
-                m_CurrentNum = (int)((float)m_SrcNum + (m_TotalTime - m_RemainingTime) * (float)(m_DestNum - m_SrcNum) / m_TotalTime);
+                m_CurrentNum = (int)(m_SrcNum + (m_TotalTime - m_RemainingTime) * (m_DestNum - m_SrcNum) / m_TotalTime);
 				m_Target.text = m_CurrentNum.ToString();
 			}
 		}
