@@ -4,8 +4,8 @@ using UnityEngine;
 public class ClearComponent : MonoBehaviour
 {
     //---------------------------------------------
-	public UISprite[]		BestStar = new UISprite[3];
-	public UISprite[]		Star = new UISprite[3];
+	public UISprite[]		BestStar = new UISprite[CGlobal.m_MaxStageSubLevelStar];
+	public UISprite[]		Star = new UISprite[CGlobal.m_MaxStageSubLevelStar];
 
     //---------------------------------------------
 	public UISprite			LevelNum;
