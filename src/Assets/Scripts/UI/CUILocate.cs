@@ -39,18 +39,18 @@ public class CUILocate
 
 
     //Query draw rectangle with size args
-    static public Rect QueryRect( Rect wnd, LocateMode lam, int environmentWidth, int environmentHeight)
+    static public Rect QueryRect( Rect wnd, LocateMode mode, int environmentWidth, int environmentHeight)
     {
-        float alignX = _CalcAlignPoint( (int)lam % 3, wnd.width, environmentWidth );
-        float alignY = _CalcAlignPoint( (int)lam / 3, wnd.height, environmentHeight );
+        float alignX = _CalcAlignPoint( (int)mode % 3, wnd.width, environmentWidth );
+        float alignY = _CalcAlignPoint( (int)mode / 3, wnd.height, environmentHeight );
         return new Rect( alignX + wnd.x, alignY + wnd.y, wnd.width, wnd.height );
     }
 
     //Query draw rectangle with individual parameters
     static public Rect QueryRect( float x, float y, float width, float height, 
-        LocateMode lam , int environmentWidth, int environmentHeight )
+        LocateMode mode , int environmentWidth, int environmentHeight )
     {
-        return QueryRect( new Rect( x, y, width, height ), lam, environmentWidth, environmentHeight  );
+        return QueryRect( new Rect( x, y, width, height ), mode, environmentWidth, environmentHeight  );
     }
 
 
@@ -69,9 +69,9 @@ public class CUILocate
 
 
     //Query draw rectangle with class parameters
-    public Rect QueryRect( float x, float y, float width, float height, LocateMode lam )
+    public Rect QueryRect( float x, float y, float width, float height, LocateMode mode )
     {
-        return QueryRect( x, y, width, height, lam, _EnvironmentWidth, _EnvironmentHeight );
+        return QueryRect( x, y, width, height, mode, _EnvironmentWidth, _EnvironmentHeight );
     }
 
 };
