@@ -134,7 +134,7 @@ public class CStoryCh4 : CStoryInterface
       {
         if ((double) this.m_Count >= 1.0)
         {
-          this.m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 0, "e_110", this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Hero).transform.position.x + 20f, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Hero).transform.position.y + 110f, 4f, true);
+          this.m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 0, "e_110", this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster1).transform.position.x + 20f, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster1).transform.position.y + 110f, 4f, true);
           this.m_StorySound.PlaySound(CGlobal.StoryBGMTable.talk);
           ++this.m_StateCount;
         }
@@ -171,7 +171,7 @@ public class CStoryCh4 : CStoryInterface
       {
         if ((double) this.m_Count >= 0.0)
         {
-          this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Hero).FaceTo(false);
+          this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster1).FaceTo(false);
           ++this.m_StateCount;
         }
       }
@@ -189,8 +189,8 @@ public class CStoryCh4 : CStoryInterface
       {
         if ((double) this.m_Count >= 1.5)
         {
-          this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Hero).MoveThere(1200f);
-          this.m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 0, "e_107", this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Hero).transform.position.x - 10f, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Hero).transform.position.y + 110f, 3f, true);
+          this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster1).MoveThere(1200f);
+          this.m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 0, "e_107", this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster1).transform.position.x - 10f, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster1).transform.position.y + 110f, 3f, true);
           this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster2).MoveThere(1200f);
           this.m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 1, "e_104", this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster2).transform.position.x - 5f, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster2).transform.position.y + 110f, 3f, true);
           ++this.m_StateCount;

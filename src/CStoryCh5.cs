@@ -80,9 +80,9 @@ public class CStoryCh5 : CStoryInterface
     this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "64", this.m_InitRightPosX + 100f, true, true, 100f, true);
     this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "5", (float) this.m_InitRightPosX, true, true, 50f, true);
     this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "5", this.m_InitRightPosX + 100f, true, true, 50f, true);
-    this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Bomb1).RootGameObject.transform.parent = this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Hero).transform;
+    this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Bomb1).RootGameObject.transform.parent = this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Monster1).transform;
     this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Bomb1).RootGameObject.transform.Translate(0.0f, 90f, 0.0f);
-    this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Bomb2).RootGameObject.transform.parent = this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Hero2).transform;
+    this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Bomb2).RootGameObject.transform.parent = this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Monster2).transform;
     this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Bomb2).RootGameObject.transform.Translate(0.0f, 90f, 0.0f);
     this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "9", 1725f, true, true, 50f, true);
     this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.house).transform.position = new Vector3(1725f, 190f, 40f);
@@ -183,9 +183,9 @@ public class CStoryCh5 : CStoryInterface
       {
         if ((double) this.m_Count == 0.0)
         {
-          CCharacter character = this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Hero);
+          CCharacter character = this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Monster1);
           character.MoveThere(1700f);
-          this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Hero2).MoveThere(1700f);
+          this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Monster2).MoveThere(1700f);
           this.m_StoryCam.SetFollowObj(character, 3f);
         }
         this.m_Count += Time.deltaTime;
@@ -198,10 +198,10 @@ public class CStoryCh5 : CStoryInterface
         if ((double) this.m_Count >= 4.5)
         {
           this.m_StoryCam.MoveTo(1400f, 3f);
-          this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Hero).StopMove(true);
-          this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Hero).RootGameObject.SetActiveRecursively(false);
-          this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Hero2).StopMove(true);
-          this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Hero2).RootGameObject.SetActiveRecursively(false);
+          this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Monster1).StopMove(true);
+          this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Monster1).RootGameObject.SetActiveRecursively(false);
+          this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Monster2).StopMove(true);
+          this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Monster2).RootGameObject.SetActiveRecursively(false);
           ++this.m_StateCount;
           this.m_Count = 0.0f;
         }

@@ -183,9 +183,9 @@ public class CStoryCh11 : CStoryInterface
 					this.m_Count += Time.deltaTime;
 					if (this.m_Count > 0.3f)
 					{
-						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).PlayEmotionPose("hurt");
+						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).PlayEmotionPose("hurt");
 						this.m_StorySound.PlaySound(CGlobal.StoryBGMTable.hurt_box);
-						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).TweenTranslateX(this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).transform.position.x, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).transform.position.x + 20f, 0.5f);
+						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).TweenTranslateX(this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).transform.position.x, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).transform.position.x + 20f, 0.5f);
 						this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero1).PlaySfx(-1, "e_001", this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero1).transform.position.x + 80f, this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero1).transform.position.y + 50f, 0.2f, true);
 						this.m_StateCount++;
 						this.m_Count = 0f;
@@ -230,9 +230,9 @@ public class CStoryCh11 : CStoryInterface
 					this.m_Count += Time.deltaTime;
 					if (this.m_Count > 0.3f)
 					{
-						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).PlayEmotionPose("hurt");
+						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).PlayEmotionPose("hurt");
 						this.m_StorySound.PlaySound(CGlobal.StoryBGMTable.hurt_box);
-						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).TweenTranslateX(this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).transform.position.x, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).transform.position.x + 20f, 0.5f);
+						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).TweenTranslateX(this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).transform.position.x, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).transform.position.x + 20f, 0.5f);
 						this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero1).PlaySfx(-1, "e_001", this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero1).transform.position.x + 80f, this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero1).transform.position.y + 50f, 0.2f, true);
 						this.m_StateCount = 8;
 						this.m_Count = 0f;
@@ -349,9 +349,9 @@ public class CStoryCh11 : CStoryInterface
 					this.m_Count += Time.deltaTime;
 					if (this.m_Count > 0.3f)
 					{
-						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).PlayEmotionPose("hurt");
+						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).PlayEmotionPose("hurt");
 						this.m_StorySound.PlaySound(CGlobal.StoryBGMTable.hurt_box);
-						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).TweenTranslateX(this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).transform.position.x, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).transform.position.x - 20f, 0.5f);
+						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).TweenTranslateX(this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).transform.position.x, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).transform.position.x - 20f, 0.5f);
 						this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero2).PlaySfx(-1, "e_001", this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero2).transform.position.x - 80f, this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero2).transform.position.y + 50f, 0.2f, true);
 						this.m_StateCount++;
 						this.m_Count = 0f;
@@ -431,12 +431,12 @@ public class CStoryCh11 : CStoryInterface
 					this.m_Count += Time.deltaTime;
 					if (this.m_Count > 0.3f)
 					{
-						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).PlayEmotionPose("dead");
+						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).PlayEmotionPose("dead");
 						this.m_StorySound.PlaySound(CGlobal.StoryBGMTable.hurt_box);
 						this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero1).PlaySfx(-1, "e_001", this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero1).transform.position.x + 80f, this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero1).transform.position.y + 50f, 0.2f, true);
 						this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero2).PlaySfx(-1, "e_001", this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero2).transform.position.x - 80f, this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero2).transform.position.y + 50f, 0.2f, true);
-						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).PlaySfx(-1, "e_020", this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).transform.position.x, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).transform.position.y + 42f, 3f, true);
-						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero2).show = false;
+						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).PlaySfx(-1, "e_020", this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).transform.position.x, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).transform.position.y + 42f, 3f, true);
+						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Box).show = false;
 						this.m_StateCount = 231;
 						this.m_Count = 0f;
 					}
@@ -446,7 +446,7 @@ public class CStoryCh11 : CStoryInterface
 					this.m_Count += Time.deltaTime;
 					if (this.m_Count > 0.5f)
 					{
-						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.Hero1).show = true;
+						this.GetChar(CStoryObj.eType.MONSTER, CStoryCh11.eActorList.BoxMob).show = true;
 						this.m_StateCount = 24;
 						this.m_Count = 0f;
 					}

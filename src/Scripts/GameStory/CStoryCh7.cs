@@ -190,7 +190,7 @@ public class CStoryCh7 :CStoryInterface
                         case 2: // 카메라 멈췄을 때 행동
                             if (m_Count == 0.0f)
                             {
-                                GetChar(CStoryObj.eType.MONSTER, eActorList.Hero).PlayEmotionPose("attack1");
+                                GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).PlayEmotionPose("attack1");
                                 m_StorySound.PlaySound((AudioClip)CGlobal.StoryBGMTable.att_mobfireball);
                             }
                             m_Count += Time.deltaTime;
@@ -300,15 +300,15 @@ public class CStoryCh7 :CStoryInterface
 
                             if(m_Count >= 2.0f)
                             {
-                                GetChar(CStoryObj.eType.MONSTER, eActorList.Hero).FaceTo(true);
-                                GetChar(CStoryObj.eType.MONSTER, eActorList.Hero).MoveThere(2000);
+                                GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).FaceTo(true);
+                                GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).MoveThere(2000);
                                 m_StoryObj.PlaySfx(CStoryObj.eType.PLAYER, 0, "e_103", 3.0f, true);
 
                                 m_StateCount++;
                             }
                             break;
                         case 11:
-                            if (!GetChar(CStoryObj.eType.MONSTER, eActorList.Hero).IsInsideScreen())
+                            if (!GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).IsInsideScreen())
                             {
                                 m_StateCount++;
                                 m_Count = 0.0f;

@@ -224,7 +224,7 @@ public class CStoryCh1 : CStoryInterface
                 if( m_StateCount == 0 )
                 {
                     m_StoryCam.MoveTo(240f, 3.0f);
-                    GetChar( CStoryObj.eType.PLAYER, eActorList.Robber ).show = true;
+                    GetChar( CStoryObj.eType.PLAYER, eActorList.Hero ).show = true;
                     m_StateCount++;
                 }
                 else if( m_StateCount == 1 )
@@ -255,7 +255,7 @@ public class CStoryCh1 : CStoryInterface
                     m_Count += Time.deltaTime;
                     if( m_Count > 0.3f )
                     {
-                        GetChar( CStoryObj.eType.PLAYER, eActorList.Robber ).PlayEmotionPose( "spattack" );
+                        GetChar( CStoryObj.eType.PLAYER, eActorList.Hero ).PlayEmotionPose( "spattack" );
                         m_StateCount = 1;
                         m_Count = 0;
                     }
@@ -265,7 +265,7 @@ public class CStoryCh1 : CStoryInterface
                     m_Count += Time.deltaTime;
                     if( m_Count > 1.0f )
                     {
-                        GetChar( CStoryObj.eType.PLAYER, eActorList.Robber ).PlayEmotionPose( "attack1" );
+                        GetChar( CStoryObj.eType.PLAYER, eActorList.Hero ).PlayEmotionPose( "attack1" );
                         m_StorySound.PlaySound(m_Hero1AttackSound);
                 
                         m_StateCount++;
@@ -398,7 +398,7 @@ public class CStoryCh1 : CStoryInterface
                 }
                 else if( m_StateCount == 3 )
                 {
-                    GetChar( CStoryObj.eType.PLAYER, eActorList.Robber ).PlayEmotionPose( "attack1" );
+                    GetChar( CStoryObj.eType.PLAYER, eActorList.Hero ).PlayEmotionPose( "attack1" );
 
                     m_StateCount = 4;
                     m_Count = 0;
@@ -407,9 +407,9 @@ public class CStoryCh1 : CStoryInterface
                 {                    
                     if(m_Count>0.16f)
                     {
-                        GetChar(CStoryObj.eType.PLAYER, eActorList.Robber).PlaySfx(-1, "e_001",
-                            GetChar(CStoryObj.eType.PLAYER, eActorList.Robber).transform.position.x + 80f,
-                            GetChar(CStoryObj.eType.PLAYER, eActorList.Robber).transform.position.y + 50f,
+                        GetChar(CStoryObj.eType.PLAYER, eActorList.Hero).PlaySfx(-1, "e_001",
+                            GetChar(CStoryObj.eType.PLAYER, eActorList.Hero).transform.position.x + 80f,
+                            GetChar(CStoryObj.eType.PLAYER, eActorList.Hero).transform.position.y + 50f,
                             0.3f, true);
                             
                         m_StoryObj.PlayAnimation( CStoryObj.eType.MONSTER, (int)eActorList.Stone, CCharacter.ePoseState.DEAD );
@@ -429,13 +429,13 @@ public class CStoryCh1 : CStoryInterface
                 }
                 else if( m_StateCount == 6)
                 {
-                    m_StoryObj.MoveThere( CStoryObj.eType.PLAYER, (int)eActorList.Robber, 1000 );
+                    m_StoryObj.MoveThere( CStoryObj.eType.PLAYER, (int)eActorList.Hero, 1000 );
                     m_StateCount = 7;
                     m_Count = 0;
                 }
                 else if( m_StateCount == 7)
                 {
-                    if( !GetChar( CStoryObj.eType.PLAYER, eActorList.Robber ).IsInsideScreen() )
+                    if( !GetChar( CStoryObj.eType.PLAYER, eActorList.Hero ).IsInsideScreen() )
                     {
                         NextState();
                     }                    

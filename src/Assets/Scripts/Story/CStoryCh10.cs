@@ -535,7 +535,7 @@ public class CStoryCh10 : CStoryInterface
 						
 						GetChar( CStoryObj.eType.MONSTER, eActorList.Box5 ).show = false;
 				
-						GetChar( CStoryObj.eType.MONSTER, eActorList.Hero ).show = true;
+						GetChar( CStoryObj.eType.MONSTER, eActorList.BoxMob ).show = true;
 						m_StateCount++;
 						m_Count = 0;
 					}

@@ -92,12 +92,12 @@ public class CStoryCh12 : CStoryInterface
         m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "52", 575f, true, true, 150f, true);
         m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "42", 840f, true, false, 150f, true);
 
-        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).transform.Translate(0f, 0f, -50f);
-        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).transform.Translate(0f, 0f, -50f);
+        GetChar(CStoryObj.eType.MONSTER, eActorList.Robber).transform.Translate(0f, 0f, -50f);
+        GetChar(CStoryObj.eType.MONSTER, eActorList.Box).transform.Translate(0f, 0f, -50f);
 
         /* 沙米路 */
-        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).RootGameObject.transform.Translate(40f, 0f, 0f);
-        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).RootGameObject.transform.parent = GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).RootGameObject.transform;
+        GetChar(CStoryObj.eType.MONSTER, eActorList.Box).RootGameObject.transform.Translate(40f, 0f, 0f);
+        GetChar(CStoryObj.eType.MONSTER, eActorList.Box).RootGameObject.transform.parent = GetChar(CStoryObj.eType.MONSTER, eActorList.Robber).RootGameObject.transform;
 
         /* BOSS */
         m_StoryObj.ShowBoss(5);
@@ -189,7 +189,7 @@ public class CStoryCh12 : CStoryInterface
         {
             if (m_StateCount == 0)
             {
-                CCharacter monster = GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1);
+                CCharacter monster = GetChar(CStoryObj.eType.MONSTER, eActorList.Robber);
                 monster.MoveThere(1300f);
                 monster.PlaySprite("other01", 0f);
                 m_StoryCam.SetFollowObj(monster, 3f);
@@ -199,7 +199,7 @@ public class CStoryCh12 : CStoryInterface
             }
             else if (m_StateCount == 1)
             {
-                if (GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).transform.position.x >= 300f)
+                if (GetChar(CStoryObj.eType.MONSTER, eActorList.Robber).transform.position.x >= 300f)
                 {
                     m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 2, "e_105", 10f, true);
                     m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 3, "e_105", 10f, true);
@@ -210,7 +210,7 @@ public class CStoryCh12 : CStoryInterface
             }
             else if (m_StateCount == 101)
             {
-                if (GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).transform.position.x >= m_InitRightPosX - 110f)
+                if (GetChar(CStoryObj.eType.MONSTER, eActorList.Robber).transform.position.x >= m_InitRightPosX - 110f)
                 {
                     m_StoryCam.FollowEnable = false;
 
@@ -220,7 +220,7 @@ public class CStoryCh12 : CStoryInterface
             }
             else if (m_StateCount == 2)
             {
-                if (!GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).IsInsideScreen())
+                if (!GetChar(CStoryObj.eType.MONSTER, eActorList.Robber).IsInsideScreen())
                 {
                     m_StoryCam.MoveTo(0f, 3f);
 
@@ -267,7 +267,7 @@ public class CStoryCh12 : CStoryInterface
             {
                 if (m_StoryCam.MoveToFinish)
                 {
-                    GetChar(CStoryObj.eType.MONSTER, eActorList.Hero3).FaceTo(false);
+                    GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).FaceTo(false);
 
                     m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 2, "e_104", 1f, true);
                     m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 3, "e_104", 1f, true);

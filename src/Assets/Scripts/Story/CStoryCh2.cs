@@ -99,7 +99,7 @@ public class CStoryCh2 : CStoryInterface {
 		
 		GetChar(CStoryObj.eType.MONSTER, eActorList.Box).RootGameObject.transform.Translate(40, 0, 0);
 		GetChar(CStoryObj.eType.MONSTER, eActorList.Box).transform.localRotation = new Quaternion(0, 180, 0, 0);
-		GetChar(CStoryObj.eType.MONSTER, eActorList.Box).RootGameObject.transform.parent = GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).RootGameObject.transform;
+		GetChar(CStoryObj.eType.MONSTER, eActorList.Box).RootGameObject.transform.parent = GetChar(CStoryObj.eType.MONSTER, eActorList.Robber).RootGameObject.transform;
 		
 		m_StoryObj.ShowBoss(1);
 		m_StoryObj.BossTeleport(870, -300);
@@ -260,7 +260,7 @@ public class CStoryCh2 : CStoryInterface {
 						m_StoryObj.MoveThere(CStoryObj.eType.MONSTER, 1, 850);
 						m_StoryObj.MoveThere(CStoryObj.eType.MONSTER, 2, 945);
 						m_StoryObj.MoveThere(CStoryObj.eType.MONSTER, 0, 1250);
-						GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).PlaySprite("other01", 0);
+						GetChar(CStoryObj.eType.MONSTER, eActorList.Robber).PlaySprite("other01", 0);
 					}
 					
 					m_Count += Time.deltaTime;

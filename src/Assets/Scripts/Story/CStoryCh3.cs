@@ -153,7 +153,7 @@ public class CStoryCh3 : CStoryInterface {
 				else if(m_StateCount == 202){
 					m_Count += Time.deltaTime;
 					if(m_Count>=3.8f){
-						GetChar(CStoryObj.eType.MONSTER, eActorList.Hero).show = true;
+						GetChar(CStoryObj.eType.MONSTER, eActorList.Slime).show = true;
 						m_StateCount = 4;
 					}
 				}

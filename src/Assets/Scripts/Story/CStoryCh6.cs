@@ -72,14 +72,14 @@ public class CStoryCh6 : CStoryInterface
 		m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "64", m_InitRightPosX, true , true, 100);
 		m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "64", m_InitRightPosX+100, true , true, 100);
 		
-		GetChar(CStoryObj.eType.MONSTER, eActorList.Hero).transform.position = 
-			new Vector3( GetChar(CStoryObj.eType.MONSTER, eActorList.Hero).transform.position.x,
-			             GetChar(CStoryObj.eType.MONSTER, eActorList.Hero).transform.position.y,
+		GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).transform.position = 
+			new Vector3( GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).transform.position.x,
+			             GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).transform.position.y,
                          19.0f);
 		
-		GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).transform.position = 
-			new Vector3( GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).transform.position.x,
-			             GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).transform.position.y,
+		GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).transform.position = 
+			new Vector3( GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).transform.position.x,
+			             GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).transform.position.y,
                          19.0f);
 															
 
@@ -108,10 +108,10 @@ public class CStoryCh6 : CStoryInterface
 		m_Bomb2Shadow.transform.localPosition = new Vector3(0, -30, 0);
 		m_Bomb2Shadow.transform.localScale = new Vector3(0.4f, 1, 1);
 		
-		GetChar(CStoryObj.eType.MONSTER, eActorList.Bomb1).RootGameObject.transform.parent = GetChar(CStoryObj.eType.MONSTER, eActorList.Hero).transform;
+		GetChar(CStoryObj.eType.MONSTER, eActorList.Bomb1).RootGameObject.transform.parent = GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).transform;
 		GetChar(CStoryObj.eType.MONSTER, eActorList.Bomb1).RootGameObject.transform.Translate(0, 90, 0);
 						
-		GetChar(CStoryObj.eType.MONSTER, eActorList.Bomb2).RootGameObject.transform.parent = GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).transform;		
+		GetChar(CStoryObj.eType.MONSTER, eActorList.Bomb2).RootGameObject.transform.parent = GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).transform;		
 		GetChar(CStoryObj.eType.MONSTER, eActorList.Bomb2).RootGameObject.transform.Translate(0, 90, 0);
 
 		m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "9", m_CamInitPos + 600 , true, true, 50);
@@ -198,12 +198,12 @@ public class CStoryCh6 : CStoryInterface
 			}else if(m_State == 1){
 				if(m_StateCount == 0){
 					if(m_Count == 0){
-						CCharacter HeroPC = GetChar(CStoryObj.eType.MONSTER, eActorList.Hero);
+						CCharacter monster = GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1);
 
-						HeroPC.MoveThere(m_CamInitPos + 1500);
-						GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).MoveThere(m_CamInitPos + 1500);
+						monster.MoveThere(m_CamInitPos + 1500);
+						GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).MoveThere(m_CamInitPos + 1500);
 
-						m_StoryCam.SetFollowObj(HeroPC);
+						m_StoryCam.SetFollowObj(monster);
 						m_StoryObj.PlaySfx( CStoryObj.eType.MONSTER, 4, "e_107", GetChar(CStoryObj.eType.MONSTER, eActorList.house).transform.position.x + 80, GetChar(CStoryObj.eType.MONSTER, eActorList.house).transform.position.y + 50, 2.0f);
 					}
 					
@@ -212,7 +212,7 @@ public class CStoryCh6 : CStoryInterface
 						m_StoryObj.PlaySfx( CStoryObj.eType.MONSTER, 4, "e_107", GetChar(CStoryObj.eType.MONSTER, eActorList.house).transform.position.x + 80, GetChar(CStoryObj.eType.MONSTER, eActorList.house).transform.position.y + 50, 2.0f );
 					}
 
-					if((GetChar(CStoryObj.eType.MONSTER, eActorList.Hero).transform.position.x) >= GetChar(CStoryObj.eType.MONSTER, eActorList.house).transform.position.x - 70){
+					if((GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).transform.position.x) >= GetChar(CStoryObj.eType.MONSTER, eActorList.house).transform.position.x - 70){
 						m_StoryCam.FollowEnable = false;
 						
 						GetChar(CStoryObj.eType.MONSTER, eActorList.Bomb1).RootGameObject.transform.parent = null;
@@ -245,7 +245,7 @@ public class CStoryCh6 : CStoryInterface
 					}
 				}else if(m_StateCount == 1){
 
-					if(!GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).IsInsideScreen()){				
+					if(!GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).IsInsideScreen()){				
 						m_StoryObj.PlaySfx( CStoryObj.eType.MONSTER, 4, "e_107", GetChar(CStoryObj.eType.MONSTER, eActorList.house).transform.position.x + 80, GetChar(CStoryObj.eType.MONSTER, eActorList.house).transform.position.y + 50, 2.0f );
 
 						m_StateCount++;

@@ -193,9 +193,9 @@ public class CStoryChOpening : CStoryInterface
 							m_Count += Time.deltaTime;
 							if (m_Count > 0.5f)
 							{
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).MoveThere(100);
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).MoveThere(0);
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero3).MoveThere(-100);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).MoveThere(100);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).MoveThere(0);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster3).MoveThere(-100);
 								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster4).MoveThere(-200);
 								m_Count = 0;
 								m_StateCount++;
@@ -204,27 +204,27 @@ public class CStoryChOpening : CStoryInterface
 						}
 						else if (m_StateCount == 2)
 						{
-							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).transform.position.x <= 180 && m_Count == 0)
+							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).transform.position.x <= 180 && m_Count == 0)
 							{
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).TweenScale(1, 0.8f, 0.08f);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).TweenScale(1, 0.8f, 0.08f);
 								GetChar(CStoryObj.eType.MONSTER, eActorList.Box1).TweenScale(1, 0.8f, 0);
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Box1).transform.parent = GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).transform;
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Box1).transform.parent = GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).transform;
 								m_StorySound.PlaySound(CGlobal.StoryBGMTable.doorSound);
 								m_Count++;
 							}
-							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).transform.position.x <= 180 && m_Count == 1)
+							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).transform.position.x <= 180 && m_Count == 1)
 							{
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).TweenScale(1, 0.8f, 0.08f);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).TweenScale(1, 0.8f, 0.08f);
 								GetChar(CStoryObj.eType.MONSTER, eActorList.Box2).TweenScale(1, 0.8f, 0);
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Box2).transform.parent = GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).transform;
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Box2).transform.parent = GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).transform;
 								m_StorySound.PlaySound(CGlobal.StoryBGMTable.doorSound);
 								m_Count++;
 							}
-							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Hero3).transform.position.x <= 180 && m_Count == 2)
+							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Monster3).transform.position.x <= 180 && m_Count == 2)
 							{
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero3).TweenScale(1, 0.8f, 0.08f);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster3).TweenScale(1, 0.8f, 0.08f);
 								GetChar(CStoryObj.eType.MONSTER, eActorList.Box3).TweenScale(1, 0.8f, 0);
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Box3).transform.parent = GetChar(CStoryObj.eType.MONSTER, eActorList.Hero3).transform;
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Box3).transform.parent = GetChar(CStoryObj.eType.MONSTER, eActorList.Monster3).transform;
 								m_StorySound.PlaySound(CGlobal.StoryBGMTable.doorSound);
 								m_Count++;
 							}
@@ -236,20 +236,20 @@ public class CStoryChOpening : CStoryInterface
 								m_StorySound.PlaySound(CGlobal.StoryBGMTable.doorSound);
 								m_Count++;
 							}
-							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).transform.localScale.x <= 0.8f)
+							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).transform.localScale.x <= 0.8f)
 							{
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).show = false;
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).FaceTo(true);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).show = false;
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).FaceTo(true);
 							}
-							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).transform.localScale.x <= 0.8f)
+							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).transform.localScale.x <= 0.8f)
 							{
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).show = false;
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).FaceTo(true);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).show = false;
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).FaceTo(true);
 							}
-							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Hero3).transform.localScale.x <= 0.8f)
+							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Monster3).transform.localScale.x <= 0.8f)
 							{
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero3).show = false;
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero3).FaceTo(true);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster3).show = false;
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster3).FaceTo(true);
 							}
 							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Monster4).transform.localScale.x <= 0.8f)
 							{
@@ -291,9 +291,9 @@ public class CStoryChOpening : CStoryInterface
 							m_Count += Time.deltaTime;
 							if (m_Count > 2.0f)
 							{
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).MoveThere(m_InitRightPosX);
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).MoveThere(m_InitRightPosX);
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero3).MoveThere(m_InitRightPosX);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).MoveThere(m_InitRightPosX);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).MoveThere(m_InitRightPosX);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster3).MoveThere(m_InitRightPosX);
 								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster4).MoveThere(m_InitRightPosX);
 								m_Count = 0;
 								m_StateCount++;
@@ -302,38 +302,38 @@ public class CStoryChOpening : CStoryInterface
 						}
 						else if (m_StateCount == 6)
 						{
-							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).transform.position.x >= 180 && m_Count == 0)
+							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).transform.position.x >= 180 && m_Count == 0)
 							{
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).PlaySprite("other01", 0);
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).show = true;
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).PlaySprite("other01", 0);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).show = true;
 								GetChar(CStoryObj.eType.MONSTER, eActorList.Box1).transform.localPosition = new UnityEngine.Vector3(35, 0, 0);
 								GetChar(CStoryObj.eType.MONSTER, eActorList.Box1).transform.localRotation = new UnityEngine.Quaternion(0, 180, 0, 0);
 								GetChar(CStoryObj.eType.MONSTER, eActorList.Box1).show = true;
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).TweenScale(0.8f, 1.0f, 0.08f);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).TweenScale(0.8f, 1.0f, 0.08f);
 								m_StorySound.PlaySound(CGlobal.StoryBGMTable.doorSound);
 								m_Count++;
 							}
-							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).transform.position.x >= 180 && m_Count == 1)
+							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).transform.position.x >= 180 && m_Count == 1)
 							{
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).PlaySprite("other01", 0);
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).show = true;
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).PlaySprite("other01", 0);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).show = true;
 								GetChar(CStoryObj.eType.MONSTER, eActorList.Box2).transform.localPosition = new UnityEngine.Vector3(35, 0, 0);
 								GetChar(CStoryObj.eType.MONSTER, eActorList.Box2).transform.localRotation = new UnityEngine.Quaternion(0, 180, 0, 0);
 								GetChar(CStoryObj.eType.MONSTER, eActorList.Box2).show = true;
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).TweenScale(0.8f, 1.0f, 0.08f);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster2).TweenScale(0.8f, 1.0f, 0.08f);
 								m_StorySound.PlaySound(CGlobal.StoryBGMTable.doorSound);
 								m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 4, "e_107", GetChar(CStoryObj.eType.MONSTER, eActorList.Box1).transform.position.x + 15,
 								                   GetChar(CStoryObj.eType.MONSTER, eActorList.Box1).transform.position.y + 63, 0.8f, true);
 								m_Count++;
 							}
-							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Hero3).transform.position.x >= 180 && m_Count == 2)
+							if (GetChar(CStoryObj.eType.MONSTER, eActorList.Monster3).transform.position.x >= 180 && m_Count == 2)
 							{
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero3).PlaySprite("other01", 0);
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero3).show = true;
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster3).PlaySprite("other01", 0);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster3).show = true;
 								GetChar(CStoryObj.eType.MONSTER, eActorList.Box3).transform.localPosition = new UnityEngine.Vector3(35, 0, 0);
 								GetChar(CStoryObj.eType.MONSTER, eActorList.Box3).transform.localRotation = new UnityEngine.Quaternion(0, 180, 0, 0);
 								GetChar(CStoryObj.eType.MONSTER, eActorList.Box3).show = true;
-								GetChar(CStoryObj.eType.MONSTER, eActorList.Hero3).TweenScale(0.8f, 1.0f, 0.08f);
+								GetChar(CStoryObj.eType.MONSTER, eActorList.Monster3).TweenScale(0.8f, 1.0f, 0.08f);
 								m_StorySound.PlaySound(CGlobal.StoryBGMTable.doorSound);
 								m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 5, "e_107", GetChar(CStoryObj.eType.MONSTER, eActorList.Box2).transform.position.x + 15,
 								                   GetChar(CStoryObj.eType.MONSTER, eActorList.Box2).transform.position.y + 63, 0.8f, true);

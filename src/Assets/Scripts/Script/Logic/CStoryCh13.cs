@@ -123,7 +123,7 @@ public class CStoryCh13 : CStoryInterface
         m_StoryObj.Spawn(CStoryObj.eType.PLAYER, m_Hero3, m_InitRightPosX, true, false, 200, true);
         m_BoxPos = 350;
         m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "6", m_BoxPos, true, false, 200, false);
-        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).transform.localRotation = new Quaternion(0f, 1f, 0f, 0f);
+        GetChar(CStoryObj.eType.MONSTER, eActorList.Box).transform.localRotation = new Quaternion(0f, 1f, 0f, 0f);
         m_StoryObj.ShowBoss(5);
         m_StoryObj.BossTeleport(365f, -160f);
         m_StoryObj.GetBossSys().GetBossChar().RootGameObject.transform.Rotate(0, 0, 340);
@@ -781,7 +781,7 @@ public class CStoryCh13 : CStoryInterface
                         GetChar(CStoryObj.eType.PLAYER, eActorList.Hero1).transform.position = new Vector3(-100, GetChar(CStoryObj.eType.PLAYER, eActorList.Hero1).transform.position.y, GetChar(CStoryObj.eType.PLAYER, eActorList.Hero1).transform.position.z);
                         GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).RootGameObject.SetActiveRecursively(false);
                         GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).RootGameObject.SetActiveRecursively(false);
-                        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).show = true;
+                        GetChar(CStoryObj.eType.MONSTER, eActorList.Box).show = true;
                         m_StateCount = 181;
                         m_Count = 0;
                     }
@@ -886,11 +886,11 @@ public class CStoryCh13 : CStoryInterface
                     m_Count += Time.deltaTime;
                     if (m_Count > 0.3f)
                     {
-                        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).PlayEmotionPose("dead");
+                        GetChar(CStoryObj.eType.MONSTER, eActorList.Box).PlayEmotionPose("dead");
                         m_StorySound.PlaySound(CGlobal.StoryBGMTable.hurt_box);
                         GetChar(CStoryObj.eType.PLAYER, eActorList.Hero1).PlaySfx(-1, "e_001", GetChar(CStoryObj.eType.PLAYER, eActorList.Hero1).transform.position.x + 80, GetChar(CStoryObj.eType.PLAYER, eActorList.Hero1).transform.position.y + 50, 0.2f, true);
-                        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).PlaySfx(-1, "e_020", GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).transform.position.x, GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).transform.position.y + 42, 3, true);
-                        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero1).show = false;
+                        GetChar(CStoryObj.eType.MONSTER, eActorList.Box).PlaySfx(-1, "e_020", GetChar(CStoryObj.eType.MONSTER, eActorList.Box).transform.position.x, GetChar(CStoryObj.eType.MONSTER, eActorList.Box).transform.position.y + 42, 3, true);
+                        GetChar(CStoryObj.eType.MONSTER, eActorList.Box).show = false;
                         m_StateCount = 26;
                         m_Count = 0;
                     }
@@ -900,7 +900,7 @@ public class CStoryCh13 : CStoryInterface
                     m_Count += Time.deltaTime;
                     if (m_Count > 0.5f)
                     {
-                        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).show = true;
+                        GetChar(CStoryObj.eType.MONSTER, eActorList.BoxMob).show = true;
                         if (m_TimeScore + m_LevelScore >= CGameStage.Inst.gamelevel.m_3StarScoreBound)
                         {
                             m_State = 3;
@@ -945,7 +945,7 @@ public class CStoryCh13 : CStoryInterface
                     m_Count += Time.deltaTime;
                     if (m_Count > 1)
                     {
-                        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).MoveThere(m_BoxPos - 35);
+                        GetChar(CStoryObj.eType.MONSTER, eActorList.BoxMob).MoveThere(m_BoxPos - 35);
                         m_StorySound.PlaySound(CGlobal.StoryBGMTable.pigsound);
                         m_StateCount = 200;
                         m_Count = 0;
@@ -976,7 +976,7 @@ public class CStoryCh13 : CStoryInterface
                     m_Count += Time.deltaTime;
                     if (m_Count > 1)
                     {
-                        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).MoveThere(m_BoxPos - 80);
+                        GetChar(CStoryObj.eType.MONSTER, eActorList.BoxMob).MoveThere(m_BoxPos - 80);
                         m_StorySound.PlaySound(CGlobal.StoryBGMTable.pigsound);
                         m_StateCount = 400;
                         m_Count = 0;
@@ -1007,7 +1007,7 @@ public class CStoryCh13 : CStoryInterface
                     m_Count += Time.deltaTime;
                     if (m_Count > 0.8f)
                     {
-                        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).MoveThere(-100f);
+                        GetChar(CStoryObj.eType.MONSTER, eActorList.BoxMob).MoveThere(-100f);
                         m_StorySound.PlaySound(CGlobal.StoryBGMTable.pigsound);
                         m_StateCount = 600;
                         m_Count = 0;
@@ -1035,7 +1035,7 @@ public class CStoryCh13 : CStoryInterface
                 }
                 else if (m_StateCount == 7)
                 {
-                    if (GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).IsInsideScreen() == false)
+                    if (GetChar(CStoryObj.eType.MONSTER, eActorList.BoxMob).IsInsideScreen() == false)
                     {
                         m_State = 4;
                         m_StateCount = 0;
@@ -1051,7 +1051,7 @@ public class CStoryCh13 : CStoryInterface
                     if (m_Count > 1)
                     {
                         m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 1, "e_106", 3, true);
-                        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).PlayEmotionPose("other01");
+                        GetChar(CStoryObj.eType.MONSTER, eActorList.BoxMob).PlayEmotionPose("other01");
                         m_StateCount++;
                         m_Count = 0;
                     }
@@ -1072,7 +1072,7 @@ public class CStoryCh13 : CStoryInterface
                     m_Count += Time.deltaTime;
                     if (m_Count > 1.5f)
                     {
-                        GetChar(CStoryObj.eType.MONSTER, eActorList.Hero2).PlayEmotionPose("wait");
+                        GetChar(CStoryObj.eType.MONSTER, eActorList.BoxMob).PlayEmotionPose("wait");
                         m_StateCount++;
                         m_Count = 0;
                     }
