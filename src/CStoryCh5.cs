@@ -22,8 +22,8 @@ public class CStoryCh5 : CStoryInterface
   private CStoryCam m_StoryCam = null;
   private float m_InitLeftPosX = 0.0f;
   private float m_InitRightPosX = 0.0f;
-  private string hero1 = "";
-  private string hero2bubble = "";
+  private string m_Hero1 = "";
+  private string m_Hero2Bubble = "";
 
   public bool Active
   {
@@ -57,25 +57,25 @@ public class CStoryCh5 : CStoryInterface
     this.m_InitRightPosX = this.m_StoryCam.getPosX() + this.m_StoryCam.GetScreenWidth() + 100f;
     if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_WARRIOR)
     {
-      this.hero1 = "pc1";
-      this.hero2bubble = "e_113";
+      this.m_Hero1 = "pc1";
+      this.m_Hero2Bubble = "e_113";
     }
     else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_ARCHER)
     {
-      this.hero1 = "pc2";
-      this.hero2bubble = "e_111";
+      this.m_Hero1 = "pc2";
+      this.m_Hero2Bubble = "e_111";
     }
     else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE)
     {
-      this.hero1 = "pc3";
-      this.hero2bubble = "e_112";
+      this.m_Hero1 = "pc3";
+      this.m_Hero2Bubble = "e_112";
     }
     else
     {
-      this.hero1 = "pc" + (object) ((int) (CGameApp.App.gameinfo.CurrentJob + 1));
-      this.hero2bubble = "e_111";
+      this.m_Hero1 = "pc" + (object) ((int) (CGameApp.App.gameinfo.CurrentJob + 1));
+      this.m_Hero2Bubble = "e_111";
     }
-    this.m_StoryObj.Spawn(CStoryObj.eType.PLAYER, this.hero1, (float) this.m_InitLeftPosX, true, true, 150f, true);
+    this.m_StoryObj.Spawn(CStoryObj.eType.PLAYER, this.m_Hero1, (float) this.m_InitLeftPosX, true, true, 150f, true);
     this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "64", (float) this.m_InitRightPosX, true, true, 100f, true);
     this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "64", this.m_InitRightPosX + 100f, true, true, 100f, true);
     this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "5", (float) this.m_InitRightPosX, true, true, 50f, true);
@@ -229,7 +229,7 @@ public class CStoryCh5 : CStoryInterface
         this.m_Count += Time.deltaTime;
         if ((double) this.m_Count >= 1.5)
         {
-          this.m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 4, this.hero2bubble, 1775f, 250f, 1f, true);
+          this.m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 4, this.m_Hero2Bubble, 1775f, 250f, 1f, true);
           ++this.m_StateCount;
           this.m_Count = 0.0f;
         }

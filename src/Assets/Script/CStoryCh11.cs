@@ -32,7 +32,7 @@ public class CStoryCh11 : CStoryInterface
 
 	private string m_Hero2;
 
-	private AudioClip m_Hero1attackSound;
+	private AudioClip m_Hero1AttackSound;
 
 	public bool Active
 	{
@@ -67,25 +67,25 @@ public class CStoryCh11 : CStoryInterface
 		{
 			this.m_Hero1 = "pc1";
 			this.m_Hero2 = "pc2";
-			this.m_Hero1attackSound = CGlobal.StoryBGMTable.att_warrior;
+			this.m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior;
 		}
 		else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_ARCHER)
 		{
 			this.m_Hero1 = "pc2";
 			this.m_Hero2 = "pc3";
-			this.m_Hero1attackSound = CGlobal.StoryBGMTable.att_archer;
+			this.m_Hero1AttackSound = CGlobal.StoryBGMTable.att_archer;
 		}
 		else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE)
 		{
 			this.m_Hero1 = "pc3";
 			this.m_Hero2 = "pc1";
-			this.m_Hero1attackSound = CGlobal.StoryBGMTable.att_mage;
+			this.m_Hero1AttackSound = CGlobal.StoryBGMTable.att_mage;
 		}
 		else
 		{
 			this.m_Hero1 = "pc" + ((int)(CGameApp.App.gameinfo.CurrentJob + 1)).ToString();
 			this.m_Hero2 = "pc1";
-			this.m_Hero1attackSound = CGlobal.StoryBGMTable.att_warrior;
+			this.m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior;
 		}
 		this.m_StoryObj.Spawn(CStoryObj.eType.PLAYER, this.m_Hero1, this.m_InitLeftPosX, CGameStage.Inst.MainPlayer.AtFirstLine, true, 200f, true);
 		this.m_StoryObj.Spawn(CStoryObj.eType.PLAYER, this.m_Hero2, this.m_InitRightPosX, CGameStage.Inst.MainPlayer.AtFirstLine, false, 200f, true);
@@ -172,7 +172,7 @@ public class CStoryCh11 : CStoryInterface
 						if (this.m_Count > 1.5f)
 						{
 							this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero1).PlayEmotionPose("attack1");
-							this.m_StorySound.PlaySound(this.m_Hero1attackSound);
+							this.m_StorySound.PlaySound(this.m_Hero1AttackSound);
 							this.m_StateCount++;
 							this.m_Count = 0f;
 						}
@@ -219,7 +219,7 @@ public class CStoryCh11 : CStoryInterface
 						if (this.m_Count > 1.5f)
 						{
 							this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero1).PlayEmotionPose("attack1");
-							this.m_StorySound.PlaySound(this.m_Hero1attackSound);
+							this.m_StorySound.PlaySound(this.m_Hero1AttackSound);
 							this.m_StateCount++;
 							this.m_Count = 0f;
 						}

@@ -16,8 +16,8 @@ public class CStoryCh7 :CStoryInterface
     private CStorySound m_StorySound; // 스토리 관련 사운드
     private CStoryObj m_StoryObj; // 스토리 관련 오브젝트 클래스
     private CStoryCam m_StoryCam; // 스토리 관련 카메라 제어 클래스
-    private string hero1;
-    private AudioClip hero1hurtSound;
+    private string m_Hero1;
+    private AudioClip m_Hero1HurtSound;
 
     private enum eActorList
     {
@@ -51,26 +51,26 @@ public class CStoryCh7 :CStoryInterface
         // hero
         if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_WARRIOR)
         {
-            hero1 = "pc1";
-            hero1hurtSound = (AudioClip)CGlobal.StoryBGMTable.hurt_warrior;
+            m_Hero1 = "pc1";
+            m_Hero1HurtSound = (AudioClip)CGlobal.StoryBGMTable.hurt_warrior;
         }
         else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_ARCHER)
         {
-            hero1 = "pc2";
-            hero1hurtSound = (AudioClip)CGlobal.StoryBGMTable.hurt_archer;
+            m_Hero1 = "pc2";
+            m_Hero1HurtSound = (AudioClip)CGlobal.StoryBGMTable.hurt_archer;
         }
         else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE)
         {
-            hero1 = "pc3";
-            hero1hurtSound = (AudioClip)CGlobal.StoryBGMTable.hurt_mage;
+            m_Hero1 = "pc3";
+            m_Hero1HurtSound = (AudioClip)CGlobal.StoryBGMTable.hurt_mage;
         }
         else
         {
-            hero1 = "pc" + ((int)CGameApp.App.gameinfo.CurrentJob + 1).ToString();
-            hero1hurtSound = (AudioClip)CGlobal.StoryBGMTable.hurt_warrior;
+            m_Hero1 = "pc" + ((int)CGameApp.App.gameinfo.CurrentJob + 1).ToString();
+            m_Hero1HurtSound = (AudioClip)CGlobal.StoryBGMTable.hurt_warrior;
         }
 
-        m_StoryObj.Spawn(CStoryObj.eType.PLAYER, hero1, m_InitPosX, true, true, 150.0f);
+        m_StoryObj.Spawn(CStoryObj.eType.PLAYER, m_Hero1, m_InitPosX, true, true, 150.0f);
 
         m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "21", 680.0f, true, false, 150.0f);
         m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "3", 600.0f, true, true, 100.0f, false);
@@ -231,7 +231,7 @@ public class CStoryCh7 :CStoryInterface
                                 {
                                     GetChar(CStoryObj.eType.PLAYER, eActorList.Hero).PlayEmotionPose("hurt");
                                     GetChar(CStoryObj.eType.PLAYER, eActorList.Hero).PlaySfx(-1, "e_001", GetChar(CStoryObj.eType.PLAYER, eActorList.Hero).transform.position.x + 30.0f, GetChar(CStoryObj.eType.PLAYER, eActorList.Hero).transform.position.y + 30.0f, 0.2f);
-                                    m_StorySound.PlaySound(hero1hurtSound);
+                                    m_StorySound.PlaySound(m_Hero1HurtSound);
 
                                     GetChar(CStoryObj.eType.PLAYER, eActorList.Hero).TweenTranslateX(GetChar(CStoryObj.eType.PLAYER, eActorList.Hero).transform.position.x, GetChar(CStoryObj.eType.PLAYER, eActorList.Hero).transform.position.x - 60.0f, 0.3f);
 

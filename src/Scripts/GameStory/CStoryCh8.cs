@@ -16,7 +16,7 @@ public class CStoryCh8 : CStoryInterface
     private CStorySound m_StorySound; // 스토리 관련 사운드
     private CStoryObj m_StoryObj; // 스토리 관련 오브젝트 클래스
     private CStoryCam m_StoryCam; // 스토리 관련 카메라 제어 클래스
-    private string hero1;
+    private string m_Hero1;
 
     private enum eActorList
     {
@@ -51,22 +51,22 @@ public class CStoryCh8 : CStoryInterface
         // hero
         if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_WARRIOR)
         {
-            hero1 = "pc1";
+            m_Hero1 = "pc1";
         }
         else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_ARCHER)
         {
-            hero1 = "pc2";
+            m_Hero1 = "pc2";
         }
         else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE)
         {
-            hero1 = "pc3";
+            m_Hero1 = "pc3";
         }
         else
         {
-            hero1 = "pc" + ((int)CGameApp.App.gameinfo.CurrentJob + 1).ToString();
+            m_Hero1 = "pc" + ((int)CGameApp.App.gameinfo.CurrentJob + 1).ToString();
         }
 
-        m_StoryObj.Spawn(CStoryObj.eType.PLAYER, hero1, m_InitPosX, true, true, 150.0f);
+        m_StoryObj.Spawn(CStoryObj.eType.PLAYER, m_Hero1, m_InitPosX, true, true, 150.0f);
 
         //Obstacle
         m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "3", 280.0f, false, true, 150.0f);

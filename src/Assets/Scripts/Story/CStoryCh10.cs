@@ -28,10 +28,10 @@ public class CStoryCh10 : CStoryInterface
 	
 	private float m_InitLeftPosX = -100f;
 
-	private string hero1;
+	private string m_Hero1;
 
 	// Sound
-	private AudioClip heroAttackSound;
+	private AudioClip m_Hero1AttackSound;
 
 	public CStoryCh10( int arg = 0 )
 	{
@@ -60,14 +60,14 @@ public class CStoryCh10 : CStoryInterface
 	{
 		m_StoryCam.Teleport( 0 );
 		
-		if( CGameApp.App.gameinfo.CurrentJob == 0 ) { hero1 = "pc1"; heroAttackSound = CGlobal.StoryBGMTable.att_warrior; }
-		else if( CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_ARCHER ) { hero1 = "pc2"; heroAttackSound = CGlobal.StoryBGMTable.att_archer; }
-		else if( CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE ) { hero1 = "pc3"; heroAttackSound = CGlobal.StoryBGMTable.att_mage; }
-		else{ hero1 = "pc" + ( (int)CGameApp.App.gameinfo.CurrentJob + 1 ).ToString(); heroAttackSound = CGlobal.StoryBGMTable.att_warrior; }
+		if( CGameApp.App.gameinfo.CurrentJob == 0 ) { m_Hero1 = "pc1"; m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior; }
+		else if( CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_ARCHER ) { m_Hero1 = "pc2"; m_Hero1AttackSound = CGlobal.StoryBGMTable.att_archer; }
+		else if( CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE ) { m_Hero1 = "pc3"; m_Hero1AttackSound = CGlobal.StoryBGMTable.att_mage; }
+		else{ m_Hero1 = "pc" + ( (int)CGameApp.App.gameinfo.CurrentJob + 1 ).ToString(); m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior; }
 		
 		// SPAWN
 		//  - 이름, x, y, flip, HP, npc
-		m_StoryObj.Spawn( CStoryObj.eType.PLAYER, hero1, m_InitLeftPosX, CGameStage.Inst.MainPlayer.AtFirstLine, true, 200f, true ); 	// 주인공
+		m_StoryObj.Spawn( CStoryObj.eType.PLAYER, m_Hero1, m_InitLeftPosX, CGameStage.Inst.MainPlayer.AtFirstLine, true, 200f, true ); 	// 주인공
 		
 		m_StoryObj.Spawn( CStoryObj.eType.MONSTER, "66", 1100, CGameStage.Inst.MainPlayer.AtFirstLine, false, 100, false ); 	// boss BoxMob
 	
@@ -243,7 +243,7 @@ public class CStoryCh10 : CStoryInterface
 					if( m_Count > 1.5f )
 					{
 						GetChar( CStoryObj.eType.PLAYER, eActorList.Hero ).PlayEmotionPose( "attack1" );
-						m_StorySound.PlaySound( heroAttackSound );
+						m_StorySound.PlaySound( m_Hero1AttackSound );
 				
 						m_StateCount++;
 						m_Count = 0;
@@ -287,7 +287,7 @@ public class CStoryCh10 : CStoryInterface
 						if( m_Count > 1.5f )
 						{
 							GetChar( CStoryObj.eType.PLAYER, eActorList.Hero ).PlayEmotionPose( "attack1" );
-							m_StorySound.PlaySound( heroAttackSound );
+							m_StorySound.PlaySound( m_Hero1AttackSound );
 							m_StateCount++;
 							m_Count = 0;
 						}
@@ -331,7 +331,7 @@ public class CStoryCh10 : CStoryInterface
 						if( m_Count > 1.5f )
 						{
 							GetChar( CStoryObj.eType.PLAYER, eActorList.Hero ).PlayEmotionPose( "attack1" );
-							m_StorySound.PlaySound( heroAttackSound );
+							m_StorySound.PlaySound( m_Hero1AttackSound );
 							m_StateCount++;
 							m_Count = 0;
 						}
@@ -387,7 +387,7 @@ public class CStoryCh10 : CStoryInterface
 						if( m_Count > 1.5f )
 						{
 							GetChar( CStoryObj.eType.PLAYER, eActorList.Hero ).PlayEmotionPose( "attack1" );
-							m_StorySound.PlaySound( heroAttackSound );
+							m_StorySound.PlaySound( m_Hero1AttackSound );
 							m_StateCount++;
 							m_Count = 0;
 						}
@@ -434,7 +434,7 @@ public class CStoryCh10 : CStoryInterface
 					if( m_Count > 1f )
 					{
 						GetChar( CStoryObj.eType.PLAYER, eActorList.Hero ).PlayEmotionPose( "attack1" );
-						m_StorySound.PlaySound( heroAttackSound );
+						m_StorySound.PlaySound( m_Hero1AttackSound );
 				
 						m_StateCount++;
 						m_Count = 0;
@@ -516,7 +516,7 @@ public class CStoryCh10 : CStoryInterface
 					if( m_Count > 1.5f )
 					{
 						GetChar( CStoryObj.eType.PLAYER, eActorList.Hero ).PlayEmotionPose( "attack1" );
-						m_StorySound.PlaySound( heroAttackSound );
+						m_StorySound.PlaySound( m_Hero1AttackSound );
 
 						m_StateCount++;
 						m_Count = 0;

@@ -14,11 +14,11 @@ public class CStoryCh2 : CStoryInterface {
     private GameObject m_Black;
 	private float m_InitLeftPosX;
 	private float m_InitRightPosX;
-    private string hero1;
-    private string hero2;
-    private string herobubble;
-    private AudioClip m_Hero1hurtSound;
-    private AudioClip m_Hero1attackSound;
+    private string m_Hero1;
+    private string m_Hero2;
+    private string m_HeroBubble;
+    private AudioClip m_Hero1HurtSound;
+    private AudioClip m_Hero1AttackSound;
 	
 	private enum eActorList{
 		Hero1 = 0,
@@ -55,39 +55,39 @@ public class CStoryCh2 : CStoryInterface {
 
         if ((CFight.eJOB)CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_WARRIOR)
         {
-            hero1 = "pc1";
-            hero2 = "pc2";
-            herobubble = "e_111";
-            m_Hero1hurtSound = CGlobal.StoryBGMTable.hurt_warrior;
-            m_Hero1attackSound = CGlobal.StoryBGMTable.att_warrior;
+            m_Hero1 = "pc1";
+            m_Hero2 = "pc2";
+            m_HeroBubble = "e_111";
+            m_Hero1HurtSound = CGlobal.StoryBGMTable.hurt_warrior;
+            m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior;
         }
         else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_ARCHER)
         {
-            hero1 = "pc2";
-            hero2 = "pc3";
-            herobubble = "e_112";
-            m_Hero1hurtSound = CGlobal.StoryBGMTable.hurt_archer;
-            m_Hero1attackSound = CGlobal.StoryBGMTable.att_archer;
+            m_Hero1 = "pc2";
+            m_Hero2 = "pc3";
+            m_HeroBubble = "e_112";
+            m_Hero1HurtSound = CGlobal.StoryBGMTable.hurt_archer;
+            m_Hero1AttackSound = CGlobal.StoryBGMTable.att_archer;
         }
         else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE)
         {
-            hero1 = "pc3";
-            hero2 = "pc1";
-            herobubble = "e_113";
-            m_Hero1hurtSound = CGlobal.StoryBGMTable.hurt_mage;
-            m_Hero1attackSound = CGlobal.StoryBGMTable.att_mage;
+            m_Hero1 = "pc3";
+            m_Hero2 = "pc1";
+            m_HeroBubble = "e_113";
+            m_Hero1HurtSound = CGlobal.StoryBGMTable.hurt_mage;
+            m_Hero1AttackSound = CGlobal.StoryBGMTable.att_mage;
         }
         else
         {
-            hero1 = "pc" + ((int)CGameApp.App.gameinfo.CurrentJob+1).ToString();
-            hero2 = "pc1";
-            herobubble = "e_111";
-            m_Hero1hurtSound = CGlobal.StoryBGMTable.hurt_warrior;
-            m_Hero1attackSound = CGlobal.StoryBGMTable.att_warrior;
+            m_Hero1 = "pc" + ((int)CGameApp.App.gameinfo.CurrentJob+1).ToString();
+            m_Hero2 = "pc1";
+            m_HeroBubble = "e_111";
+            m_Hero1HurtSound = CGlobal.StoryBGMTable.hurt_warrior;
+            m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior;
         }
 		
-		m_StoryObj.Spawn(CStoryObj.eType.PLAYER, hero1, m_InitLeftPosX, false, true, 120, true);
-		m_StoryObj.Spawn(CStoryObj.eType.PLAYER, hero2, m_InitLeftPosX, true, true, 120, true);
+		m_StoryObj.Spawn(CStoryObj.eType.PLAYER, m_Hero1, m_InitLeftPosX, false, true, 120, true);
+		m_StoryObj.Spawn(CStoryObj.eType.PLAYER, m_Hero2, m_InitLeftPosX, true, true, 120, true);
 		GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).RootGameObject.transform.position = new Vector3(770, 40, 132);
 		GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
 		
@@ -301,7 +301,7 @@ public class CStoryCh2 : CStoryInterface {
                     if (m_Count >= 6)
                     {
                         CCharacter dog = GetChar(CStoryObj.eType.MONSTER, eActorList.Dog);
-                        m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 3, herobubble, dog.transform.position.x,
+                        m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 3, m_HeroBubble, dog.transform.position.x,
                            dog.transform.position.y + 80, 2, true);
                         m_StateCount = 6;
                     }
@@ -339,7 +339,7 @@ public class CStoryCh2 : CStoryInterface {
 					m_Count += Time.deltaTime;
 					if(m_Count>=0.5f){
 						m_StoryObj.PlayAnimation(CStoryObj.eType.PLAYER, 0, CCharacter.ePoseState.ATTACK1);
-						m_StorySound.PlaySound(m_Hero1attackSound);
+						m_StorySound.PlaySound(m_Hero1AttackSound);
 						m_StoryObj.PlaySfx(CStoryObj.eType.PLAYER, 0, "e_105", 2, true);
 						m_StateCount++;
 					}
@@ -374,7 +374,7 @@ public class CStoryCh2 : CStoryInterface {
 						m_StoryObj.StopMove(CStoryObj.eType.PLAYER, 0, true);
 						m_StoryObj.PlayAnimation(CStoryObj.eType.PLAYER, 0, CCharacter.ePoseState.HURT);
 						Hero1.TweenTranslateX(Hero1.transform.position.x, Hero1.transform.position.x-60, 0.3f);
-						m_StorySound.PlaySound(m_Hero1hurtSound);
+						m_StorySound.PlaySound(m_Hero1HurtSound);
 						m_StateCount++;
 						m_Count = 0;
 					}

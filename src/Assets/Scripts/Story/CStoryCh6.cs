@@ -18,7 +18,7 @@ public class CStoryCh6 : CStoryInterface
 	float			m_InitRightPosX;
 	float			m_CamInitPos = 1500.0f;
 
-	string			m_Hero1, m_Hero2bubble;
+	string			m_Hero1, m_Hero2Bubble;
 	AudioClip		m_Hero1AttackSound;
 
 	public bool Active { get { return m_Active; } set { m_Active = value; } } 
@@ -46,19 +46,19 @@ public class CStoryCh6 : CStoryInterface
 
 		if(CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_WARRIOR){
 			m_Hero1 = "pc1";
-			m_Hero2bubble = "e_113";
+			m_Hero2Bubble = "e_113";
 			m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior;
 		}else if(CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_ARCHER){
 			m_Hero1 = "pc2";
-			m_Hero2bubble = "e_111";
+			m_Hero2Bubble = "e_111";
 			m_Hero1AttackSound = CGlobal.StoryBGMTable.att_archer;
 		}else if(CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE){
 			m_Hero1 = "pc3";
-			m_Hero2bubble = "e_112";
+			m_Hero2Bubble = "e_112";
 			m_Hero1AttackSound = CGlobal.StoryBGMTable.att_mage;
 		}else{
 			m_Hero1 = "pc" + ((int)CGameApp.App.gameinfo.CurrentJob+1).ToString();
-			m_Hero2bubble = "e_111";
+			m_Hero2Bubble = "e_111";
 			m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior;
 		}
 		
@@ -225,7 +225,7 @@ public class CStoryCh6 : CStoryInterface
 						GetChar(CStoryObj.eType.MONSTER, eActorList.Bomb2).TweenTranslateX( GetChar(CStoryObj.eType.MONSTER, eActorList.Bomb2).transform.position.x, GetChar(CStoryObj.eType.MONSTER, eActorList.Bomb2).transform.position.x - 50, 0.5f );
 						
 						//Player Bubble
-						m_StoryObj.PlaySfx( CStoryObj.eType.MONSTER, 4, m_Hero2bubble, GetChar(CStoryObj.eType.MONSTER, eActorList.house).transform.position.x + 80, GetChar(CStoryObj.eType.MONSTER, eActorList.house).transform.position.y + 50, 2.0f);
+						m_StoryObj.PlaySfx( CStoryObj.eType.MONSTER, 4, m_Hero2Bubble, GetChar(CStoryObj.eType.MONSTER, eActorList.house).transform.position.x + 80, GetChar(CStoryObj.eType.MONSTER, eActorList.house).transform.position.y + 50, 2.0f);
 						
 						m_StateCount = 101;
 						m_Count = 0;	
