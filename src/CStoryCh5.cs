@@ -117,11 +117,11 @@ public class CStoryCh5 : CStoryInterface
 
   private void RestoreCameraPos()
   {
-    float num = CGameStage.Inst.GameLevelCamera.tk2dCamera.ScaledResolution.x;
-    float x = CGameStage.Inst.MainPlayer.transform.position.x - num / 2f;
-    if ((double) x < 0.0)
-      x = 0.0f;
-    this.m_StoryCam.Teleport(x);
+    float screenWidth = CGameStage.Inst.GameLevelCamera.tk2dCamera.ScaledResolution.x;
+    float camX = CGameStage.Inst.MainPlayer.transform.position.x - screenWidth / 2f;
+    if ((double) camX < 0.0)
+      camX = 0.0f;
+    this.m_StoryCam.Teleport(camX);
   }
 
   private void NextState()

@@ -122,13 +122,13 @@ public class CStoryCh11 : CStoryInterface
 
 	private void RestoreCameraPos()
 	{
-		float x = CGameStage.Inst.GameLevelCamera.tk2dCamera.ScaledResolution.x;
-		float num = CGameStage.Inst.MainPlayer.transform.position.x - x / 2f;
-		if (num < 0f)
+		float screenWidth = CGameStage.Inst.GameLevelCamera.tk2dCamera.ScaledResolution.x;
+		float camX = CGameStage.Inst.MainPlayer.transform.position.x - screenWidth / 2f;
+		if (camX < 0f)
 		{
-			num = 0f;
+			camX = 0f;
 		}
-		this.m_StoryCam.Teleport(num);
+		this.m_StoryCam.Teleport(camX);
 	}
 
 	private void NextState()
@@ -158,9 +158,9 @@ public class CStoryCh11 : CStoryInterface
 			{
 				if (this.m_StateCount == 0)
 				{
-					CCharacter @char = this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero1);
-					@char.MoveThere(200f);
-					this.m_StoryCam.SetFollowObj(@char, 3f);
+					CCharacter hero1 = this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero1);
+					hero1.MoveThere(200f);
+					this.m_StoryCam.SetFollowObj(hero1, 3f);
 					this.m_StateCount++;
 					this.m_Count = 0f;
 				}
@@ -282,9 +282,9 @@ public class CStoryCh11 : CStoryInterface
 				{
 					if (this.m_StoryCam.MoveToFinish)
 					{
-						CCharacter char2 = this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero2);
-						this.m_StoryCam.SetFollowObj(char2, 3f);
-						char2.MoveThere(440f);
+						CCharacter hero2 = this.GetChar(CStoryObj.eType.PLAYER, CStoryCh11.eActorList.Hero2);
+						this.m_StoryCam.SetFollowObj(hero2, 3f);
+						hero2.MoveThere(440f);
 						this.m_StateCount++;
 						this.m_Count = 0f;
 					}

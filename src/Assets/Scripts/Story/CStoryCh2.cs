@@ -143,10 +143,10 @@ public class CStoryCh2 : CStoryInterface {
 
 	private void RestoreCameraPos(){
 		float screenWidth = CGameStage.Inst.GameLevelCamera.tk2dCamera.ScaledResolution.x;
-		float m_CameraPosX = CGameStage.Inst.MainPlayer.transform.position.x-(screenWidth/2);
+		float cameraPosX = CGameStage.Inst.MainPlayer.transform.position.x-(screenWidth/2);
 		
-		if(m_CameraPosX<0) m_CameraPosX = 0;
-		m_StoryCam.Teleport(m_CameraPosX);
+		if(cameraPosX<0) cameraPosX = 0;
+		m_StoryCam.Teleport(cameraPosX);
 	}
 	
 	private void NextState(){
@@ -367,13 +367,13 @@ public class CStoryCh2 : CStoryInterface {
 					}
 				}
 				else if(m_StateCount == 4){
-					CCharacter Hero1 = GetChar(CStoryObj.eType.PLAYER, eActorList.Hero1);
+					CCharacter hero1 = GetChar(CStoryObj.eType.PLAYER, eActorList.Hero1);
 					if(m_StoryObj.isBossGoFistDone(0)){
-						Hero1.PlaySfx(-1, "e_001", Hero1.transform.position.x+80,
-						              Hero1.transform.position.y+50, 0.3f, true);
+						hero1.PlaySfx(-1, "e_001", hero1.transform.position.x+80,
+						              hero1.transform.position.y+50, 0.3f, true);
 						m_StoryObj.StopMove(CStoryObj.eType.PLAYER, 0, true);
 						m_StoryObj.PlayAnimation(CStoryObj.eType.PLAYER, 0, CCharacter.ePoseState.HURT);
-						Hero1.TweenTranslateX(Hero1.transform.position.x, Hero1.transform.position.x-60, 0.3f);
+						hero1.TweenTranslateX(hero1.transform.position.x, hero1.transform.position.x-60, 0.3f);
 						m_StorySound.PlaySound(m_Hero1HurtSound);
 						m_StateCount++;
 						m_Count = 0;

@@ -94,10 +94,10 @@ public class CStoryCh3 : CStoryInterface {
 	
 	private void RestoreCameraPos(){
 		float screenWidth = CGameStage.Inst.GameLevelCamera.tk2dCamera.ScaledResolution.x;
-		float m_CameraPosX = CGameStage.Inst.MainPlayer.transform.position.x-(screenWidth/2);
+		float cameraPosX = CGameStage.Inst.MainPlayer.transform.position.x-(screenWidth/2);
 		
-		if(m_CameraPosX<0) m_CameraPosX = 0;
-		m_StoryCam.Teleport(m_CameraPosX);
+		if(cameraPosX<0) cameraPosX = 0;
+		m_StoryCam.Teleport(cameraPosX);
 	}
 	
 	private void NextState(){
@@ -116,9 +116,9 @@ public class CStoryCh3 : CStoryInterface {
 			}
 			else if(m_State == 1){
 				if(m_StateCount == 0){
-					CCharacter Hero = GetChar(CStoryObj.eType.PLAYER, eActorList.Hero);
-					Hero.MoveThere(620);
-					m_StoryCam.SetFollowObj(Hero);
+					CCharacter hero = GetChar(CStoryObj.eType.PLAYER, eActorList.Hero);
+					hero.MoveThere(620);
+					m_StoryCam.SetFollowObj(hero);
 					m_StateCount++;
 				}
 				else if(m_StateCount == 1){

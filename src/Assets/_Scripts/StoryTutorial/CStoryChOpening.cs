@@ -121,13 +121,13 @@ public class CStoryChOpening : CStoryInterface
 
 	void RestoreCameraPos()
 	{
-		float ScreenWidth = CGameStage.Inst.GameLevelCamera.tk2dCamera.ScaledResolution.x;
-		float LeftBorder = CGameStage.Inst.MainPlayer.transform.position.x - ScreenWidth / 2;
+		float screenWidth = CGameStage.Inst.GameLevelCamera.tk2dCamera.ScaledResolution.x;
+		float leftBorder = CGameStage.Inst.MainPlayer.transform.position.x - screenWidth / 2;
 
-		if (LeftBorder < 0)
-			LeftBorder = 0;
+		if (leftBorder < 0)
+			leftBorder = 0;
 
-		m_StoryCam.Teleport(LeftBorder);
+		m_StoryCam.Teleport(leftBorder);
 	}
 	
 	void NextState()
