@@ -65,10 +65,10 @@ public class CStoryCh4 : CStoryInterface
     }
     else
     {
-      this.m_Hero1 = "pc" + (object) ((int) (CGameApp.App.gameinfo.CurrentJob + 1));
+      this.m_Hero1 = "pc" + ((int) (CGameApp.App.gameinfo.CurrentJob + 1));
       this.m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior;
     }
-    this.m_StoryObj.Spawn(CStoryObj.eType.PLAYER, this.m_Hero1, (float) this.m_InitPosX, true, true, 150f, true);
+    this.m_StoryObj.Spawn(CStoryObj.eType.PLAYER, this.m_Hero1, this.m_InitPosX, true, true, 150f, true);
     this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "51", 300f, true, true, 150f, true);
     this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "51", 350f, true, false, 150f, true);
   }
@@ -103,7 +103,7 @@ public class CStoryCh4 : CStoryInterface
   {
     float screenWidth = CGameStage.Inst.GameLevelCamera.tk2dCamera.ScaledResolution.x;
     float camX = CGameStage.Inst.MainPlayer.transform.position.x - screenWidth / 2f;
-    if ((double) camX < 0.0)
+    if (camX < 0.0)
       camX = 0.0f;
     this.m_StoryCam.Teleport(camX);
   }
@@ -121,10 +121,10 @@ public class CStoryCh4 : CStoryInterface
       return;
     if (this.m_State == 0)
     {
-      if ((double) this.m_Count == 0.0)
+      if (this.m_Count == 0.0)
         this.m_StoryObj.InputButton(false);
       this.m_Count += Time.deltaTime;
-      if ((double) this.m_Count > 0.5)
+      if (this.m_Count > 0.5)
         this.NextState();
     }
     else if (this.m_State == 1)
@@ -132,7 +132,7 @@ public class CStoryCh4 : CStoryInterface
       this.m_Count += Time.deltaTime;
       if (this.m_StateCount == 0)
       {
-        if ((double) this.m_Count >= 1.0)
+        if (this.m_Count >= 1.0)
         {
           this.m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 0, "e_110", this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster1).transform.position.x + 20f, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster1).transform.position.y + 110f, 4f, true);
           this.m_StorySound.PlaySound(CGlobal.StoryBGMTable.talk);
@@ -141,7 +141,7 @@ public class CStoryCh4 : CStoryInterface
       }
       else if (this.m_StateCount == 1)
       {
-        if ((double) this.m_Count >= 2.0)
+        if (this.m_Count >= 2.0)
         {
           this.m_StoryObj.ShakeObj(CStoryObj.eType.MONSTER, 0, CStoryShakeObj.eShakeType.Y, 1.5f);
           this.m_StoryObj.ShakeObj(CStoryObj.eType.MONSTER, 1, CStoryShakeObj.eShakeType.Y, 1.5f);
@@ -152,7 +152,7 @@ public class CStoryCh4 : CStoryInterface
       }
       else if (this.m_StateCount == 2)
       {
-        if ((double) this.m_Count >= 4.5)
+        if (this.m_Count >= 4.5)
         {
           CCharacter character = this.GetChar(CStoryObj.eType.PLAYER, CStoryCh4.eActorList.Hero);
           character.MoveThere(150f);
@@ -169,7 +169,7 @@ public class CStoryCh4 : CStoryInterface
       }
       else if (this.m_StateCount == 4)
       {
-        if ((double) this.m_Count >= 0.0)
+        if (this.m_Count >= 0.0)
         {
           this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster1).FaceTo(false);
           ++this.m_StateCount;
@@ -177,7 +177,7 @@ public class CStoryCh4 : CStoryInterface
       }
       else if (this.m_StateCount == 5)
       {
-        if ((double) this.m_Count >= 0.5)
+        if (this.m_Count >= 0.5)
         {
           this.m_StoryObj.PlaySfx(CStoryObj.eType.PLAYER, 0, "e_110", 1f, true);
           this.GetChar(CStoryObj.eType.PLAYER, CStoryCh4.eActorList.Hero).PlayEmotionPose("attack1");
@@ -187,7 +187,7 @@ public class CStoryCh4 : CStoryInterface
       }
       else if (this.m_StateCount == 6)
       {
-        if ((double) this.m_Count >= 1.5)
+        if (this.m_Count >= 1.5)
         {
           this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster1).MoveThere(1200f);
           this.m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 0, "e_107", this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster1).transform.position.x - 10f, this.GetChar(CStoryObj.eType.MONSTER, CStoryCh4.eActorList.Monster1).transform.position.y + 110f, 3f, true);
@@ -198,7 +198,7 @@ public class CStoryCh4 : CStoryInterface
       }
       else if (this.m_StateCount == 7)
       {
-        if ((double) this.m_Count >= 2.0)
+        if (this.m_Count >= 2.0)
         {
           this.GetChar(CStoryObj.eType.PLAYER, CStoryCh4.eActorList.Hero).MoveThere(1200f);
           ++this.m_StateCount;

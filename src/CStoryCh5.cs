@@ -72,13 +72,13 @@ public class CStoryCh5 : CStoryInterface
     }
     else
     {
-      this.m_Hero1 = "pc" + (object) ((int) (CGameApp.App.gameinfo.CurrentJob + 1));
+      this.m_Hero1 = "pc" + ((int) (CGameApp.App.gameinfo.CurrentJob + 1));
       this.m_Hero2Bubble = "e_111";
     }
-    this.m_StoryObj.Spawn(CStoryObj.eType.PLAYER, this.m_Hero1, (float) this.m_InitLeftPosX, true, true, 150f, true);
-    this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "64", (float) this.m_InitRightPosX, true, true, 100f, true);
+    this.m_StoryObj.Spawn(CStoryObj.eType.PLAYER, this.m_Hero1, this.m_InitLeftPosX, true, true, 150f, true);
+    this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "64", this.m_InitRightPosX, true, true, 100f, true);
     this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "64", this.m_InitRightPosX + 100f, true, true, 100f, true);
-    this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "5", (float) this.m_InitRightPosX, true, true, 50f, true);
+    this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "5", this.m_InitRightPosX, true, true, 50f, true);
     this.m_StoryObj.Spawn(CStoryObj.eType.MONSTER, "5", this.m_InitRightPosX + 100f, true, true, 50f, true);
     this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Bomb1).RootGameObject.transform.parent = this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Monster1).transform;
     this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Bomb1).RootGameObject.transform.Translate(0.0f, 90f, 0.0f);
@@ -119,7 +119,7 @@ public class CStoryCh5 : CStoryInterface
   {
     float screenWidth = CGameStage.Inst.GameLevelCamera.tk2dCamera.ScaledResolution.x;
     float camX = CGameStage.Inst.MainPlayer.transform.position.x - screenWidth / 2f;
-    if ((double) camX < 0.0)
+    if (camX < 0.0)
       camX = 0.0f;
     this.m_StoryCam.Teleport(camX);
   }
@@ -137,10 +137,10 @@ public class CStoryCh5 : CStoryInterface
       return;
     if (this.m_State == 0)
     {
-      if ((double) this.m_Count == 0.0)
+      if (this.m_Count == 0.0)
         this.m_StoryObj.InputButton(false);
       this.m_Count += Time.deltaTime;
-      if ((double) this.m_Count > 0.5)
+      if (this.m_Count > 0.5)
         this.NextState();
     }
     else if (this.m_State == 1)
@@ -160,7 +160,7 @@ public class CStoryCh5 : CStoryInterface
       else if (this.m_StateCount == 2)
       {
         this.m_Count += Time.deltaTime;
-        if ((double) this.m_Count >= 0.0)
+        if (this.m_Count >= 0.0)
         {
           this.m_StoryObj.PlaySfx(CStoryObj.eType.PLAYER, 0, "e_100", 1f, true);
           ++this.m_StateCount;
@@ -169,7 +169,7 @@ public class CStoryCh5 : CStoryInterface
       else if (this.m_StateCount == 3)
       {
         this.m_Count += Time.deltaTime;
-        if ((double) this.m_Count >= 1.5)
+        if (this.m_Count >= 1.5)
         {
           CGameStage.Inst.uifightstage.FadeIn();
           this.m_StoryCam.Teleport(400f);
@@ -181,7 +181,7 @@ public class CStoryCh5 : CStoryInterface
     {
       if (this.m_StateCount == 0)
       {
-        if ((double) this.m_Count == 0.0)
+        if (this.m_Count == 0.0)
         {
           CCharacter character = this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Monster1);
           character.MoveThere(1700f);
@@ -189,13 +189,13 @@ public class CStoryCh5 : CStoryInterface
           this.m_StoryCam.SetFollowObj(character, 3f);
         }
         this.m_Count += Time.deltaTime;
-        if ((double) this.m_Count >= 1.5)
+        if (this.m_Count >= 1.5)
           ++this.m_StateCount;
       }
       else if (this.m_StateCount == 1)
       {
         this.m_Count += Time.deltaTime;
-        if ((double) this.m_Count >= 4.5)
+        if (this.m_Count >= 4.5)
         {
           this.m_StoryCam.MoveTo(1400f, 3f);
           this.GetChar(CStoryObj.eType.MONSTER, CStoryCh5.eActorList.Monster1).StopMove(true);
@@ -217,7 +217,7 @@ public class CStoryCh5 : CStoryInterface
       else if (this.m_StateCount == 100)
       {
         this.m_Count += Time.deltaTime;
-        if ((double) this.m_Count >= 0.5)
+        if (this.m_Count >= 0.5)
         {
           this.m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 4, "e_107", 1775f, 250f, 1f, true);
           ++this.m_StateCount;
@@ -227,7 +227,7 @@ public class CStoryCh5 : CStoryInterface
       else if (this.m_StateCount == 101)
       {
         this.m_Count += Time.deltaTime;
-        if ((double) this.m_Count >= 1.5)
+        if (this.m_Count >= 1.5)
         {
           this.m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 4, this.m_Hero2Bubble, 1775f, 250f, 1f, true);
           ++this.m_StateCount;
@@ -237,7 +237,7 @@ public class CStoryCh5 : CStoryInterface
       else if (this.m_StateCount == 102)
       {
         this.m_Count += Time.deltaTime;
-        if ((double) this.m_Count >= 1.5)
+        if (this.m_Count >= 1.5)
         {
           this.m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 4, "e_107", 1775f, 250f, 2f, true);
           ++this.m_StateCount;
@@ -247,7 +247,7 @@ public class CStoryCh5 : CStoryInterface
       else if (this.m_StateCount == 103)
       {
         this.m_Count += Time.deltaTime;
-        if ((double) this.m_Count >= 2.0)
+        if (this.m_Count >= 2.0)
         {
           CGameStage.Inst.uifightstage.FadeIn();
           this.m_StoryCam.Teleport(100f);
@@ -258,7 +258,7 @@ public class CStoryCh5 : CStoryInterface
       else if (this.m_StateCount == 104)
       {
         this.m_Count += Time.deltaTime;
-        if ((double) this.m_Count >= 0.5)
+        if (this.m_Count >= 0.5)
         {
           this.m_StateCount = 3;
           this.m_Count = 0.0f;
@@ -267,7 +267,7 @@ public class CStoryCh5 : CStoryInterface
       else if (this.m_StateCount == 3)
       {
         this.m_Count += Time.deltaTime;
-        if (!this.GetChar(CStoryObj.eType.PLAYER, CStoryCh5.eActorList.Hero).IsDashing() && (double) this.m_Count > 0.400000005960464)
+        if (!this.GetChar(CStoryObj.eType.PLAYER, CStoryCh5.eActorList.Hero).IsDashing() && this.m_Count > 0.400000005960464)
         {
           this.m_StoryObj.GetHeroObj(0).Dash(150f, CGameApp.App.gameinfo.CurrentJob);
           if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE)

@@ -52,22 +52,22 @@ public class CStoryCh7 :CStoryInterface
         if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_WARRIOR)
         {
             m_Hero1 = "pc1";
-            m_Hero1HurtSound = (AudioClip)CGlobal.StoryBGMTable.hurt_warrior;
+            m_Hero1HurtSound = CGlobal.StoryBGMTable.hurt_warrior;
         }
         else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_ARCHER)
         {
             m_Hero1 = "pc2";
-            m_Hero1HurtSound = (AudioClip)CGlobal.StoryBGMTable.hurt_archer;
+            m_Hero1HurtSound = CGlobal.StoryBGMTable.hurt_archer;
         }
         else if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE)
         {
             m_Hero1 = "pc3";
-            m_Hero1HurtSound = (AudioClip)CGlobal.StoryBGMTable.hurt_mage;
+            m_Hero1HurtSound = CGlobal.StoryBGMTable.hurt_mage;
         }
         else
         {
             m_Hero1 = "pc" + ((int)CGameApp.App.gameinfo.CurrentJob + 1).ToString();
-            m_Hero1HurtSound = (AudioClip)CGlobal.StoryBGMTable.hurt_warrior;
+            m_Hero1HurtSound = CGlobal.StoryBGMTable.hurt_warrior;
         }
 
         m_StoryObj.Spawn(CStoryObj.eType.PLAYER, m_Hero1, m_InitPosX, true, true, 150.0f);
@@ -191,7 +191,7 @@ public class CStoryCh7 :CStoryInterface
                             if (m_Count == 0.0f)
                             {
                                 GetChar(CStoryObj.eType.MONSTER, eActorList.Monster1).PlayEmotionPose("attack1");
-                                m_StorySound.PlaySound((AudioClip)CGlobal.StoryBGMTable.att_mobfireball);
+                                m_StorySound.PlaySound(CGlobal.StoryBGMTable.att_mobfireball);
                             }
                             m_Count += Time.deltaTime;
 
@@ -199,7 +199,7 @@ public class CStoryCh7 :CStoryInterface
                             {
                                 GetChar(CStoryObj.eType.MONSTER, eActorList.Obstacle).show = true;
                                 m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 0, "e_114", 1.0f, true);
-                                m_StorySound.PlaySound((AudioClip)CGlobal.StoryBGMTable.evil_laugh);
+                                m_StorySound.PlaySound(CGlobal.StoryBGMTable.evil_laugh);
                                 
                                 m_StateCount++;
                                 m_Count = 0.0f;
@@ -251,7 +251,7 @@ public class CStoryCh7 :CStoryInterface
                             if(m_Count >= 1.0f)
                             {
                                 m_StoryObj.PlaySfx(CStoryObj.eType.MONSTER, 0, "e_114", 1.0f, true);
-                                m_StorySound.PlaySound((AudioClip)CGlobal.StoryBGMTable.evil_laugh);
+                                m_StorySound.PlaySound(CGlobal.StoryBGMTable.evil_laugh);
                                 m_StateCount++;
                                 m_Count = 0.0f;
                             }
@@ -270,7 +270,7 @@ public class CStoryCh7 :CStoryInterface
                             if(m_Count >= 0.5f)
                             {
                                 GetChar(CStoryObj.eType.MONSTER, eActorList.Obstacle).PlaySfx(-1, "e_024", GetChar(CStoryObj.eType.MONSTER, eActorList.Obstacle).transform.position.x + 15.0f, GetChar(CStoryObj.eType.MONSTER, eActorList.Obstacle).transform.position.y + 40.0f, 0.2f);
-                                m_StorySound.PlaySound((AudioClip)CGlobal.StoryBGMTable.hit_steel);
+                                m_StorySound.PlaySound(CGlobal.StoryBGMTable.hit_steel);
 
 
                                  m_StateCount++;

@@ -53,7 +53,7 @@ public class CStoryCh2 : CStoryInterface {
 		m_InitLeftPosX = m_StoryCam.getPosX()-100;
 		m_InitRightPosX = m_StoryCam.getPosX()+m_StoryCam.GetScreenWidth()+100;
 
-        if ((CFight.eJOB)CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_WARRIOR)
+        if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_WARRIOR)
         {
             m_Hero1 = "pc1";
             m_Hero2 = "pc2";

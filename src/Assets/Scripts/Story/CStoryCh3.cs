@@ -41,7 +41,7 @@ public class CStoryCh3 : CStoryInterface {
 	private void ActorsInit(){
 		m_StoryCam.Teleport(0);
 
-        if ((CFight.eJOB)CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_WARRIOR)
+        if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_WARRIOR)
         {
             m_Hero1 = "pc1";
             m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior;
