@@ -71,7 +71,7 @@ public class CStoryCh1 : CStoryInterface
             m_StoryObj.Spawn( CStoryObj.eType.MONSTER, "12", -45, true, true, 150, true );
         }
 
-        if ((int)CGameApp.App.gameinfo.CurrentJob == 0)
+        if (CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_WARRIOR)
         {
             m_Hero1 = "pc1";
             m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior;

@@ -60,7 +60,7 @@ public class CStoryCh10 : CStoryInterface
 	{
 		m_StoryCam.Teleport( 0 );
 		
-		if( CGameApp.App.gameinfo.CurrentJob == 0 ) { m_Hero1 = "pc1"; m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior; }
+		if( CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_WARRIOR ) { m_Hero1 = "pc1"; m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior; }
 		else if( CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_ARCHER ) { m_Hero1 = "pc2"; m_Hero1AttackSound = CGlobal.StoryBGMTable.att_archer; }
 		else if( CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_MAGE ) { m_Hero1 = "pc3"; m_Hero1AttackSound = CGlobal.StoryBGMTable.att_mage; }
 		else{ m_Hero1 = "pc" + ( (int)CGameApp.App.gameinfo.CurrentJob + 1 ).ToString(); m_Hero1AttackSound = CGlobal.StoryBGMTable.att_warrior; }
