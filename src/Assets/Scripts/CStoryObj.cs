@@ -256,22 +256,22 @@ public class CStoryObj
     {
         if (type == eType.MONSTER)
         {
-            int oid = 0;
-            int.TryParse(ObjID, out oid);
+            int monsterType = 0;
+            int.TryParse(ObjID, out monsterType);
             if (m_MonsterID < m_ActorNum)
             {
-                int storyid = m_MonsterSystem.Spawn(oid, posX, firstLine, false);
+                int oid = m_MonsterSystem.Spawn(monsterType, posX, firstLine, false);
 
-                if (storyid >= 0)
+                if (oid >= 0)
                 {
-                    CMonster pMonster = m_MonsterSystem.Get(storyid);
+                    CMonster pMonster = m_MonsterSystem.Get(oid);
                     if (pMonster != null)
                     {
                         pMonster.FaceTo(faceRight);
                         pMonster.DisableAI = true;
                         pMonster.show = bShow;
                         pMonster.Collidable = false;
-                        m_MonsterList[m_MonsterID] = m_MonsterSystem.Get(storyid);
+                        m_MonsterList[m_MonsterID] = m_MonsterSystem.Get(oid);
                         m_MonsterList[m_MonsterID].Speed = moveSpeed;
                         m_MonsterID++;
                     }
