@@ -18,7 +18,7 @@ public class CHelpUpgrade
     private bool m_bClickNext;
 
 	private float m_Count;
-	private int m_CurrentMaxHP = 1;
+	private int m_HPLevelBefore = 1;
 	private bool m_bHelpUpgradeOn;
 	private UILabel label;
     public CHelpUpgrade(SelectLevel comp, CUIStageSelectLevel selectlevel)
@@ -83,7 +83,7 @@ public class CHelpUpgrade
 				if(m_Count == 0)
 				{
 					m_comp.TutorialArrow.gameObject.active = true;
-					m_CurrentMaxHP = CGameApp.App.gameinfo.CurrentJobInfo.HPLevel;
+					m_HPLevelBefore = CGameApp.App.gameinfo.CurrentJobInfo.HPLevel;
 					m_Count = 1;
 				}
 				else
@@ -120,7 +120,7 @@ public class CHelpUpgrade
 				{
 					m_bClickUpgrade = false;
 					
-					if(CGameApp.App.gameinfo.CurrentJobInfo.HPLevel > m_CurrentMaxHP)
+					if(CGameApp.App.gameinfo.CurrentJobInfo.HPLevel > m_HPLevelBefore)
 					{
 						m_comp.TutorialArrow.gameObject.active = false;
 						m_UpgradeState = eUpgradeState.FINISH;
