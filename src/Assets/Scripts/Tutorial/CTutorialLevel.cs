@@ -145,8 +145,8 @@ public class CTutorialLevel
 					m_TutorialArrowShadowObj = Object.Instantiate(Resources.Load("Boss/boss1fist1")) as GameObject;
 					if(m_TutorialArrowShadowObj)
 					{
-						GameObject fistDRO = GameObject.Find(m_TutorialArrowShadowObj.name + "/fist1");
-						fistDRO.active = false;
+						GameObject fist = GameObject.Find(m_TutorialArrowShadowObj.name + "/fist1");
+						fist.active = false;
 						
 						//箭頭影子
 						m_TutorialArrowShadowObj = GameObject.Find(m_TutorialArrowShadowObj.name + "/fist1shadow");
