@@ -113,7 +113,7 @@ public class CSfx
 		}
 	}
 
-	public GameObject gameobject1
+	public GameObject gameObject
 	{
 		get
 		{

@@ -297,7 +297,7 @@ public class CStoryCh13 : CStoryInterface
                             m_Hero2attackSfxID = m_StoryObj.PlaySfx(CStoryObj.eType.PLAYER, 1, m_Hero2AttackSfx, GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).transform.position.x + 100, GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).transform.position.y + 50, 3, false);
                             GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID).transform.localPosition = new Vector3(100, 50, -25);
                             m_StoryObj.PlaySfx(CStoryObj.eType.PLAYER, 1, "e_014", GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).transform.position.x + 160, GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).transform.position.y + 50, 3, false);
-                            GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID + 1).gameobject1.SetActiveRecursively(false);
+                            GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID + 1).gameObject.SetActiveRecursively(false);
                             m_StoryObj.PlaySfx(CStoryObj.eType.PLAYER, 1, "e_012", GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).transform.position.x + 110, GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).transform.position.y + 50, 3, false);
                         }
                         m_StateCount = 4;
@@ -311,7 +311,7 @@ public class CStoryCh13 : CStoryInterface
                         m_Count += Time.deltaTime;
                         if (m_Count > 0.2f)
                         {
-                            GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID).gameobject1.SetActiveRecursively(false);
+                            GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID).gameObject.SetActiveRecursively(false);
                             GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).PlaySfx(-1, "e_001", GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).transform.position.x + 172, GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).transform.position.y + 50, 0.2f, true);
                             m_StoryObj.GetBossSys().TweenColor(new Vector3(0, 0, 1), new Vector3(1, 1, 1), 0.1f, 0.8f);
                             if (m_AttackBossFist1Times <= 0)
@@ -341,7 +341,7 @@ public class CStoryCh13 : CStoryInterface
                         }
                         else
                         {
-                            GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID).gameobject1.SetActiveRecursively(false);
+                            GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID).gameObject.SetActiveRecursively(false);
                             GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).PlaySfx(-1, "e_001", GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).transform.position.x + 170, GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).transform.position.y + 50, 0.2f, true);
                             m_StoryObj.GetBossSys().TweenColor(new Vector3(0, 0, 1), new Vector3(1, 1, 1), 0.1f, 0.8f);
                         }
@@ -372,7 +372,7 @@ public class CStoryCh13 : CStoryInterface
                             {
                                 m_LaserlenX += 8;
                                 GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID).transform.localScale = new Vector3(m_LaserlenX, 1, 1);
-                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID + 1).gameobject1.SetActiveRecursively(true);
+                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID + 1).gameObject.SetActiveRecursively(true);
                                 m_Count = 0;
                             }
                         }
@@ -391,9 +391,9 @@ public class CStoryCh13 : CStoryInterface
                             }
                             else
                             {
-                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID).gameobject1.SetActiveRecursively(false);
-                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID + 1).gameobject1.SetActiveRecursively(false);
-                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID + 2).gameobject1.SetActiveRecursively(false);
+                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID).gameObject.SetActiveRecursively(false);
+                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID + 1).gameObject.SetActiveRecursively(false);
+                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).GetSfx(m_Hero2attackSfxID + 2).gameObject.SetActiveRecursively(false);
                                 GetChar(CStoryObj.eType.PLAYER, eActorList.Hero2).ChangeState(CCharacter.ePoseState.WAIT, true);
                                 m_StoryObj.GetBossFist1(1).TweenAlpha(1, 0, 0.3f);
                                 m_StateCount++;
@@ -441,7 +441,7 @@ public class CStoryCh13 : CStoryInterface
                             GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID + 1).transform.Rotate(Vector3.up, 180);
                             m_StoryObj.PlaySfx(CStoryObj.eType.PLAYER, 2, "e_014", GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).transform.position.x - 120, GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).transform.position.y + 50, 3, false);
                             GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID + 2).transform.Rotate(Vector3.up, 180);
-                            GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID + 2).gameobject1.SetActiveRecursively(false);
+                            GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID + 2).gameObject.SetActiveRecursively(false);
                         }
                         else if (m_Hero3 == "pc1")
                         {
@@ -469,7 +469,7 @@ public class CStoryCh13 : CStoryInterface
                             {
                                 m_LaserlenX -= 5;
                                 GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID).transform.localScale = new Vector3(m_LaserlenX, 1, 1);
-                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID + 2).gameobject1.SetActiveRecursively(true);
+                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID + 2).gameObject.SetActiveRecursively(true);
                                 m_Count = 0;
                             }
                         }
@@ -488,9 +488,9 @@ public class CStoryCh13 : CStoryInterface
                             }
                             else
                             {
-                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID).gameobject1.SetActiveRecursively(false);
-                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID + 1).gameobject1.SetActiveRecursively(false);
-                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID + 2).gameobject1.SetActiveRecursively(false);
+                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID).gameObject.SetActiveRecursively(false);
+                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID + 1).gameObject.SetActiveRecursively(false);
+                                GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID + 2).gameObject.SetActiveRecursively(false);
                                 GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).ChangeState(CCharacter.ePoseState.WAIT, true);
                                 m_StoryObj.GetBossFist1(0).TweenAlpha(1, 0, 0.3f);
                                 m_StateCount++;
@@ -503,7 +503,7 @@ public class CStoryCh13 : CStoryInterface
                         m_Count += Time.deltaTime;
                         if (m_Count > 0.2f)
                         {
-                            GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID).gameobject1.SetActiveRecursively(false);
+                            GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID).gameObject.SetActiveRecursively(false);
                             GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).PlaySfx(-1, "e_001", GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).transform.position.x - 120, GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).transform.position.y + 50, 0.2f, true);
                             m_StoryObj.GetBossSys().TweenColor(new Vector3(0, 0, 1), new Vector3(1, 1, 1), 0.1f, 0.8f);
                             if (m_AttackBossFist2Times <= 0)
@@ -533,7 +533,7 @@ public class CStoryCh13 : CStoryInterface
                         }
                         else
                         {
-                            GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID).gameobject1.SetActiveRecursively(false);
+                            GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).GetSfx(m_Hero3attackSfxID).gameObject.SetActiveRecursively(false);
                             GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).PlaySfx(-1, "e_001", GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).transform.position.x - 120, GetChar(CStoryObj.eType.PLAYER, eActorList.Hero3).transform.position.y + 50, 0.2f, true);
                             m_StoryObj.GetBossSys().TweenColor(new Vector3(0, 0, 1), new Vector3(1, 1, 1), 0.1f, 0.8f);
                             if (m_AttackBossFist2Times <= 0)
