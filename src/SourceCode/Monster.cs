@@ -387,7 +387,7 @@ public class CMonster : CCharacter {
         }
 	}
 	
-    public override Vector2 GetBound1()
+    public override Vector2 GetBoundX()
     {
         if (m_Sprite == null)
         {
@@ -645,7 +645,7 @@ public class CMonster : CCharacter {
 		CPlayer player = CGameStage.Inst.MainPlayer;
 		if( bFirstLine == player.AtFirstLine && player.IsHitable() && player.show)
 		{
-			Vector2 bound = player.GetBound1();
+			Vector2 bound = player.GetBoundX();
 			if( CMath.IsInside(attackminpos, attackmaxpos, bound.x, bound.y) )
 			{
                 if (unit == null)
@@ -689,7 +689,7 @@ public class CMonster : CCharacter {
                 {
                     continue;
                 }
-                Vector2 mbound = pair.Value.GetBound1();
+                Vector2 mbound = pair.Value.GetBoundX();
                 if (!CMath.IsInside(attackminpos, attackmaxpos, mbound.x, mbound.y))
                 {
                     continue;
@@ -805,7 +805,7 @@ public class CMonster : CCharacter {
             offsetX = m.transform.position.x - originpos;
             if (bFaceRight && offsetX >= 0)
             {
-                dis = m.GetBound1().x - (dest + m_Attr.HalfBound);
+                dis = m.GetBoundX().x - (dest + m_Attr.HalfBound);
                 if (dis < nearest)
                 {
                     nearest = dis;
@@ -814,7 +814,7 @@ public class CMonster : CCharacter {
             }
             else if (!bFaceRight && offsetX <= 0)
             {
-                dis = dest - m_Attr.HalfBound - m.GetBound1().y;
+                dis = dest - m_Attr.HalfBound - m.GetBoundX().y;
                 if (dis < nearest)
                 {
                     nearest = dis;
@@ -826,11 +826,11 @@ public class CMonster : CCharacter {
         {
             if (bFaceRight)
             {
-                targetpos = collide.GetBound1().x - m_Attr.HalfBound;
+                targetpos = collide.GetBoundX().x - m_Attr.HalfBound;
             }
             else
             {
-                targetpos = collide.GetBound1().y + m_Attr.HalfBound;
+                targetpos = collide.GetBoundX().y + m_Attr.HalfBound;
             }
             return true;
         }

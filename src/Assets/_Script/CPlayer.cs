@@ -649,7 +649,7 @@ public class CPlayer : CCharacter {
 
             if (!monster_kv.Value.IsHitable())
 				continue;
-			Vector2 bound = monster_kv.Value.GetBound1();
+			Vector2 bound = monster_kv.Value.GetBoundX();
 
 			if(!CMath.IsInside(attackminpos, attackmaxpos, bound.x, bound.y))
 				continue;
@@ -772,7 +772,7 @@ public class CPlayer : CCharacter {
 
 				if(!item.IsHitable())
 					continue;
-				Vector2 bound = item.GetBound1();
+				Vector2 bound = item.GetBoundX();
 				if(!CMath.IsInside(attackminpos, attackmaxpos, bound.x, bound.y))
 					continue;
 				item.Counter();
@@ -807,7 +807,7 @@ public class CPlayer : CCharacter {
 
                 if (!item.IsHitable())
                     continue;
-                Vector2 bound = item.GetBound1();
+                Vector2 bound = item.GetBoundX();
                 if (!CMath.IsInside(attackminpos, attackmaxpos, bound.x, bound.y))
                     continue;
                 item.TryDestroy();
@@ -872,7 +872,7 @@ public class CPlayer : CCharacter {
 
 
 
-	public override Vector2 GetBound1()
+	public override Vector2 GetBoundX()
 	{
 		if(m_Sprite == null)
 			return new Vector2(0.0f, 1.0f);
@@ -1418,13 +1418,13 @@ public class CPlayer : CCharacter {
 		{
             if (LessAndEqual(flyitemdist, bossdist, bClosed))
 			{
-				bound = closeflyitem.GetBound1();
+				bound = closeflyitem.GetBoundX();
 				hposition = closeflyitem.transform.position.x;
                 target = new CLaserTarget(closeflyitem);
 			}
 			else
 			{
-				bound = closeboss.GetBound1();
+				bound = closeboss.GetBoundX();
 				hposition = closeboss.transform.position.x;
                 target = new CLaserTarget(closeboss);
 			}
@@ -1433,13 +1433,13 @@ public class CPlayer : CCharacter {
 		{
 			if(LessAndEqual(flyitemdist, closedist, bClosed))
 			{
-				bound = closeflyitem.GetBound1();
+				bound = closeflyitem.GetBoundX();
 				hposition = closeflyitem.transform.position.x;
                 target = new CLaserTarget(closeflyitem);
 			}
 			else
 			{
-				bound = closemonster.GetBound1();
+				bound = closemonster.GetBoundX();
 				hposition = closemonster.transform.position.x;
                 target = new CLaserTarget(closemonster);
 			}
@@ -1496,7 +1496,7 @@ public class CPlayer : CCharacter {
 			float dist = monster.transform.position.x - x;
 			if(bFaceRight && dist >= 0.0f)
 			{
-				float dist1 = monster.GetBound1().x - x;
+				float dist1 = monster.GetBoundX().x - x;
 				if(Less(dist1, closedist, bClosed))
 				{
 					closedist = dist1;
@@ -1505,7 +1505,7 @@ public class CPlayer : CCharacter {
 			}
 			else if(!bFaceRight && dist <= 0.0f)
 			{
-				float dist1 = x - monster.GetBound1().y;
+				float dist1 = x - monster.GetBoundX().y;
 				if(Less(dist1, closedist, bClosed))
 				{
 					closedist = dist1;
@@ -1538,7 +1538,7 @@ public class CPlayer : CCharacter {
 			float dist = flyItem.transform.position.x - x;
 			if(bFaceRight && dist >= 0.0f)
 			{
-				float dist1 = flyItem.GetBound1().x - x;
+				float dist1 = flyItem.GetBoundX().x - x;
 				if(Less(dist1, closedist, bClosed))
 				{
 					closedist = dist1;
@@ -1547,7 +1547,7 @@ public class CPlayer : CCharacter {
 			}
 			else if(!bFaceRight && dist <= 0.0f)
 			{
-				float dist1 = x - flyItem.GetBound1().y;
+				float dist1 = x - flyItem.GetBoundX().y;
 				if(Less(dist1, closedist, bClosed))
 				{
 					closedist = dist1;
@@ -1589,7 +1589,7 @@ public class CPlayer : CCharacter {
 			float dist = fist1.transform.position.x - x;
 			if(bFaceRight && dist >= 0.0f)
 			{
-				float dist1 = fist1.GetBound1().x - x;
+				float dist1 = fist1.GetBoundX().x - x;
 				if(Less(dist1, closedist, bClosed))
 				{
 					closedist = dist1;
@@ -1598,7 +1598,7 @@ public class CPlayer : CCharacter {
 			}
 			else if(!bFaceRight && dist <= 0.0f)
 			{
-				float dist1 = x - fist1.GetBound1().y;
+				float dist1 = x - fist1.GetBoundX().y;
 				if(Less(dist1, closedist, bClosed))
 				{
 					closedist = dist1;
@@ -1622,7 +1622,7 @@ public class CPlayer : CCharacter {
             float dist = fist2.transform.position.x - x;
             if (bFaceRight && dist >= 0.0f)
             {
-                float dist1 = fist2.GetBound1().x - x;
+                float dist1 = fist2.GetBoundX().x - x;
                 if (Less(dist1, closedist, bClosed))
                 {
                     closedist = dist1;
@@ -1631,7 +1631,7 @@ public class CPlayer : CCharacter {
             }
             else if (!bFaceRight && dist <= 0.0f)
             {
-                float dist1 = x - fist2.GetBound1().y;
+                float dist1 = x - fist2.GetBoundX().y;
                 if (Less(dist1, closedist, bClosed))
                 {
                     closedist = dist1;
@@ -1761,7 +1761,7 @@ public class CPlayer : CCharacter {
 
             if (bFaceRight && deltaoriginpos >= 0.0f)
 			{
-				float d = monster.GetBound1().x - (Targetpos + m_Attr.HalfBound);
+				float d = monster.GetBoundX().x - (Targetpos + m_Attr.HalfBound);
 				if(d < mindist)
 				{
 					mindist = d;
@@ -1770,7 +1770,7 @@ public class CPlayer : CCharacter {
 			}
 			else if(!bFaceRight && deltaoriginpos <= 0.0f)
 			{
-				float d = Targetpos - m_Attr.HalfBound - monster.GetBound1().y;
+				float d = Targetpos - m_Attr.HalfBound - monster.GetBoundX().y;
 				if(d < mindist)
 				{
 					mindist = d;
@@ -1781,9 +1781,9 @@ public class CPlayer : CCharacter {
 		if(closemonster != null && mindist < 0.0f)
 		{
 			if(bFaceRight)
-				targetpos = closemonster.GetBound1().x - m_Attr.HalfBound;
+				targetpos = closemonster.GetBoundX().x - m_Attr.HalfBound;
 			else
-				targetpos = closemonster.GetBound1().y + m_Attr.HalfBound;
+				targetpos = closemonster.GetBoundX().y + m_Attr.HalfBound;
 			return true;
 		}
 		return false;
@@ -1792,7 +1792,7 @@ public class CPlayer : CCharacter {
 	public bool IsStandable(float x, bool bFirstLine)
 	{
 		var Monsters = CGameStage.Inst.MonsterSystem.Data;
-		var mybound = GetBound1();
+		var mybound = GetBoundX();
         foreach (var monster_kv in Monsters)
         {
 			var monster = monster_kv.Value;
@@ -1805,7 +1805,7 @@ public class CPlayer : CCharacter {
 				continue;
             if (!monster.Collidable)
                 continue;
-			var bound = monster.GetBound1();
+			var bound = monster.GetBoundX();
             if (CMath.IsInside(mybound.x + 1.0f, mybound.y - 1.0f, bound.x, bound.y))
 				return false;
 		}

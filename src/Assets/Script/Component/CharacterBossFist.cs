@@ -5,7 +5,7 @@ public abstract class CBossFist
     protected CBossFist()
     {
     }
-    public Vector2 GetBound1()
+    public Vector2 GetBoundX()
     {
         float halfw = width * 0.5f;
         return new Vector2(transform.position.x - halfw, transform.position.x + halfw);

@@ -195,7 +195,7 @@ public class CFlyItem
 		{
 			return false;
 		}
-		Vector2 bound = this.GetBound1();
+		Vector2 bound = this.GetBoundX();
 		if (this.m_OwnerType == CFight.eFightObjType.PC)
 		{
 			return CGameStage.Inst.MainPlayer.ExecuteAttackCount(this.m_bFirstLine, this.m_AttakType, this.m_AttackLine, bound.x, bound.y, this.m_Direction, this.ExtraAttack) > 0;
@@ -229,7 +229,7 @@ public class CFlyItem
 		return !this.m_bNeedDestroy && this.OwnerType == CFight.eFightObjType.MOB;
 	}
 
-	public Vector2 GetBound1()
+	public Vector2 GetBoundX()
 	{
 		if (this.m_Sfx == null)
 		{

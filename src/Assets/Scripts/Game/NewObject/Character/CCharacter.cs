@@ -535,7 +535,7 @@ public class CCharacter
 		}
 	}
 	
-	public virtual Vector2 GetBound1(){
+	public virtual Vector2 GetBoundX(){
 		return GetSpriteBound();
 	}
 	
