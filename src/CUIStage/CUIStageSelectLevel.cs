@@ -307,7 +307,7 @@ public class CUIStageSelectLevel : CUIStage
         NGUITools.SetActive(comp.Next.gameObject, false);
 
         CGameInfo info = CGameApp.App.gameinfo;
-        for (int i = 0; i < 10; ++i)
+        for (int i = 0; i < CGlobal.m_MaxStageSubLevel; ++i)
         {
             if (m_SubLevelCardComp[i] == null)
             {
@@ -566,9 +566,9 @@ public class CUIStageSelectLevel : CUIStage
 
         CGameInfo info = CGameApp.App.gameinfo;
         PCLevelTable level = CGlobal.PCLevelTable[(int)CGameApp.App.gameinfo.CurrentJob];
-        if (type >= 3 && type <= 5)
+        if (type >= (int)eSellItemType.eSellItemMelee && type <= (int)eSellItemType.eSellItemCharge)
         {
-            int iTemp = (type - 3);
+            int iTemp = (type - (int)eSellItemType.eSellItemMelee);
             int currentLevel = info.CurrentJobInfo.m_SkillLevel[iTemp];
             // 目前等級的資訊
             PCLevelUnit currentLevelInfo = level.GetUnit(currentLevel);
@@ -600,7 +600,7 @@ public class CUIStageSelectLevel : CUIStage
             ShowUpgradeDoc(title, desc, true, currentLevel, CGlobal.GameInfoTable.MaxSkillLevel[iTemp],
                     current, bCanUpgrade, next, bGold, Price, iconName, stageLevel, icon.StageNum, currentStage);
         }
-        else if (type == 6)
+        else if (type == (int)eSellItemType.eSellItemDefense)
         {
             int currentLevel = info.CurrentJobInfo.DefenseLevel;
             // 目前等級的資訊
@@ -632,7 +632,7 @@ public class CUIStageSelectLevel : CUIStage
             ShowUpgradeDoc(title, desc, true, currentLevel, CGlobal.GameInfoTable.MaxDefenseLevel,
                     current, bCanUpgrade, next, bGold, Price, iconName, stageLevel, icon.StageNum, currentStage);
         }
-        else if (type == 7)
+        else if (type == (int)eSellItemType.eSellItemMaxHP)
         {
             int currentLevel = info.CurrentJobInfo.HPLevel;
             // 目前等級的資訊
@@ -665,7 +665,7 @@ public class CUIStageSelectLevel : CUIStage
             ShowUpgradeDoc(title, desc, true, currentLevel, CGlobal.GameInfoTable.MaxHPLevel,
                     current, bCanUpgrade, next, bGold, Price, iconName, stageLevel, icon.StageNum, currentStage);
         }
-        else if (type == 8)
+        else if (type == (int)eSellItemType.eSellItemMaxEnergy)
         {
             int currentLevel = info.CurrentJobInfo.AmmoLevel;
             // 目前等級的資訊
@@ -698,7 +698,7 @@ public class CUIStageSelectLevel : CUIStage
             ShowUpgradeDoc(title, desc, true, currentLevel, CGlobal.GameInfoTable.MaxAmmoLevel,
                     current, bCanUpgrade, next, bGold, Price, iconName, stageLevel, icon.StageNum, currentStage);
         }
-        else if (type == 0)
+        else if (type == (int)eSellItemType.eSellItemAmmo)
         {
             bCanUpgrade = true;
             int current = 0;
@@ -711,7 +711,7 @@ public class CUIStageSelectLevel : CUIStage
             }
             ShowUpgradeDoc(title, desc, false, 0, 0, current, bCanUpgrade, next, true, Price, iconName, stageLevel, icon.StageNum, currentStage);
         }
-        else if (type == 1)
+        else if (type == (int)eSellItemType.eSellItemSP)
         {
             bCanUpgrade = true;
             int current = 0;
@@ -725,7 +725,7 @@ public class CUIStageSelectLevel : CUIStage
 
             ShowUpgradeDoc(title, desc, false, 0, 0, current, bCanUpgrade, next, false, Price, iconName, stageLevel, icon.StageNum, currentStage);
         }
-        else if (type == 2)
+        else if (type == (int)eSellItemType.eSellItemExp)
         {
             bCanUpgrade = true;
             int current = 0;
@@ -739,9 +739,9 @@ public class CUIStageSelectLevel : CUIStage
             desc = string.Format(desc, CGlobal.GameInfoTable.UpgradeShop_BuyExpAmount);
             ShowUpgradeDoc(title, desc, false, 0, 0, current, bCanUpgrade, next, false, Price, iconName, stageLevel, icon.StageNum, currentStage);
         }
-        else if (type >= 9 && type <= 23)
+        else if (type >= (int)eSellItemType.PotionColumn && type <= (int)eSellItemType.eSellItemNum)
         {
-            CFight.eSkillLvType lv = CFight.eSkillLvType.PotionSlot + type - 9;
+            CFight.eSkillLvType lv = CFight.eSkillLvType.PotionSlot + type - (int)eSellItemType.PotionColumn;
             CJobInfo info1 = info.CurrentJobInfo;
             int currentLevel = info1.GetNewSkillLevel(lv);
 
@@ -807,9 +807,9 @@ public class CUIStageSelectLevel : CUIStage
             m_HelpUpgrade.ClickUpgrade = true;
         }
         CPrice cost;
-        if (type >= 3 && type <= 5)
+        if (type >= (int)eSellItemType.eSellItemMelee && type <= (int)eSellItemType.eSellItemCharge)
         {
-            int iTemp = (type - 3);
+            int iTemp = (type - (int)eSellItemType.eSellItemMelee);
             int currentLevel = info.CurrentJobInfo.m_SkillLevel[iTemp];
             // 目前等級的資訊
             PCLevelUnit currentLevelInfo = level.m_Data[currentLevel - 1];
@@ -840,7 +840,7 @@ public class CUIStageSelectLevel : CUIStage
                 }
             }
         }
-        else if (type == 6)
+        else if (type == (int)eSellItemType.eSellItemDefense)
         {
             int currentLevel = info.CurrentJobInfo.DefenseLevel;
             // 目前等級的資訊
@@ -871,7 +871,7 @@ public class CUIStageSelectLevel : CUIStage
                 }
             }
         }
-        else if (type == 7)
+        else if (type == (int)eSellItemType.eSellItemMaxHP)
         {
             int currentLevel = info.CurrentJobInfo.HPLevel;
             // 目前等級的資訊
@@ -902,7 +902,7 @@ public class CUIStageSelectLevel : CUIStage
                 }
             }
         }
-        else if (type == 8)
+        else if (type == (int)eSellItemType.eSellItemMaxEnergy)
         {
             int currentLevel = info.CurrentJobInfo.AmmoLevel;
             // 目前等級的資訊
@@ -1055,9 +1055,9 @@ public class CUIStageSelectLevel : CUIStage
                 }
             }
         }
-        else if (type >= 9 && type <= 23)
+        else if (type >= (int)eSellItemType.PotionColumn && type <= (int)eSellItemType.eSellItemNum)
         {
-            CFight.eSkillLvType lv = CFight.eSkillLvType.PotionSlot + type - 9;
+            CFight.eSkillLvType lv = CFight.eSkillLvType.PotionSlot + type - (int)eSellItemType.PotionColumn;
             CJobInfo jobInfo = info.CurrentJobInfo;
             int currentLevel = jobInfo.GetNewSkillLevel(lv);
 
@@ -1651,7 +1651,7 @@ public class CUIStageSelectLevel : CUIStage
 
         index = 0;
         page = 2;
-        for (int i = (int)CFight.eSkillLvType.PotionSlot; i < 14; i++)
+        for (int i = (int)CFight.eSkillLvType.PotionSlot; i < (int)CFight.eSkillLvType.Num; i++)
         {
             data = CGlobal.ShopTable.GetData(iJob, (CFight.eSkillLvType)i);
             if (data == null)

@@ -172,9 +172,9 @@ public class CSkillIcon
         {
             CJobInfo jobinfo = CGameApp.App.gameinfo.JobInfo[(int)CGameApp.App.gameinfo.CurrentJob];
             int ret = 0;
-	    if ((int)m_SellItemType >= 3 && (int)m_SellItemType <= 5)
+	    if (m_SellItemType >= CUIStageSelectLevel.eSellItemType.eSellItemMelee && m_SellItemType <= CUIStageSelectLevel.eSellItemType.eSellItemCharge)
 	    {
-	         ret = jobinfo.m_SkillLevel[(int)m_SellItemType - 3];
+	         ret = jobinfo.m_SkillLevel[m_SellItemType - CUIStageSelectLevel.eSellItemType.eSellItemMelee];
 	    }
 	    else if (m_SellItemType == CUIStageSelectLevel.eSellItemType.eSellItemDefense)
 	    {
@@ -188,11 +188,10 @@ public class CSkillIcon
 	    {
 		   ret = jobinfo.AmmoLevel;
 	    }
-		else if ((int) m_SellItemType >= 9 && (int) m_SellItemType < 23)
+		else if (m_SellItemType >= CUIStageSelectLevel.eSellItemType.PotionColumn && m_SellItemType < CUIStageSelectLevel.eSellItemType.eSellItemNum)
 		{
-			CFight.eSkillLvType eSkillLvType = (CFight.eSkillLvType)((int)m_SellItemType - 9); 
-			int curlevel = jobinfo.GetNewSkillLevel (eSkillLvType);
-			ret = curlevel;
+			CFight.eSkillLvType lvType = (CFight.eSkillLvType)(m_SellItemType - CUIStageSelectLevel.eSellItemType.PotionColumn); 
+			ret = jobinfo.GetNewSkillLevel (lvType);
 		}
             return ret;
         }
