@@ -165,11 +165,11 @@ public class CUIStageSelectLevel : CUIStage
 
     private void _InitLevelCard(bool bFirstInit)
     {
-        SelectLevel m_LevelComp = _Hud.GetComponent<SelectLevel>();
-        NGUITools.SetActive(m_LevelComp.IAP.gameObject, true);
-        NGUITools.SetActive(m_LevelComp.Upgrade.gameObject, false);
-        NGUITools.SetActive(m_LevelComp.CardGrid.gameObject, true);
-        NGUITools.SetActive(m_LevelComp.Next.gameObject, false);
+        SelectLevel levelComp = _Hud.GetComponent<SelectLevel>();
+        NGUITools.SetActive(levelComp.IAP.gameObject, true);
+        NGUITools.SetActive(levelComp.Upgrade.gameObject, false);
+        NGUITools.SetActive(levelComp.CardGrid.gameObject, true);
+        NGUITools.SetActive(levelComp.Next.gameObject, false);
 
         int iJob = (int)CGameApp.App.gameinfo.CurrentJob;
         CGameInfo info = CGameApp.App.gameinfo;
@@ -177,7 +177,7 @@ public class CUIStageSelectLevel : CUIStage
         {
             if (m_LevelCardComp[i] == null)
             {
-                GameObject goTemp = NGUITools.AddChild(m_LevelComp.CardGrid,
+                GameObject goTemp = NGUITools.AddChild(levelComp.CardGrid,
                                                       Resources.Load("GameUIComponment/LevelCardPanel") as GameObject);
                 m_LevelCardComp[i] = goTemp.GetComponent<LevelCardComponent>();
                 m_LevelCardComp[i].mylevel = i;
@@ -205,8 +205,8 @@ public class CUIStageSelectLevel : CUIStage
                 }
                 else
                 {
-                    item.ScoreValue.text = info.JobInfo[(int)iJob].GetLevelScore(i).ToString();
-                    item.StarValue.text = info.JobInfo[(int)iJob].GetLevelStar(i).ToString() + "/30";
+                    item.ScoreValue.text = info.JobInfo[iJob].GetLevelScore(i).ToString();
+                    item.StarValue.text = info.JobInfo[iJob].GetLevelStar(i).ToString() + "/30";
                     item.GrayBox.gameObject.active = false;
 
                     bool bClear = false;
@@ -245,7 +245,7 @@ public class CUIStageSelectLevel : CUIStage
         if (bFirstInit)
         {
             // 初始化一些元件的開關
-            NGUITools.SetActive(m_LevelComp.UpgradeDoc, false);
+            NGUITools.SetActive(levelComp.UpgradeDoc, false);
         }
     }
 
@@ -363,7 +363,7 @@ public class CUIStageSelectLevel : CUIStage
                     (CQuestSystem.eQuestItemType)lvl.m_CollectionQuestSetting.m_ItemID);
                 item.background.spriteName = "Crossing";
 
-                BoxCollider box = ((Component)item).gameObject.GetComponent<BoxCollider>();
+                BoxCollider box = item.gameObject.GetComponent<BoxCollider>();
                 box.enabled = true;
             }
             else
@@ -377,7 +377,7 @@ public class CUIStageSelectLevel : CUIStage
 
                 item.SetType(true, (CQuestSystem.eQuestType)lvl.m_LevelMainQuest,
                     (CQuestSystem.eQuestItemType)lvl.m_CollectionQuestSetting.m_ItemID);
-                BoxCollider box = ((Component)item).gameObject.GetComponent<BoxCollider>();
+                BoxCollider box = item.gameObject.GetComponent<BoxCollider>();
                 box.enabled = false;
             }
         }
@@ -514,7 +514,7 @@ public class CUIStageSelectLevel : CUIStage
                                                       Resources.Load("GameUIComponment/UpgradePanel") as GameObject);
                 m_UpgradeCardComp[i] = goTemp.GetComponent<UpgradeCardComponent>();
                 m_UpgradeCardComp[i].ID = i;
-                (m_UpgradeCardComp[i].gameObject).name = "UpgradePanel" + i;
+                m_UpgradeCardComp[i].gameObject.name = "UpgradePanel" + i;
             }
         }
         NGUITools.SetActive(comp.UpgradeCardGrid, false);
@@ -568,36 +568,36 @@ public class CUIStageSelectLevel : CUIStage
         PCLevelTable level = CGlobal.PCLevelTable[(int)CGameApp.App.gameinfo.CurrentJob];
         if (type >= (int)eSellItemType.eSellItemMelee && type <= (int)eSellItemType.eSellItemCharge)
         {
-            int iTemp = (type - (int)eSellItemType.eSellItemMelee);
-            int currentLevel = info.CurrentJobInfo.m_SkillLevel[iTemp];
+            int skillIndex = (type - (int)eSellItemType.eSellItemMelee);
+            int currentLevel = info.CurrentJobInfo.m_SkillLevel[skillIndex];
             // 目前等級的資訊
             PCLevelUnit currentLevelInfo = level.GetUnit(currentLevel);
             // 如果已經滿等就停止升等
-            if (currentLevel >= CGlobal.GameInfoTable.MaxSkillLevel[iTemp])
+            if (currentLevel >= CGlobal.GameInfoTable.MaxSkillLevel[skillIndex])
             {
                 bCanUpgrade = false;
             }
-            int current = level.GetUnit(currentLevel).m_Damage[iTemp].m_Damage;
+            int current = level.GetUnit(currentLevel).m_Damage[skillIndex].m_Damage;
             if (bCanUpgrade)
             {
                 // 下一個等級預期的等級資料
-                next = level.GetUnit(currentLevel + 1).m_Damage[iTemp].m_Damage;
+                next = level.GetUnit(currentLevel + 1).m_Damage[skillIndex].m_Damage;
                 // 如果有金幣可以花就用金幣
-                Price = currentLevelInfo.m_Damage[iTemp].m_Money;
+                Price = currentLevelInfo.m_Damage[skillIndex].m_Money;
                 if (Price == 0)
                 {
-                    Price = currentLevelInfo.m_Damage[iTemp].m_Diamond;
+                    Price = currentLevelInfo.m_Damage[skillIndex].m_Diamond;
                     bGold = false;
                 }
             }
 
             if (icon.StageNum < 2)
             {
-                stageLevel[0] = CGlobal.GameInfoTable.MaxSkillLevel[iTemp];
+                stageLevel[0] = CGlobal.GameInfoTable.MaxSkillLevel[skillIndex];
             }
             currentStage = icon.GetCurrentStage(currentLevel);
 
-            ShowUpgradeDoc(title, desc, true, currentLevel, CGlobal.GameInfoTable.MaxSkillLevel[iTemp],
+            ShowUpgradeDoc(title, desc, true, currentLevel, CGlobal.GameInfoTable.MaxSkillLevel[skillIndex],
                     current, bCanUpgrade, next, bGold, Price, iconName, stageLevel, icon.StageNum, currentStage);
         }
         else if (type == (int)eSellItemType.eSellItemDefense)
@@ -742,10 +742,10 @@ public class CUIStageSelectLevel : CUIStage
         else if (type >= (int)eSellItemType.PotionColumn && type <= (int)eSellItemType.eSellItemNum)
         {
             CFight.eSkillLvType lv = CFight.eSkillLvType.PotionSlot + type - (int)eSellItemType.PotionColumn;
-            CJobInfo info1 = info.CurrentJobInfo;
-            int currentLevel = info1.GetNewSkillLevel(lv);
+            CJobInfo jobInfo = info.CurrentJobInfo;
+            int currentLevel = jobInfo.GetNewSkillLevel(lv);
 
-            if (currentLevel >= info1.GetNewSkillLevelMax(lv))
+            if (currentLevel >= jobInfo.GetNewSkillLevelMax(lv))
             {
                 bCanUpgrade = false;
             }
@@ -756,7 +756,7 @@ public class CUIStageSelectLevel : CUIStage
                 Price = unit.Price;
                 bGold = unit.IsMoney();
             }
-            int max = info1.GetNewSkillLevelMax(lv);
+            int max = jobInfo.GetNewSkillLevelMax(lv);
             if (icon.StageNum < 2)
             {
                 stageLevel[0] = max;
@@ -809,25 +809,25 @@ public class CUIStageSelectLevel : CUIStage
         CPrice cost;
         if (type >= (int)eSellItemType.eSellItemMelee && type <= (int)eSellItemType.eSellItemCharge)
         {
-            int iTemp = (type - (int)eSellItemType.eSellItemMelee);
-            int currentLevel = info.CurrentJobInfo.m_SkillLevel[iTemp];
+            int skillIndex = (type - (int)eSellItemType.eSellItemMelee);
+            int currentLevel = info.CurrentJobInfo.m_SkillLevel[skillIndex];
             // 目前等級的資訊
             PCLevelUnit currentLevelInfo = level.m_Data[currentLevel - 1];
             // 如果已經滿等就停止升等
-            if (currentLevel >= CGlobal.GameInfoTable.MaxSkillLevel[iTemp])
+            if (currentLevel >= CGlobal.GameInfoTable.MaxSkillLevel[skillIndex])
             {
                 bCanUpgrade = false;
             }
             if (bCanUpgrade)
             {
                 // 如果有金幣可以花就用金幣
-                cost = new CPrice(currentLevelInfo.m_Damage[iTemp].m_Money, currentLevelInfo.m_Damage[iTemp].m_Diamond);
+                cost = new CPrice(currentLevelInfo.m_Damage[skillIndex].m_Money, currentLevelInfo.m_Damage[skillIndex].m_Diamond);
                 if (cost.IsEnough())
                 {
                     m_bNeedSave = true;
                     cost.PayIt();
 
-                    info.CurrentJobInfo.m_SkillLevel[iTemp]++;
+                    info.CurrentJobInfo.m_SkillLevel[skillIndex]++;
                     _UpdateUpgradeDoc(SelectUpgrade, type);
                     m_UIAttrComponent.UpdateValue(cost.IsExpValue() ? UIAttrComponent.eValue.Money : UIAttrComponent.eValue.Diamond);
 
@@ -979,11 +979,11 @@ public class CUIStageSelectLevel : CUIStage
                 {
                     m_bNeedSave = true;
                     cost.PayIt();
-                    int tmp = info.CurrentJobSpAttack;
+                    int spBefore = info.CurrentJobSpAttack;
                     info.AddCurrentJobSPAttack(CGlobal.GameInfoTable.UpgradeShop_BuySPAmount, CJobInfo.CheckSPLimitType.CheckIfHaveOutBound);
-                    if (tmp + CGlobal.GameInfoTable.UpgradeShop_BuySPAmount > info.CurrentJobSpAttack)
+                    if (spBefore + CGlobal.GameInfoTable.UpgradeShop_BuySPAmount > info.CurrentJobSpAttack)
                     {
-                        info.CurrentJobInfo.OutLimitSP += tmp + CGlobal.GameInfoTable.UpgradeShop_BuySPAmount - info.CurrentJobSpAttack;
+                        info.CurrentJobInfo.OutLimitSP += spBefore + CGlobal.GameInfoTable.UpgradeShop_BuySPAmount - info.CurrentJobSpAttack;
                     }
                     info.CurrentJobInfo.BuySP += CGlobal.GameInfoTable.UpgradeShop_BuySPAmount;
 
@@ -1107,7 +1107,7 @@ public class CUIStageSelectLevel : CUIStage
     }
 
     private void ShowUpgradeDoc(string title, string desc, bool bShowCurrentNext, int level_current, int level_max, 
-        int current, bool bCanUpgrade, int next, bool bGlod, int Price, string IconName, int[] StageLevel, int StageNum, int CurrentStage)
+        int current, bool bCanUpgrade, int next, bool bGold, int Price, string IconName, int[] StageLevel, int StageNum, int CurrentStage)
     {
         SelectLevel comp = _Hud.GetComponent<SelectLevel>();
 
@@ -1122,7 +1122,7 @@ public class CUIStageSelectLevel : CUIStage
             NGUITools.SetActive(comp.Upgrade_Next.gameObject, false);
             NGUITools.SetActive(comp.Upgrade_NextValue.gameObject, false);
 
-            if (bGlod)
+            if (bGold)
             {
                 comp.Upgrade_PriceIcon.spriteName = "Gold_Icon";
                 comp.Upgrade_PriceIcon.gameObject.transform.localScale = new Vector3(18, 13, 1);
@@ -1186,7 +1186,7 @@ public class CUIStageSelectLevel : CUIStage
 
             comp.Upgrade_NextValue.text = next.ToString();
             NGUITools.SetActive(comp.Upgrade_PriceIcon.gameObject, true);
-            if (bGlod)
+            if (bGold)
             {
                 comp.Upgrade_PriceIcon.spriteName = "Gold_Icon";
                 comp.Upgrade_PriceIcon.gameObject.transform.localScale = new Vector3(18, 13, 1);
@@ -1542,8 +1542,8 @@ public class CUIStageSelectLevel : CUIStage
                 }
             }
         }
-        UIGrid m_UpgradeGrid = m_Comp.UpgradeCardGrid.GetComponent<UIGrid>();
-        m_UpgradeGrid.repositionNow = true;
+        UIGrid upgradeGrid = m_Comp.UpgradeCardGrid.GetComponent<UIGrid>();
+        upgradeGrid.repositionNow = true;
 
         _SelectUpgrade(SelectUpgrade);
     }
