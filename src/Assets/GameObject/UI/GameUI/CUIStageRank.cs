@@ -134,7 +134,7 @@ public class CUIStageRank : CUIStage
         CGameButton gamebuttoncomp = comp.LevelButton[0].gameObject.GetComponent<CGameButton>();
         gamebuttoncomp.Select = true;
 
-        for (int i = 0; i < 8; ++i)
+        for (int i = 0; i < m_PageRowNum; ++i)
         {
             GameObject obj = NGUITools.AddChild(comp.Grid, Resources.Load("GameUIComponment/RankRow") as GameObject);
             m_Comp[i] = obj.GetComponent<RankRowComponent>();
@@ -219,7 +219,7 @@ public class CUIStageRank : CUIStage
         {
             m_LocalRank = new List<CRankUnit>();
 
-            for (i = 0; i < 3; ++i)
+            for (i = 0; i < (int)CFight.eJOB.JOB_NUM; ++i)
             {
                 if (!gameInfo.IsUnlockJob((CFight.eJOB)i))
                     continue;
@@ -246,32 +246,32 @@ public class CUIStageRank : CUIStage
         }
 
         i = 0;
-        int ret = 0;
+        int rowCount = 0;
         int startindex = (m_Page[tabIndex, 0] - 1) * m_PageRowNum;
-        int j2 = 0;
+        int rankIndex = 0;
 
 
         foreach (CRankUnit unit in m_LocalRank)
         {
-            if (j2 < startindex)
+            if (rankIndex < startindex)
             {
-                ++j2;
+                ++rankIndex;
                 continue;
             }
 
-            ++ret;
+            ++rowCount;
             m_Comp[i].Show(true);
-            m_Comp[i].SetInfo(j2 + 1, gameInfo.Name, unit.Level, unit.Job, unit.Star, unit.Score, false);
+            m_Comp[i].SetInfo(rankIndex + 1, gameInfo.Name, unit.Level, unit.Job, unit.Star, unit.Score, false);
             ++i;
-            ++j2;
+            ++rankIndex;
 
-            if (ret == m_PageRowNum)
+            if (rowCount == m_PageRowNum)
             {
                 break;
             }
         }
 
-        i = ret;
+        i = rowCount;
 
         for (; i < m_PageRowNum; ++i)
         {
@@ -294,7 +294,7 @@ public class CUIStageRank : CUIStage
         }
         else if (m_SelectTab == 1)
         {
-            int level = (int)m_Level[m_SelectTab];
+            int level = m_Level[m_SelectTab];
             if (m_Page[m_SelectTab, level] >= m_TotalPage[m_SelectTab, level])
                 return;
             else
@@ -306,7 +306,7 @@ public class CUIStageRank : CUIStage
         }
         else if (m_SelectTab == 2)
         {
-            int level = (int)m_Level[m_SelectTab];
+            int level = m_Level[m_SelectTab];
             if (m_Page[m_SelectTab, level] >= m_TotalPage[m_SelectTab, level])
                 return;
             else
@@ -331,7 +331,7 @@ public class CUIStageRank : CUIStage
         }
         else if (m_SelectTab == 1)
         {
-            int level = (int)m_Level[m_SelectTab];
+            int level = m_Level[m_SelectTab];
             if (m_Page[m_SelectTab, level] <= 1)
                 return;
             else
@@ -343,7 +343,7 @@ public class CUIStageRank : CUIStage
         }
         else if (m_SelectTab == 2)
         {
-            int level = (int)m_Level[m_SelectTab];
+            int level = m_Level[m_SelectTab];
             if (m_Page[m_SelectTab, level] <= 1)
                 return;
             else
@@ -366,14 +366,14 @@ public class CUIStageRank : CUIStage
         }
         else if (m_SelectTab == 1)
         {
-            int level = (int)m_Level[m_SelectTab];
+            int level = m_Level[m_SelectTab];
             m_Page[m_SelectTab, level] = 1;
             EnableQueryLoading(true);
             CGameApp.App.Rank.AskUpdate24HPage(m_Level[m_SelectTab], m_Page[m_SelectTab, level]);
         }
         else if (m_SelectTab == 2)
         {
-            int level = (int)m_Level[m_SelectTab];
+            int level = m_Level[m_SelectTab];
             m_Page[m_SelectTab, level] = 1;
             EnableQueryLoading(true);
             CGameApp.App.Rank.AskUpdateHistoryPage(m_Level[m_SelectTab], m_Page[m_SelectTab, level]);
@@ -400,15 +400,15 @@ public class CUIStageRank : CUIStage
         }
         else if (i == 1)
         {
-            int level = (int)m_Level[m_SelectTab];
-            _ShowLevelButton(true, (int)m_Level[i]);
+            int level = m_Level[m_SelectTab];
+            _ShowLevelButton(true, m_Level[i]);
             EnableQueryLoading(true);
             CGameApp.App.Rank.AskUpdate24HPage(m_Level[m_SelectTab], m_Page[i, level]);
         }
         else
         {
-            int level = (int)m_Level[m_SelectTab];
-            _ShowLevelButton(true, (int)m_Level[i]);
+            int level = m_Level[m_SelectTab];
+            _ShowLevelButton(true, m_Level[i]);
             EnableQueryLoading(true);
             CGameApp.App.Rank.AskUpdateHistoryPage(m_Level[m_SelectTab], m_Page[i, level]);
         }
@@ -443,16 +443,16 @@ public class CUIStageRank : CUIStage
             m_Comp[i].Show(false);
         }
 
-        int tabindex = (int)m_Level[m_SelectTab];
-        m_Page[TabOrder, tabindex] = ((rankpage.CurrentPage > 0) ? rankpage.CurrentPage : 1);
+        int level = m_Level[m_SelectTab];
+        m_Page[TabOrder, level] = ((rankpage.CurrentPage > 0) ? rankpage.CurrentPage : 1);
 
         if (rankpage.TotalPage > 0)
-            m_TotalPage[TabOrder, tabindex] = rankpage.TotalPage;
+            m_TotalPage[TabOrder, level] = rankpage.TotalPage;
         else
-            m_TotalPage[TabOrder, tabindex] = 1;
+            m_TotalPage[TabOrder, level] = 1;
 
 
-        m_RankComp.PageNum.text = string.Format("{0}/{1}", m_Page[TabOrder, tabindex], m_TotalPage[TabOrder, tabindex]);
+        m_RankComp.PageNum.text = string.Format("{0}/{1}", m_Page[TabOrder, level], m_TotalPage[TabOrder, level]);
     }
 
 
@@ -551,7 +551,7 @@ public class CUIStageRank : CUIStage
             if (bEnable)
             {
                 CGameButton gamebuttoncomp = m_RankComp.LevelButton[i].gameObject.GetComponent<CGameButton>();
-                if (i == (int)SelectBt)
+                if (i == SelectBt)
                 {
                     gamebuttoncomp.Select = true;
                 }
