@@ -80,19 +80,19 @@ public class CUIStagePause : CUIStage
                 string strTimeMessage = strTimeMinute + " " + strTimeSecond;
 
                 m_Pc.LevelTitle.text = CGlobal.GetStringValue(CGameStage.Inst.gamelevel.m_LevelMainQuestTitle);
-                if (CGameStage.Inst.gamelevel.m_LevelMainQuest == 0)
+                if (CGameStage.Inst.gamelevel.m_LevelMainQuest == (int)CQuestSystem.eQuestType.NORMAL)
                 {
 
                     m_Pc.RequirementText.text = string.Format(CGlobal.GetStringValue("task_normal_requirement"), strTimeMessage);
                     m_Pc.HintText.text = CGlobal.GetStringValue("task_normal_hint");
 
                 }
-                else if (CGameStage.Inst.gamelevel.m_LevelMainQuest == 2)
+                else if (CGameStage.Inst.gamelevel.m_LevelMainQuest == (int)CQuestSystem.eQuestType.TIME)
                 {
                     m_Pc.RequirementText.text = string.Format(CGlobal.GetStringValue("task_time_requirement"), strTimeMessage);
                     m_Pc.HintText.text = CGlobal.GetStringValue("task_time_hint");
                 }
-                else if (CGameStage.Inst.gamelevel.m_LevelMainQuest == 1)
+                else if (CGameStage.Inst.gamelevel.m_LevelMainQuest == (int)CQuestSystem.eQuestType.COLLECTION)
                 {
                     string itemName = ((CQuestSystem.eQuestItemType)CGameStage.Inst.gamelevel.m_CollectionQuestSetting.m_ItemID).ToString();
                     m_Pc.RequirementText.text = string.Format(
@@ -105,7 +105,7 @@ public class CUIStagePause : CUIStage
                         CGlobal.GetStringValue(itemName));
                    
                 }
-                else if (CGameStage.Inst.gamelevel.m_LevelMainQuest == 3)
+                else if (CGameStage.Inst.gamelevel.m_LevelMainQuest == (int)CQuestSystem.eQuestType.BOSS)
                 {
                     m_Pc.RequirementText.text = string.Format(CGlobal.GetStringValue("task_boss_requirement"), strTimeMessage);
 
