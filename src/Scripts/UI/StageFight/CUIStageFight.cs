@@ -206,9 +206,9 @@ public class CUIStageFight : CUIStage {
 
         SetProgressbar(_AttachHealthBar(comp.ActorHealthSupplier, _MainPlayer), () => { return CGameStage.Inst.MainPlayer.FightAttr.HPPercent; });
 
-        string css = "CrossingName_";
-        SetSprite(comp.BossBonusTimeCount_0, () => { return css + m_TimeCount.TimeCount_0.ToString(); });
-        SetSprite(comp.BossBonusTimeCount_1, () => { return css + m_TimeCount.TimeCount_1.ToString(); });
+        string spritePrefix = "CrossingName_";
+        SetSprite(comp.BossBonusTimeCount_0, () => { return spritePrefix + m_TimeCount.TimeCount_0.ToString(); });
+        SetSprite(comp.BossBonusTimeCount_1, () => { return spritePrefix + m_TimeCount.TimeCount_1.ToString(); });
         InvincibleTime.Init();
 
         if (CGameApp.App.gameinfo.CurrentLevel == 0) {
@@ -219,7 +219,7 @@ public class CUIStageFight : CUIStage {
           comp.CollectionPanel.enabled = false;
         } else {
           comp.LevelNum.spriteName = "CrossingName_" + CGameStage.Inst.gamelevel.m_LevelID.ToString();
-          if (CGameStage.Inst.gamelevel.m_SubLevelID < 10) {
+          if (CGameStage.Inst.gamelevel.m_SubLevelID < CGlobal.m_MaxStageSubLevel) {
             comp.SubLevelNum1.spriteName = "CrossingName_" + CGameStage.Inst.gamelevel.m_SubLevelID.ToString();
             comp.SubLevelNum2.gameObject.active = false;
           }
@@ -232,11 +232,11 @@ public class CUIStageFight : CUIStage {
             SetLabel(comp.CollectionItemCountMax, () => {
               return string.Format("/{0,-4}", CGameStage.Inst.QuestSystem.getCollectionQuestData().m_ItemNum.ToString());
             });
-            if (CGameStage.Inst.QuestSystem.getCollectionQuestData().m_ItemID == 1) {//圖檔不符合規則 先用判斷寫死
+            if (CGameStage.Inst.QuestSystem.getCollectionQuestData().m_ItemID == (int)CQuestSystem.eQuestItemType.ring) {//圖檔不符合規則 先用判斷寫死
               comp.CollectionItemSprite.spriteName = "Item_Ring";
-            } else if (CGameStage.Inst.QuestSystem.getCollectionQuestData().m_ItemID == 2) {
+            } else if (CGameStage.Inst.QuestSystem.getCollectionQuestData().m_ItemID == (int)CQuestSystem.eQuestItemType.necklace) {
               comp.CollectionItemSprite.spriteName = "Item_Necklace";
-            } else if (CGameStage.Inst.QuestSystem.getCollectionQuestData().m_ItemID == 3) {
+            } else if (CGameStage.Inst.QuestSystem.getCollectionQuestData().m_ItemID == (int)CQuestSystem.eQuestItemType.shoes) {
               comp.CollectionItemSprite.spriteName = "Item_High_heeledshoes";
             }
           } else {
@@ -378,9 +378,9 @@ public class CUIStageFight : CUIStage {
     return CGameStage.Inst.MainPlayer.FightAttr.AmmoNum.ToString();
   }
   string UpdateCount(UILabel label) {
-    int num = CGameStage.Inst.MainPlayer.FightAttr.AmmoNum;
+    int ammo = CGameStage.Inst.MainPlayer.FightAttr.AmmoNum;
 
-    if (num > 9) {
+    if (ammo > 9) {
       TweenColor colorTween = label.gameObject.GetComponent<TweenColor>();
       if (colorTween.enabled == true) {
         colorTween.enabled = false;
@@ -393,50 +393,50 @@ public class CUIStageFight : CUIStage {
       }
     }
 
-    label.text = string.Format("{0,4}", num.ToString());
-    if (m_EnergyCheck != num) {
+    label.text = string.Format("{0,4}", ammo.ToString());
+    if (m_EnergyCheck != ammo) {
       TweenScale scaleTween = label.gameObject.GetComponent<TweenScale>();
       if (scaleTween.enabled == false) {
         scaleTween.Reset();
         scaleTween.enabled = true;
       }
 
-      m_EnergyCheck = num;
+      m_EnergyCheck = ammo;
     }
-    return num.ToString();
+    return ammo.ToString();
   }
   string UpdateCollectionCount(UILabel label) {
-    int num = CGameStage.Inst.QuestSystem.getCollectionQuestData().m_ItemID - 1;
-    if (num < 0 || num >= CGameStage.Inst.QuestSystem.CollectionItemNum.Length)
-      num = 0;
-    int itemNun = CGameStage.Inst.QuestSystem.CollectionItemNum[num];
+    int itemIndex = CGameStage.Inst.QuestSystem.getCollectionQuestData().m_ItemID - 1;
+    if (itemIndex < 0 || itemIndex >= CGameStage.Inst.QuestSystem.CollectionItemNum.Length)
+      itemIndex = 0;
+    int itemCount = CGameStage.Inst.QuestSystem.CollectionItemNum[itemIndex];
 
-    label.text = string.Format("{0,4}", itemNun.ToString());
-    if (m_CollectionCheck != itemNun) {
+    label.text = string.Format("{0,4}", itemCount.ToString());
+    if (m_CollectionCheck != itemCount) {
       TweenScale scaleTween = label.gameObject.GetComponent<TweenScale>();
       if (scaleTween.enabled == false) {
         scaleTween.Reset();
         scaleTween.enabled = true;
       }
 
-      m_CollectionCheck = itemNun;
+      m_CollectionCheck = itemCount;
     }
-    return itemNun.ToString();
+    return itemCount.ToString();
   }
 
   private float GetDistanceBarPos() {
-    float editTime = 0f;
+    float barLength = 0f;
     float CompleteRate = 0f;                    
 
-    editTime = m_Comp.DistanceBar.gameObject.transform.localScale.x - 11;
+    barLength = m_Comp.DistanceBar.gameObject.transform.localScale.x - 11;
 
     if (CGameApp.App.gameinfo.CurrentLevel == 0) {
       if (CGameStage.Inst.TutorialLevel.m_TutorialDistance != 0) {
-        CompleteRate = editTime * (1 - CGameStage.Inst.LeftDistance.Value / CGameStage.Inst.TutorialLevel.m_TutorialDistance);
+        CompleteRate = barLength * (1 - CGameStage.Inst.LeftDistance.Value / CGameStage.Inst.TutorialLevel.m_TutorialDistance);
       }
     } else {
       if (CGameStage.Inst.gamelevel.m_Distance != 0) {
-        CompleteRate = editTime * (1 - CGameStage.Inst.LeftDistance.Value / CGameStage.Inst.gamelevel.m_Distance);
+        CompleteRate = barLength * (1 - CGameStage.Inst.LeftDistance.Value / CGameStage.Inst.gamelevel.m_Distance);
       }
     }
     return -57 + CompleteRate;
