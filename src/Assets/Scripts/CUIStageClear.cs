@@ -299,7 +299,7 @@ public class CUIStageClear : CUIStage
 		comp.LevelNum.spriteName = "CrossingName_" + Level.ToString ();
 		comp.LevelNum.MakePixelPerfect ();
 		
-		if (Sublevel < 10) {
+		if (Sublevel < CGlobal.m_MaxStageSubLevel) {
 			comp.SubLevelNum1.spriteName = "CrossingName_" + Sublevel.ToString ();
 			comp.SubLevelNum1.MakePixelPerfect ();
 			comp.SubLevelNum2.gameObject.active = false;
@@ -373,7 +373,7 @@ public class CUIStageClear : CUIStage
 			NGUITools.SetActive(comp.BestStar[2].gameObject,true);
 			NGUITools.SetActive(comp.BestScore.gameObject,true);
 	
-			for ( int i = 0; i < 3; i++ )
+			for ( int i = 0; i < CGlobal.m_MaxStageSubLevelStar; i++ )
 			{
 				comp.BestStar[i].spriteName = ( i < StarNum ) ? "Score_StarGold" : "CrossingRecord_StarBlack";
 			}
@@ -391,9 +391,9 @@ public class CUIStageClear : CUIStage
 		}
 	}
 
-	eDisplayState _StateUpdate ( eDisplayState i )
+	eDisplayState _StateUpdate ( eDisplayState state )
 	{
-		if ( i == eDisplayState.START )
+		if ( state == eDisplayState.START )
 		{
 			if ( m_NextDisplayCount <= 0.0f )
 			{
@@ -401,7 +401,7 @@ public class CUIStageClear : CUIStage
 				return eDisplayState.TIMESCORE;
 			}
 		}
-		else if ( i == eDisplayState.TIMESCORE )
+		else if ( state == eDisplayState.TIMESCORE )
 		{
 			if ( m_FirstEnterState )
 			{
@@ -421,7 +421,7 @@ public class CUIStageClear : CUIStage
 				return eDisplayState.LEVELSCORE;
 			}
 		}
-		else if ( i == eDisplayState.LEVELSCORE )
+		else if ( state == eDisplayState.LEVELSCORE )
 		{
 			if ( m_FirstEnterState )
 			{
@@ -441,7 +441,7 @@ public class CUIStageClear : CUIStage
 				return eDisplayState.YOURSCORE;
 			}
 		}
-		else if ( i == eDisplayState.YOURSCORE )
+		else if ( state == eDisplayState.YOURSCORE )
 		{
 			if ( m_FirstEnterState )
 			{
@@ -476,7 +476,7 @@ public class CUIStageClear : CUIStage
 				return eDisplayState.STAR1;
 			}
 		}
-		else if ( i == eDisplayState.STAR1 )
+		else if ( state == eDisplayState.STAR1 )
 		{
 			if ( m_FirstEnterState )
 			{
@@ -505,7 +505,7 @@ public class CUIStageClear : CUIStage
 			}
 
 		}
-		else if ( i == eDisplayState.STAR2 )
+		else if ( state == eDisplayState.STAR2 )
 		{
 			if ( m_FirstEnterState )
 			{
@@ -534,7 +534,7 @@ public class CUIStageClear : CUIStage
 	}
 			}
 		}
-		else if ( i == eDisplayState.STAR3 )
+		else if ( state == eDisplayState.STAR3 )
 		{
 			if ( m_FirstEnterState )
 			{
@@ -559,7 +559,7 @@ public class CUIStageClear : CUIStage
 	}
 			}
 		}
-		else if ( i == eDisplayState.CROWN )
+		else if ( state == eDisplayState.CROWN )
 		{
 			if ( m_FirstEnterState )
 			{
