@@ -158,12 +158,12 @@ public class CGameApp : MonoBehaviour
         LanguageInfo li = (LanguageInfo)Resources.Load("HUD/Atlas/LanguageInfo", typeof(LanguageInfo));
         if (li == null)
         {
-            _InfoLanguage(LanguageInfo.LanguageType.Eng);
+            _InitLanguage(LanguageInfo.LanguageType.Eng);
         }
         else
         {
             m_LangInfo = li;
-            _InfoLanguage(li.Type);
+            _InitLanguage(li.Type);
         }
     }
     public static CGameApp App
@@ -757,16 +757,16 @@ public class CGameApp : MonoBehaviour
 		}
     }
 
-    public void OpenDialog(CDialogSet set1)
+    public void OpenDialog(CDialogSet dialogSet)
     {
         SetStage(Stage.COMMENT);
-        m_GameUI.NextDialogSet = set1;
+        m_GameUI.NextDialogSet = dialogSet;
     }
 
-    public void OpenNewIDDialog(CNewIDDialogSet set1)
+    public void OpenNewIDDialog(CNewIDDialogSet dialogSet)
     {
         SetStage(Stage.NEWID);
-        m_GameUI.NewIDNextDialogSet = set1;
+        m_GameUI.NewIDNextDialogSet = dialogSet;
     }
 
     public void CloseDialog()
@@ -896,7 +896,7 @@ public class CGameApp : MonoBehaviour
 
     LanguageInfo m_LangInfo;
 
-    void _InfoLanguage(LanguageInfo.LanguageType type)
+    void _InitLanguage(LanguageInfo.LanguageType type)
     {
         LanguageHandle lh = GetComponent<LanguageHandle>();
         lh.Init(type);

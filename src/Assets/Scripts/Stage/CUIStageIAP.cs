@@ -201,11 +201,11 @@ public class CUIStageIAP : CUIStage
         _UpdateIAPCard();
     }
 
-    public void UpdateDiamonValue(int num)
+    public void UpdateDiamonValue(int amount)
     {
         if (m_UIAttrComponent != null)
         {
-            CGameApp.App.gameinfo.Diamond += num;
+            CGameApp.App.gameinfo.Diamond += amount;
             m_UIAttrComponent.m_DiamondValue.text = CGameApp.App.gameinfo.Diamond.ToString();
             m_UIAttrComponent.UpdateValue(UIAttrComponent.eValue.Diamond);
         }

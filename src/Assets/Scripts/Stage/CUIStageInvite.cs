@@ -84,9 +84,9 @@ public class CUIStageInvite : CUIStage
         CGameApp.App.Inviter.AskGetInviteID();
     }
 
-    public void UpdateDiamonValue(int num)
+    public void UpdateDiamonValue(int amount)
     {
-        CGameApp.App.gameinfo.Diamond += num;
+        CGameApp.App.gameinfo.Diamond += amount;
         m_UIAttrComponent.m_DiamondValue.text = CGameApp.App.gameinfo.Diamond.ToString();
         m_UIAttrComponent.UpdateValue(UIAttrComponent.eValue.Diamond);
     }

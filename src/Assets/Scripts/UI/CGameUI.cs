@@ -64,10 +64,10 @@ public class CGameUI : CGameUIBase
             m_EnableFBPublishBtn( enable );
     }
 
-    public void NotifyUpdateUIAttr(UIAttrComponent.eValue value1)
+    public void NotifyUpdateUIAttr(UIAttrComponent.eValue value)
     {
         // check valid and notify
         if( m_NotifyUpdateUIAttr != null )
-            m_NotifyUpdateUIAttr( value1 );      
+            m_NotifyUpdateUIAttr( value );      
     }
 }

@@ -61,7 +61,7 @@ public class CGameUIBase
         }
     }
 
-    public void SetStage(CUIStage currentStage){
+    public void SetStage(CUIStage nextStage){
         foreach(object iterator in _BackStages){
             CUIStage BackStage = iterator as CUIStage;
             BackStage.Shutdown();
@@ -73,10 +73,10 @@ public class CGameUIBase
         }
         m_CurrentStage = null;
         m_BaseStage = null;
-        m_NextStage = currentStage;
+        m_NextStage = nextStage;
     }
 
-    public void PushStage(CUIStage currentStage){
+    public void PushStage(CUIStage stage){
         // a switch not launched yet comes first: the pushed stage goes over it
         if (m_CurrentStage == null){
             Update();
@@ -85,7 +85,7 @@ public class CGameUIBase
 
         _BackStages.Push(m_CurrentStage);
 
-        m_CurrentStage = currentStage;
+        m_CurrentStage = stage;
         m_CurrentStage.Launch();
         m_CurrentStage.RestoreStatus();
         m_CurrentStage.SetDepth(0 - _BackStages.Count);

@@ -24,7 +24,7 @@ public class CUIStageEmpty : CUIStage
     {
     }
 
-    override protected void _HudCreated(GameObject hui)
+    override protected void _HudCreated(GameObject hud)
     {
     }
 
