@@ -23,8 +23,8 @@ public class CUIStageSelectRole : CUIStage
 	//---------------------------------------------
 	protected override void		_Enter()
 	{
-		CGameApp.App.gameui.m_NotifyUnlockJob += new Action<CFight.eJOB>(NotifyUnlockJob);
-		CGameApp.App.gameui.m_NotifyUpdateUIAttr += new Action<UIAttrComponent.eValue>(UpdateUIValue);
+		CGameApp.App.gameui.m_NotifyUnlockJob += NotifyUnlockJob;
+		CGameApp.App.gameui.m_NotifyUpdateUIAttr += UpdateUIValue;
 	}
 	
 	//---------------------------------------------
@@ -92,9 +92,9 @@ public class CUIStageSelectRole : CUIStage
 	//---------------------------------------------
 	protected override void		_Leave()
 	{
-		CGameApp.App.gameui.m_NotifyUnlockJob -= new Action<CFight.eJOB>(NotifyUnlockJob);
+		CGameApp.App.gameui.m_NotifyUnlockJob -= NotifyUnlockJob;
 		CGameApp.App.m_StageSelectRole = null;
-		CGameApp.App.gameui.m_NotifyUpdateUIAttr -= new Action<UIAttrComponent.eValue>(UpdateUIValue);
+		CGameApp.App.gameui.m_NotifyUpdateUIAttr -= UpdateUIValue;
 	}
 
 	//---------------------------------------------

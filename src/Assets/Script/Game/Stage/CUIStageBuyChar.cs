@@ -87,7 +87,7 @@ public class CUIStageBuyChar : CUIStage
         if (CGameApp.App.gameinfo.Diamond < CGlobal.GameInfoTable.BuyCharDiamondPrice)
         {
             CDialogSet ds = new CDialogSet(CDialogSet.eType.YesNo);
-            ds.OnOK = new Action<CDialogHandler>(_OnDialogToIAP);
+            ds.OnOK = _OnDialogToIAP;
             ds.Text = string.Format( CGlobal.GetStringValue("moneynotenough"), CGlobal.GetStringValue("diamond") );
             CGameApp.App.OpenDialog(ds);
         }
