@@ -565,23 +565,23 @@ public class CUIStageSelectLevel : CUIStage
         int currentStage = 0;
 
         CGameInfo info = CGameApp.App.gameinfo;
-        PCLevelTable level = CGlobal.PCLevelTable[(int)CGameApp.App.gameinfo.CurrentJob];
+        PCLevelTable levelTable = CGlobal.PCLevelTable[(int)CGameApp.App.gameinfo.CurrentJob];
         if (type >= (int)eSellItemType.eSellItemMelee && type <= (int)eSellItemType.eSellItemCharge)
         {
             int skillIndex = (type - (int)eSellItemType.eSellItemMelee);
             int currentLevel = info.CurrentJobInfo.m_SkillLevel[skillIndex];
             // 目前等級的資訊
-            PCLevelUnit currentLevelInfo = level.GetUnit(currentLevel);
+            PCLevelUnit currentLevelInfo = levelTable.GetUnit(currentLevel);
             // 如果已經滿等就停止升等
             if (currentLevel >= CGlobal.GameInfoTable.MaxSkillLevel[skillIndex])
             {
                 bCanUpgrade = false;
             }
-            int current = level.GetUnit(currentLevel).m_Damage[skillIndex].m_Damage;
+            int current = levelTable.GetUnit(currentLevel).m_Damage[skillIndex].m_Damage;
             if (bCanUpgrade)
             {
                 // 下一個等級預期的等級資料
-                next = level.GetUnit(currentLevel + 1).m_Damage[skillIndex].m_Damage;
+                next = levelTable.GetUnit(currentLevel + 1).m_Damage[skillIndex].m_Damage;
                 // 如果有金幣可以花就用金幣
                 Price = currentLevelInfo.m_Damage[skillIndex].m_Money;
                 if (Price == 0)
@@ -604,17 +604,17 @@ public class CUIStageSelectLevel : CUIStage
         {
             int currentLevel = info.CurrentJobInfo.DefenseLevel;
             // 目前等級的資訊
-            PCLevelUnit currentLevelInfo = level.GetUnit(currentLevel);
+            PCLevelUnit currentLevelInfo = levelTable.GetUnit(currentLevel);
             // 如果已經滿等就停止升等
             if (currentLevel >= CGlobal.GameInfoTable.MaxDefenseLevel)
             {
                 bCanUpgrade = false;
             }
-            int current = level.GetUnit(currentLevel).m_Defense;
+            int current = levelTable.GetUnit(currentLevel).m_Defense;
             if (bCanUpgrade)
             {
                 // 下一個等級預期的等級資料
-                next = level.GetUnit(currentLevel + 1).m_Defense;
+                next = levelTable.GetUnit(currentLevel + 1).m_Defense;
                 // 如果有金幣可以花就用金幣
                 Price = currentLevelInfo.m_DefMoney;
                 if (Price == 0)
@@ -636,17 +636,17 @@ public class CUIStageSelectLevel : CUIStage
         {
             int currentLevel = info.CurrentJobInfo.HPLevel;
             // 目前等級的資訊
-            PCLevelUnit currentLevelInfo = level.GetUnit(currentLevel);
+            PCLevelUnit currentLevelInfo = levelTable.GetUnit(currentLevel);
             // 如果已經滿等就停止升等
             if (currentLevel >= CGlobal.GameInfoTable.MaxHPLevel)
             {
                 bCanUpgrade = false;
             }
-            int current = level.GetUnit(currentLevel).m_HP;
+            int current = levelTable.GetUnit(currentLevel).m_HP;
             if (bCanUpgrade)
             {
                 // 下一個等級預期的等級資料
-                next = level.GetUnit(currentLevel + 1).m_HP;
+                next = levelTable.GetUnit(currentLevel + 1).m_HP;
                 // 如果有金幣可以花就用金幣
                 Price = currentLevelInfo.m_HPMoney;
                 if (Price == 0)
@@ -669,17 +669,17 @@ public class CUIStageSelectLevel : CUIStage
         {
             int currentLevel = info.CurrentJobInfo.AmmoLevel;
             // 目前等級的資訊
-            PCLevelUnit currentLevelInfo = level.GetUnit(currentLevel);
+            PCLevelUnit currentLevelInfo = levelTable.GetUnit(currentLevel);
             // 如果已經滿等就停止升等
             if (currentLevel >= CGlobal.GameInfoTable.MaxAmmoLevel)
             {
                 bCanUpgrade = false;
             }
-            int current = level.GetUnit(currentLevel).m_Ammo;
+            int current = levelTable.GetUnit(currentLevel).m_Ammo;
             if (bCanUpgrade)
             {
                 // 下一個等級預期的等級資料
-                next = level.GetUnit(currentLevel + 1).m_Ammo;
+                next = levelTable.GetUnit(currentLevel + 1).m_Ammo;
                 // 如果有金幣可以花就用金幣
                 Price = currentLevelInfo.m_AmmoMoney;
                 if (Price == 0)
@@ -796,7 +796,7 @@ public class CUIStageSelectLevel : CUIStage
         int type = (int)icon.SellItemType;
         bool bCanUpgrade = true;
         CGameInfo info = CGameApp.App.gameinfo;
-        PCLevelTable level = CGlobal.PCLevelTable[(int)CGameApp.App.gameinfo.CurrentJob];
+        PCLevelTable levelTable = CGlobal.PCLevelTable[(int)CGameApp.App.gameinfo.CurrentJob];
 
         if (m_TutorialUpgrade != null)
         {
@@ -812,7 +812,7 @@ public class CUIStageSelectLevel : CUIStage
             int skillIndex = (type - (int)eSellItemType.eSellItemMelee);
             int currentLevel = info.CurrentJobInfo.m_SkillLevel[skillIndex];
             // 目前等級的資訊
-            PCLevelUnit currentLevelInfo = level.m_Data[currentLevel - 1];
+            PCLevelUnit currentLevelInfo = levelTable.m_Data[currentLevel - 1];
             // 如果已經滿等就停止升等
             if (currentLevel >= CGlobal.GameInfoTable.MaxSkillLevel[skillIndex])
             {
@@ -844,7 +844,7 @@ public class CUIStageSelectLevel : CUIStage
         {
             int currentLevel = info.CurrentJobInfo.DefenseLevel;
             // 目前等級的資訊
-            PCLevelUnit currentLevelInfo = level.m_Data[currentLevel - 1];
+            PCLevelUnit currentLevelInfo = levelTable.m_Data[currentLevel - 1];
             // 如果已經滿等就停止升等
             if (currentLevel >= CGlobal.GameInfoTable.MaxDefenseLevel)
             {
@@ -875,7 +875,7 @@ public class CUIStageSelectLevel : CUIStage
         {
             int currentLevel = info.CurrentJobInfo.HPLevel;
             // 目前等級的資訊
-            PCLevelUnit currentLevelInfo = level.m_Data[currentLevel - 1];
+            PCLevelUnit currentLevelInfo = levelTable.m_Data[currentLevel - 1];
             // 如果已經滿等就停止升等
             if (currentLevel >= CGlobal.GameInfoTable.MaxHPLevel)
             {
@@ -906,7 +906,7 @@ public class CUIStageSelectLevel : CUIStage
         {
             int currentLevel = info.CurrentJobInfo.AmmoLevel;
             // 目前等級的資訊
-            PCLevelUnit currentLevelInfo = level.m_Data[currentLevel - 1];
+            PCLevelUnit currentLevelInfo = levelTable.m_Data[currentLevel - 1];
             // 如果已經滿等就停止升等
             if (currentLevel >= CGlobal.GameInfoTable.MaxAmmoLevel)
             {
