@@ -186,7 +186,7 @@ public class CUIStageFight : CUIStage {
         SetLabel(comp.Money, () => { return CGameStage.Inst.GameStageInfo.Money.ToString(); });
         SetLabel(comp.KillCount, () => { return CGameStage.Inst.GameStageInfo.KillCount.ToString(); });
         m_EnergyCheck = CGameStage.Inst.MainPlayer.FightAttr.AmmoNum;
-        SetLabel1(comp.Arrows, UpdateCount);
+        SetLabelUpdater(comp.Arrows, UpdateCount);
         comp.Arrows.gameObject.GetComponent<TweenScale>().callWhenFinished = "ArrowCountReset";
         comp.Arrows.gameObject.GetComponent<TweenScale>().eventReceiver = gameobject;
 
@@ -225,7 +225,7 @@ public class CUIStageFight : CUIStage {
           }
           if (CGameStage.Inst.QuestSystem.getCollectionQuestData().m_Enable == true) {
 
-            SetLabel1(comp.CollectionItemCount, UpdateCollectionCount);
+            SetLabelUpdater(comp.CollectionItemCount, UpdateCollectionCount);
             comp.CollectionItemCount.gameObject.GetComponent<TweenScale>().callWhenFinished = "CollectionCountReset";
             comp.CollectionItemCount.gameObject.GetComponent<TweenScale>().eventReceiver = gameobject;
 
@@ -581,15 +581,15 @@ public class CUIStageFight : CUIStage {
         }
       }
     }
-    UISprite Click = null;
-    Click = CGameStage.Inst.uifightstage.Comp.Circle1.GetComponent<UISprite>();
-    if (Click) {
-      Click.color = new Color(Click.color.r, Click.color.g, Click.color.b, 1.0f);
+    UISprite circle1 = null;
+    circle1 = CGameStage.Inst.uifightstage.Comp.Circle1.GetComponent<UISprite>();
+    if (circle1) {
+      circle1.color = new Color(circle1.color.r, circle1.color.g, circle1.color.b, 1.0f);
     }
-    UISprite Click2 = null;
-    Click2 = CGameStage.Inst.uifightstage.Comp.Circle2.GetComponent<UISprite>();
-    if (Click2) {
-      Click2.color = new Color(Click2.color.r, Click2.color.g, Click2.color.b, 1.0f);
+    UISprite circle2 = null;
+    circle2 = CGameStage.Inst.uifightstage.Comp.Circle2.GetComponent<UISprite>();
+    if (circle2) {
+      circle2.color = new Color(circle2.color.r, circle2.color.g, circle2.color.b, 1.0f);
     }
   }
 
@@ -607,15 +607,15 @@ public class CUIStageFight : CUIStage {
         }
       }
     }
-    UISprite Click = null;
-    Click = CGameStage.Inst.uifightstage.Comp.Circle1.GetComponent<UISprite>();
-    if (Click) {
-      Click.color = new Color(Click.color.r, Click.color.g, Click.color.b, 0.1f);
+    UISprite circle1 = null;
+    circle1 = CGameStage.Inst.uifightstage.Comp.Circle1.GetComponent<UISprite>();
+    if (circle1) {
+      circle1.color = new Color(circle1.color.r, circle1.color.g, circle1.color.b, 0.1f);
     }
-    UISprite Click2 = null;
-    Click2 = CGameStage.Inst.uifightstage.Comp.Circle2.GetComponent<UISprite>();
-    if (Click2) {
-      Click2.color = new Color(Click2.color.r, Click2.color.g, Click2.color.b, 0.1f);
+    UISprite circle2 = null;
+    circle2 = CGameStage.Inst.uifightstage.Comp.Circle2.GetComponent<UISprite>();
+    if (circle2) {
+      circle2.color = new Color(circle2.color.r, circle2.color.g, circle2.color.b, 0.1f);
     }
   }
 

@@ -103,7 +103,7 @@ public abstract class CUIStage
 		}));
 	}
 	
-	public void SetLabel1(UILabel text, Func<UILabel, string> provider)
+	public void SetLabelUpdater(UILabel text, Func<UILabel, string> provider)
     {
 		this._PushUpdateQueue(new UIUpdateHandler(delegate() {
 			provider(text);
