@@ -78,9 +78,9 @@ public class CUIStageOption : CUIStage
 
     public void OnControlBt(bool bRight)
     {
-        int newvalue = CGameApp.App.gameinfo.ControlType;
+        int currentType = CGameApp.App.gameinfo.ControlType;
 
-        if (newvalue == 0)
+        if (currentType == (int)ControlType.Sideways)
         {
             CGameApp.App.gameinfo.ControlType = 1;
         }
@@ -120,7 +120,7 @@ public class CUIStageOption : CUIStage
 
     void _UpdateControlValue(int type)
     {
-        if (type == 0)
+        if (type == (int)ControlType.Sideways)
         {
             m_Comp.ControlValue.text = CGlobal.GetStringValue("type_a");
         }
