@@ -1282,29 +1282,29 @@ public class CUIStageSelectLevel : CUIStage
             {
                 sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 1);
             }
-            UILabel s_TabText = null;
+            UILabel tabText = null;
             if (item.gameObject.name == "Tab1")
             {
-                s_TabText = m_Comp.Upgrade_TabText[0];
-                if (s_TabText != null)
+                tabText = m_Comp.Upgrade_TabText[0];
+                if (tabText != null)
                 {
-                    s_TabText.color = new Color(s_TabText.color.r, s_TabText.color.g, s_TabText.color.b, 1);
+                    tabText.color = new Color(tabText.color.r, tabText.color.g, tabText.color.b, 1);
                 }
             }
             else if (item.gameObject.name == "Tab2")
             {
-                s_TabText = m_Comp.Upgrade_TabText[1];
-                if (s_TabText != null)
+                tabText = m_Comp.Upgrade_TabText[1];
+                if (tabText != null)
                 {
-                    s_TabText.color = new Color(s_TabText.color.r, s_TabText.color.g, s_TabText.color.b, 1);
+                    tabText.color = new Color(tabText.color.r, tabText.color.g, tabText.color.b, 1);
                 }
             }
             else if (item.gameObject.name == "Tab3")
             {
-                s_TabText = m_Comp.Upgrade_TabText[2];
-                if (s_TabText != null)
+                tabText = m_Comp.Upgrade_TabText[2];
+                if (tabText != null)
                 {
-                    s_TabText.color = new Color(s_TabText.color.r, s_TabText.color.g, s_TabText.color.b, 1);
+                    tabText.color = new Color(tabText.color.r, tabText.color.g, tabText.color.b, 1);
                 }
             }
         }
@@ -1334,29 +1334,29 @@ public class CUIStageSelectLevel : CUIStage
             {
                 sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 0.1f);
             }
-            UILabel s_TabText = null;
+            UILabel tabText = null;
             if (item.gameObject.name == "Tab1")
             {
-                s_TabText = m_Comp.Upgrade_TabText[0];
-                if (s_TabText != null)
+                tabText = m_Comp.Upgrade_TabText[0];
+                if (tabText != null)
                 {
-                    s_TabText.color = new Color(s_TabText.color.r, s_TabText.color.g, s_TabText.color.b, 0.1f);
+                    tabText.color = new Color(tabText.color.r, tabText.color.g, tabText.color.b, 0.1f);
                 }
             }
             else if (item.gameObject.name == "Tab2")
             {
-                s_TabText = m_Comp.Upgrade_TabText[1];
-                if (s_TabText != null)
+                tabText = m_Comp.Upgrade_TabText[1];
+                if (tabText != null)
                 {
-                    s_TabText.color = new Color(s_TabText.color.r, s_TabText.color.g, s_TabText.color.b, 0.1f);
+                    tabText.color = new Color(tabText.color.r, tabText.color.g, tabText.color.b, 0.1f);
                 }
             }
             else if (item.gameObject.name == "Tab3")
             {
-                s_TabText = m_Comp.Upgrade_TabText[2];
-                if (s_TabText != null)
+                tabText = m_Comp.Upgrade_TabText[2];
+                if (tabText != null)
                 {
-                    s_TabText.color = new Color(s_TabText.color.r, s_TabText.color.g, s_TabText.color.b, 0.1f);
+                    tabText.color = new Color(tabText.color.r, tabText.color.g, tabText.color.b, 0.1f);
                 }
             }
         }
@@ -1380,29 +1380,29 @@ public class CUIStageSelectLevel : CUIStage
                 {
                     sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 1);
                 }
-                UILabel s_TabText = null;
+                UILabel tabText = null;
                 if (item.gameObject.name == "Tab1")
                 {
-                    s_TabText = m_Comp.Upgrade_TabText[0];
-                    if (s_TabText != null)
+                    tabText = m_Comp.Upgrade_TabText[0];
+                    if (tabText != null)
                     {
-                        s_TabText.color = new Color(s_TabText.color.r, s_TabText.color.g, s_TabText.color.b, 1);
+                        tabText.color = new Color(tabText.color.r, tabText.color.g, tabText.color.b, 1);
                     }
                 }
                 else if (item.gameObject.name == "Tab2")
                 {
-                    s_TabText = m_Comp.Upgrade_TabText[1];
-                    if (s_TabText != null)
+                    tabText = m_Comp.Upgrade_TabText[1];
+                    if (tabText != null)
                     {
-                        s_TabText.color = new Color(s_TabText.color.r, s_TabText.color.g, s_TabText.color.b, 1);
+                        tabText.color = new Color(tabText.color.r, tabText.color.g, tabText.color.b, 1);
                     }
                 }
                 else if (item.gameObject.name == "Tab3")
                 {
-                    s_TabText = m_Comp.Upgrade_TabText[2];
-                    if (s_TabText != null)
+                    tabText = m_Comp.Upgrade_TabText[2];
+                    if (tabText != null)
                     {
-                        s_TabText.color = new Color(s_TabText.color.r, s_TabText.color.g, s_TabText.color.b, 1);
+                        tabText.color = new Color(tabText.color.r, tabText.color.g, tabText.color.b, 1);
                     }
                 }
                 break;
@@ -1432,29 +1432,29 @@ public class CUIStageSelectLevel : CUIStage
                 {
                     sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 0.1f);
                 }
-                UILabel s_TabText = null;
+                UILabel tabText = null;
                 if (item.gameObject.name == "Tab1")
                 {
-                    s_TabText = m_Comp.Upgrade_TabText[0];
-                    if (s_TabText != null)
+                    tabText = m_Comp.Upgrade_TabText[0];
+                    if (tabText != null)
                     {
-                        s_TabText.color = new Color(s_TabText.color.r, s_TabText.color.g, s_TabText.color.b, 0.1f);
+                        tabText.color = new Color(tabText.color.r, tabText.color.g, tabText.color.b, 0.1f);
                     }
                 }
                 else if (item.gameObject.name == "Tab2")
                 {
-                    s_TabText = m_Comp.Upgrade_TabText[1];
-                    if (s_TabText != null)
+                    tabText = m_Comp.Upgrade_TabText[1];
+                    if (tabText != null)
                     {
-                        s_TabText.color = new Color(s_TabText.color.r, s_TabText.color.g, s_TabText.color.b, 0.1f);
+                        tabText.color = new Color(tabText.color.r, tabText.color.g, tabText.color.b, 0.1f);
                     }
                 }
                 else if (item.gameObject.name == "Tab3")
                 {
-                    s_TabText = m_Comp.Upgrade_TabText[2];
-                    if (s_TabText != null)
+                    tabText = m_Comp.Upgrade_TabText[2];
+                    if (tabText != null)
                     {
-                        s_TabText.color = new Color(s_TabText.color.r, s_TabText.color.g, s_TabText.color.b, 0.1f);
+                        tabText.color = new Color(tabText.color.r, tabText.color.g, tabText.color.b, 0.1f);
                     }
                 }
                 break;
