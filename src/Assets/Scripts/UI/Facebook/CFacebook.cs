@@ -20,7 +20,7 @@ public class CFacebook
     }
 
     private bool m_ClickFacebookButton                  = false;
-    private eFacebookRewardType mRewardType             = eFacebookRewardType.HIGHSCORE;
+    private eFacebookRewardType m_RewardType             = eFacebookRewardType.HIGHSCORE;
     private int m_BuyNum                = 0;
     private int m_ScoreNum              = 0;
 
@@ -72,7 +72,7 @@ public class CFacebook
         m_State = eFacebookPublishState.STANDBY;
 
         m_ClickFacebookButton = true;
-        mRewardType = type;
+        m_RewardType = type;
     }
 
     public void ClickFBButton(eFacebookRewardType type, int number)
@@ -80,7 +80,7 @@ public class CFacebook
         m_State = eFacebookPublishState.STANDBY;
 
         m_ClickFacebookButton = true;
-        mRewardType = type;
+        m_RewardType = type;
 
         if (type == eFacebookRewardType.BUY)
         {
@@ -293,7 +293,7 @@ public class CFacebook
         case eFacebookPublishState.PUBLISH:
             if(m_StateCount == 0)
             {
-                if(mRewardType == eFacebookRewardType.BUY)
+                if(m_RewardType == eFacebookRewardType.BUY)
                 {
                     message         = m_UserName + " " + string.Format(CGlobal.GetStringValue("fbpublish_buy_message"));
                     title           = CGlobal.GetStringValue("fbpublish_buy_title");
@@ -303,7 +303,7 @@ public class CFacebook
                     link            = CGlobal.ConfigTable.URL_FB_Link_Android;
                     unityPostID     = string.Format(CGlobal.GetStringValue("fbpublish_buy_success"), CGlobal.GameInfoTable.FBIAPReward);
 
-                }else if(mRewardType == eFacebookRewardType.HIGHSCORE)
+                }else if(m_RewardType == eFacebookRewardType.HIGHSCORE)
                 {
                     message         = m_UserName + " " + string.Format(CGlobal.GetStringValue("fbpublish_score_message"), CGameApp.App.gameinfo.CurrentLevel, CGameApp.App.gameinfo.CurrentSubLevel);
                     title           = CGlobal.GetStringValue("fbpublish_score_title");
@@ -315,7 +315,7 @@ public class CFacebook
                     int reward = CGameStage.Inst.GameStageInfo.Money * CGlobal.GameInfoTable.FBBestScoreReward / 100;
                     unityPostID     = string.Format(CGlobal.GetStringValue("fbpublish_score_success"), reward);
 
-                }else if(mRewardType == eFacebookRewardType.STAGE)
+                }else if(m_RewardType == eFacebookRewardType.STAGE)
                 {
                     string JobName  = CGlobal.GetStringValue("jobname0");
                     if(CGameApp.App.gameinfo.CurrentJob == CFight.eJOB.JOB_SWORDMAN)
@@ -339,7 +339,7 @@ public class CFacebook
                     link            = CGlobal.ConfigTable.URL_FB_Link_Android;
                     unityPostID     = string.Format(CGlobal.GetStringValue("fbpublish_stage_success"), CGlobal.GameInfoTable.FBClearAllReward);
 
-                }else if(mRewardType == eFacebookRewardType.INVITE)
+                }else if(m_RewardType == eFacebookRewardType.INVITE)
                 {
                     message         = m_UserName + " " + string.Format(CGlobal.GetStringValue("fbpublish_invite_message"));
                     title           = CGlobal.GetStringValue("fbpublish_invite_title");
@@ -369,13 +369,13 @@ public class CFacebook
 
         case eFacebookPublishState.FINISH:
 
-            if(mRewardType == eFacebookRewardType.BUY)
+            if(m_RewardType == eFacebookRewardType.BUY)
             {
                 CGameApp.App.gameinfo.Diamond       += CGlobal.GameInfoTable.FBIAPReward;
                 CGameApp.App.UpdateUIValue(UIAttrComponent.eValue.Diamond);
                 CGameApp.App.gameinfo.Save();
             }
-            if (mRewardType == eFacebookRewardType.HIGHSCORE)
+            if (m_RewardType == eFacebookRewardType.HIGHSCORE)
             {
                 int reward = CGameStage.Inst.GameStageInfo.Money * CGlobal.GameInfoTable.FBBestScoreReward / 100;
 
@@ -383,7 +383,7 @@ public class CFacebook
                 CGameApp.App.UpdateUIValue(UIAttrComponent.eValue.Exp);
                 CGameApp.App.gameinfo.Save();
             }
-            if(mRewardType == eFacebookRewardType.STAGE)
+            if(m_RewardType == eFacebookRewardType.STAGE)
             {
                 CGameApp.App.gameinfo.CurrentJobMoney    += CGlobal.GameInfoTable.FBClearAllReward;
                 CGameApp.App.UpdateUIValue(UIAttrComponent.eValue.Exp);
